@@ -25,7 +25,7 @@ namespace RALVAZA.Base.Entity.Permission
 
         public void setPermission(int PermissionType)
         {
-            if (PermissionType == (int)EPermissionBizType.UNUSE)
+            if (PermissionType == (int)EPermissionBizType.NO_USE)
             {
                 this.m_isUse = false;
             } 
