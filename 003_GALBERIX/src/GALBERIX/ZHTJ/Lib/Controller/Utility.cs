@@ -146,7 +146,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller
             Database db = ConnectionPool.getBaseInstance(user.DbConnString);
             RALVAZA.Base.User u = user;
             // Login takes u by ref, so the user details are copied back from u after success.
-            bool bln = RALVAZA.Base.Utility.Utility.Login(db, user.UserName, user.Passwd, null, ref u, true, ref strErrMsg);
+            bool bln = RALVAZA.Base.Utility.Utility.Login(db, user.UserName, user.Passwd, null, ref u, true, out strErrMsg);
             if (bln)
             {
                 user.UserID = u.UserID;
