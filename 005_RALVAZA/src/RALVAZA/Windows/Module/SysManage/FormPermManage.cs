@@ -157,7 +157,7 @@ namespace RALVAZA.Windows.Module.SysManage
 					inst = WinConnectionPool.getInstance();
 					// Object types without a class table, ID field and name field show an empty
 					// tree. Errors in this lookup are ignored, so the tree stays as it was.
-					Base.Entity.ObjType objTypeEntity = Base.Utility.ObjTypeManage.CreateObjTypeEntity(inst, objTypeID, ref err);
+					Base.Entity.ObjType objTypeEntity = Base.Utility.ObjTypeManage.CreateObjTypeEntity(inst, objTypeID, out err);
 					if (objTypeEntity != null)
 					{
 						if ((objTypeEntity.ClassTableName != "") && (objTypeEntity.IDField != "") && (objTypeEntity.NameField != ""))

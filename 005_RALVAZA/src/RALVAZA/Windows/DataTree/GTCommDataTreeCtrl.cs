@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using RALVAZA.Base.DataAccess;
+using RALVAZA.Base.Tools;
+using RALVAZA.Windows.DataAccess;
+
+namespace RALVAZA.Windows.DataTree
+{
+    /// <summary>
+    /// 通用导航树节点控制类：节点配置来自导航表 Sys_BizNavigation。
+    /// 一行导航的 NavXML 列可存整段节点配置(DataClassTreeNodeInfo 的 XML，含下级与按钮)，
+    /// 没有时按行的 BizNavName/DataWinName 生成，下级为 PBizNavID 等于本行的导航行
+    /// </summary>
+    public class GTCommDataTreeCtrl : AbstractDataTreeCtrl
+    {
+        public GTCommDataTreeCtrl()
+        {
+        }
+
+        #region 方法
+        /// <summary>
+        /// 按导航编号加载节点配置到 info，找不到时 info 为 null
+        /// </summary>
+        /// <param name="id">导航编号 BizNavID</param>
+        /// <param name="blnFillChild">是否同时加载全部下级</param>
+        public void FillTree(int id, bool blnFillChild)
+        {
+            Database db = null;
+            try
+            {
+                db = WinConnectionPool.getInstance();
+                DataTable dt = db.ExecuteDataset("SELECT * From Sys_BizNavigation order by PBizNavID,SortNum").Tables[0];
+                DataRow[] rows = dt.Select("BizNavID=" + id.ToString());
+                info = rows.Length == 0 ? null : CreateNodeInfo(dt, rows[0], blnFillChild);
+            }
+            finally
+            {
+                if (db != null)
+                    db.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// 由导航行生成节点配置
+        /// </summary>
+        private DataClassTreeNodeInfo CreateNodeInfo(DataTable dt, DataRow row, bool blnFillChild)
+        {
+            DataClassTreeNodeInfo nodeInfo = null;
+            string xml = GetString(row, "NavXML");
+            if (xml != "")
+            {
+                nodeInfo = new SerializableClassTools<DataClassTreeNodeInfo>().CreateFromXMLString(xml);
+            }
+            if (nodeInfo == null)
+            {
+                nodeInfo = new DataClassTreeNodeInfo();
+                nodeInfo.Lable = GetString(row, "BizNavName");
+                nodeInfo.DataWinName = GetString(row, "DataWinName");
+            }
+            nodeInfo.ID = Convert.ToInt32(row["BizNavID"]);
+            if (nodeInfo.PermID == 0)
+                nodeInfo.PermID = nodeInfo.ID;
+            if (string.IsNullOrEmpty(nodeInfo.TagObjectName))
+                nodeInfo.TagObjectName = typeof(GTCommDataTreeCtrl).FullName;
+            if (blnFillChild && nodeInfo.ChildInfo.Count == 0)
+            {
+                foreach (DataRow child in dt.Select("PBizNavID=" + nodeInfo.ID.ToString(), "SortNum"))
+                {
+                    nodeInfo.ChildInfo.Add(CreateNodeInfo(dt, child, true));
+                }
+            }
+            return nodeInfo;
+        }
+
+        private static string GetString(DataRow row, string column)
+        {
+            if (!row.Table.Columns.Contains(column) || row[column] == DBNull.Value)
+                return "";
+            return row[column].ToString();
+        }
+
+        /// <summary>
+        /// 下一级节点为配置中的子结点
+        /// </summary>
+        public override List<DataClassTreeNodeInfo> FillNextNode()
+        {
+            List<DataClassTreeNodeInfo> list = new List<DataClassTreeNodeInfo>();
+            if (info != null && info.ChildInfo != null)
+            {
+                foreach (DataClassTreeNodeInfo child in info.ChildInfo)
+                {
+                    DataClassTreeNodeInfo c = child.Clone();
+                    if (string.IsNullOrEmpty(c.TagObjectName))
+                        c.TagObjectName = typeof(GTCommDataTreeCtrl).FullName;
+                    list.Add(c);
+                }
+            }
+            return list;
+        }
+        #endregion
+    }
+}
