@@ -1,0 +1,208 @@
+// 替身的一部分：代替 Jet 引擎本身。把 OLE DB 连接串换成 SQLite 连接串（Data Source 的反斜杠路径换成
+// 本机路径），把本项目语句里用到的 Jet SQL 写法改写成 SQLite 的写法，并注册 Jet 的函数。
+using System;
+using System.Data.Common;
+using System.Data.SQLite;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace JetStandIn
+{
+    public static class JetSql
+    {
+        #region 连接串
+        /// <summary>连接串中某一项的值，没有时为空串</summary>
+        public static string Part(string connString, string key)
+        {
+            DbConnectionStringBuilder b = new DbConnectionStringBuilder();
+            b.ConnectionString = connString ?? "";
+            object v;
+            return b.TryGetValue(key, out v) ? Convert.ToString(v) : "";
+        }
+
+        /// <summary>Data Source 指名的文件在本机的路径：反斜杠换成本机分隔符，各级名字不分大小写地找</summary>
+        public static string DataSourcePath(string connString)
+        {
+            return LocalPath(Part(connString, "Data Source"));
+        }
+
+        public static string LocalPath(string path)
+        {
+            if (string.IsNullOrEmpty(path) || Path.DirectorySeparatorChar == '\\') return path;
+            path = path.Replace('\\', '/');
+            if (File.Exists(path) || Directory.Exists(path)) return path;
+            string full = Path.GetFullPath(path), cur = "/";
+            foreach (string part in full.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string next = Path.Combine(cur, part);
+                if (!File.Exists(next) && !Directory.Exists(next) && Directory.Exists(cur))
+                {
+                    foreach (string e in Directory.GetFileSystemEntries(cur))
+                        if (string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) { next = e; break; }
+                }
+                cur = next;
+            }
+            return cur;
+        }
+
+        /// <summary>Jet 打不开不存在的文件，SQLite 同样设为 FailIfMissing；GUID 存为文字</summary>
+        public static string ToSQLiteConnectionString(string connString)
+        {
+            DbConnectionStringBuilder b = new DbConnectionStringBuilder();
+            b["Data Source"] = DataSourcePath(connString);
+            b["FailIfMissing"] = "True";
+            b["BinaryGUID"] = "False";
+            b["BusyTimeout"] = "3000";
+            return b.ConnectionString;
+        }
+        #endregion
+
+        #region 值
+        /// <summary>Jet 没有 64 位整数，Int32 范围内的 Int64 交出 Int32</summary>
+        public static object FromSQLite(object v)
+        {
+            if (v is long)
+            {
+                long l = (long)v;
+                if (l >= int.MinValue && l <= int.MaxValue) return (int)l;
+            }
+            return v;
+        }
+        #endregion
+
+        #region SQL 改写
+        private static readonly Regex s_DateDiffUnit = new Regex(@"\G\s*\(\s*([A-Za-z]+)\s*,");
+
+        /// <summary>
+        /// 改写本项目语句用到的 Jet 写法（字符串内不动）：#日期# 文字，"…" 字符串，[表.列]，
+        /// OLE DB 的 ? 与 @名字 参数（依位置），DateDiff(d, …) 的不带引号的间隔，MSysObjects 系统表。
+        /// Date()、int()、DateDiff() 以函数注册（BindFunctions），IIf 是 SQLite 自带的 iif。
+        /// </summary>
+        public static string Rewrite(string sql)
+        {
+            if (string.IsNullOrEmpty(sql)) return sql;
+            StringBuilder sb = new StringBuilder(sql.Length + 16);
+            int i = 0, n = sql.Length;
+            while (i < n)
+            {
+                char c = sql[i];
+                if (c == '\'')
+                {
+                    int j = EndOfQuoted(sql, i, '\'');
+                    sb.Append(sql, i, j - i); i = j;
+                }
+                else if (c == '"')
+                {
+                    int j = EndOfQuoted(sql, i, '"');
+                    string s = sql.Substring(i + 1, Math.Max(0, j - i - 2)).Replace("\"\"", "\"");
+                    sb.Append('\'').Append(s.Replace("'", "''")).Append('\''); i = j;
+                }
+                else if (c == '[')
+                {
+                    int j = sql.IndexOf(']', i);
+                    if (j < 0) j = n - 1;
+                    string name = sql.Substring(i + 1, j - i - 1);
+                    sb.Append('[').Append(name.Replace(".", "].[")).Append(']'); i = j + 1;
+                }
+                else if (c == '#')
+                {
+                    int j = sql.IndexOf('#', i + 1);
+                    DateTime d;
+                    if (j > i && DateTime.TryParse(sql.Substring(i + 1, j - i - 1), CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
+                    {
+                        sb.Append('\'').Append(d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)).Append('\''); i = j + 1;
+                    }
+                    else { sb.Append(c); i++; }
+                }
+                else if (c == '@' && i + 1 < n && sql[i + 1] != '@' && IsWord(sql[i + 1]))
+                {
+                    i++;
+                    while (i < n && IsWord(sql[i])) i++;
+                    sb.Append('?');
+                }
+                else if (IsWord(c) && !char.IsDigit(c))
+                {
+                    int j = i;
+                    while (j < n && IsWord(sql[j])) j++;
+                    string word = sql.Substring(i, j - i);
+                    i = j;
+                    if (word.Equals("MSysObjects", StringComparison.OrdinalIgnoreCase))
+                        sb.Append("(SELECT name COLLATE NOCASE AS Name, type AS Type FROM sqlite_master)");
+                    else if (word.Equals("DateDiff", StringComparison.OrdinalIgnoreCase) && s_DateDiffUnit.IsMatch(sql, i))
+                    {
+                        Match m = s_DateDiffUnit.Match(sql, i);
+                        sb.Append(word).Append("('").Append(m.Groups[1].Value).Append("',");
+                        i = m.Index + m.Length;
+                    }
+                    else sb.Append(word);
+                }
+                else if (IsWord(c))
+                {
+                    int j = i;
+                    while (j < n && IsWord(sql[j])) j++;
+                    sb.Append(sql, i, j - i); i = j;
+                }
+                else { sb.Append(c); i++; }
+            }
+            return sb.ToString();
+        }
+
+        private static bool IsWord(char c) { return char.IsLetterOrDigit(c) || c == '_'; }
+
+        private static int EndOfQuoted(string sql, int start, char q)
+        {
+            int i = start + 1;
+            while (i < sql.Length)
+            {
+                if (sql[i] == q)
+                {
+                    if (i + 1 < sql.Length && sql[i + 1] == q) { i += 2; continue; }
+                    return i + 1;
+                }
+                i++;
+            }
+            return sql.Length;
+        }
+        #endregion
+
+        #region Jet 函数
+        private sealed class JetFunction : SQLiteFunction
+        {
+            private readonly Func<object[], object> m_Body;
+            public JetFunction(Func<object[], object> body) { m_Body = body; }
+            public override object Invoke(object[] args) { return m_Body(args); }
+        }
+
+        private static void Bind(SQLiteConnection conn, string name, int argc, Func<object[], object> body)
+        {
+            conn.BindFunction(new SQLiteFunctionAttribute(name, argc, FunctionType.Scalar), new JetFunction(body));
+        }
+
+        private static DateTime ToDate(object v)
+        {
+            return v is DateTime ? (DateTime)v : DateTime.Parse(Convert.ToString(v), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>注册 Jet 的 Date()（本地当日）、Int()（向下取整）与 DateDiff(间隔, 日期1, 日期2)</summary>
+        internal static void BindFunctions(SQLiteConnection conn)
+        {
+            Bind(conn, "date", 0, a => DateTime.Today);
+            Bind(conn, "int", 1, a => a[0] == null || a[0] is DBNull ? (object)DBNull.Value : Math.Floor(Convert.ToDouble(a[0], CultureInfo.InvariantCulture)));
+            Bind(conn, "datediff", 3, a =>
+            {
+                if (a[1] == null || a[1] is DBNull || a[2] == null || a[2] is DBNull) return DBNull.Value;
+                DateTime d1 = ToDate(a[1]), d2 = ToDate(a[2]);
+                switch (Convert.ToString(a[0]).ToLowerInvariant())
+                {
+                    case "d": case "y": return (long)(d2.Date - d1.Date).TotalDays;
+                    case "yyyy": return (long)(d2.Year - d1.Year);
+                    case "m": return (long)((d2.Year - d1.Year) * 12 + d2.Month - d1.Month);
+                    default: throw new ArgumentException("DateDiff 间隔：" + a[0]);
+                }
+            });
+        }
+        #endregion
+    }
+}
