@@ -5,7 +5,7 @@ using System.Data;
 using System.Globalization;
 using RALVAZA.Windows;
 using RALVAZA.Base.DataAccess;
-using RALVAZA.ExceptionEx;
+using RALVAZA.Base.Tools;
 using GALBERIX.ZHTJ.Lib.Controller.DataUpdate ;
 using RALVAZA.Windows.Controller;
 

@@ -1,6 +1,5 @@
 using System;
 using RALVAZA.Base.Runtime;
-using RALVAZA.Tools.XML;
 using System.Data;
 using RALVAZA.Dict;
 using System.Text;

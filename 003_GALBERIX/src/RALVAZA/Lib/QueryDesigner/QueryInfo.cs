@@ -166,7 +166,7 @@ namespace RALVAZA.Lib.QueryDesigner
         {
             // Returns the whole object as XML, not a display name, so anything that prints or
             // compares a QueryInfo gets the serialized form.
-            RALVAZA.Tools.XML.SerializableClassTools<QueryInfo> xmlTool = new RALVAZA.Tools.XML.SerializableClassTools<QueryInfo>();
+            RALVAZA.Base.Tools.SerializableClassTools<QueryInfo> xmlTool = new RALVAZA.Base.Tools.SerializableClassTools<QueryInfo>();
             string strSource = xmlTool.ToXMLString(this);
             return strSource;
         }

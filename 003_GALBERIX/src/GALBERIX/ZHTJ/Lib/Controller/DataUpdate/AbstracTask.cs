@@ -5,9 +5,9 @@ using System.Data;
 using System.Globalization;
 using GALBERIX.ZHTJ.Lib.Controller.DataUpdate.UpdateHandle.TaskHandle;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
+using RALVAZA.Base.Tools;
 using RALVAZA.Base.DataAccess;
 using GALBERIX.ZHTJ.Lib.Controller.DataUpdate.UpdateHandle.Data;
-using RALVAZA.Base.Const;
 
 namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using RALVAZA.Base.DataAccess;
+using RALVAZA.Base.Tools;
 using System.Data;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
 using RALVAZA.Base.Utility;
@@ -296,13 +297,13 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                             }
                             else
                             {
-                                Utility.DelMaxKey(Database, tempInfo.Code, DataUpdateModule.LocalUser.OrganID);
+                                RALVAZA.Base.Utility.Utility.DelMaxKey(Database, tempInfo.Code, DataUpdateModule.LocalUser.OrganID);
                                 // On SQL Server the counter for the sending client's organisation
                                 // is removed too; OrgID must parse as an int or the exception is
                                 // swallowed below.
                                 if (dbType == DatabaseType.SqlServer)
                                 {
-                                    Utility.DelMaxKey(Database, tempInfo.Code, int.Parse(data.UserInfo.OrgID));
+                                    RALVAZA.Base.Utility.Utility.DelMaxKey(Database, tempInfo.Code, int.Parse(data.UserInfo.OrgID));
                                 }
                             }
                         }

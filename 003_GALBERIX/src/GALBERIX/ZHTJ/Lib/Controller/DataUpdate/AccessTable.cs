@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Text;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
+using RALVAZA.Base.Tools;
 namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
 {
     /// <summary>

@@ -1,7 +1,4 @@
-using GALBERIX.ZHTJ.Lib.Entity.DataUpdate.Process;
-using GALBERIX.ZHTJ.Lib.Common;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
-using GALBERIX.ZHTJ.Lib.Actions.Tasks;
 using GALBERIX.ZHTJ.Lib.Controller.DataUpdate.UpdateHandle.TaskHandle;
 
 namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate

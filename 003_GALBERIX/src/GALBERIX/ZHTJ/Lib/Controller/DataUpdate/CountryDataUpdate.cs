@@ -1,4 +1,3 @@
-using GALBERIX.ZHTJ.Lib.DataInterface;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
 
 

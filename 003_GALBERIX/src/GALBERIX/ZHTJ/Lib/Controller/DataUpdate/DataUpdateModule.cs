@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Resources;
 using RALVAZA.Base.DataAccess;
+using RALVAZA.Base.Tools;
 using System.Web.Services;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
 using GALBERIX.ZHTJ.Lib.Controller.DataUpdate;

@@ -3,9 +3,6 @@ using RALVAZA.Base.DataAccess;
 using GALBERIX.ZHTJ.Lib.Controller.DataUpdate;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
 using GALBERIX.ZHTJ.Lib.Entity.Tasks;
-using RALVAZA.ExceptionEx;
-using GALBERIX.ZHTJ.Lib.Controller.Tasks;
-using GALBERIX.ZHTJ.DataSource;
 
 namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
 {

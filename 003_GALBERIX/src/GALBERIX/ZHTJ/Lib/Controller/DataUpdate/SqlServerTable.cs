@@ -3,6 +3,7 @@ using System.Text;
 using System.Globalization;
 using System.Data.OleDb;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
+using RALVAZA.Base.Tools;
 
 namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
 {

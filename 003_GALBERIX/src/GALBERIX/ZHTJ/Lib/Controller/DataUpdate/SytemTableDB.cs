@@ -3,6 +3,7 @@ using System.Data;
 using System.Collections.Generic;
 using System.Text;
 using RALVAZA.Base.DataAccess;
+using RALVAZA.Base.Tools;
 
 namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using RALVAZA.Tools.XML;
+using RALVAZA.Base.Tools;
 
 
 namespace GALBERIX.ZHTJ.Lib.Entity.DataUpdate

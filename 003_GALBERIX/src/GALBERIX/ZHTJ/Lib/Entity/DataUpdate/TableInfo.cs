@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using RALVAZA.Tools.XML;
+using RALVAZA.Base.Tools;
 
 namespace GALBERIX.ZHTJ.Lib.Entity.DataUpdate
 {
@@ -145,7 +145,7 @@ namespace GALBERIX.ZHTJ.Lib.Entity.DataUpdate
             TableInfo result = null;
             // The full copy is delegated to SerializableClassTools; BaseInfoClone is the lighter
             // alternative.
-            RALVAZA.Tools.XML.SerializableClassTools<TableInfo> sct = new SerializableClassTools<TableInfo>();
+            RALVAZA.Base.Tools.SerializableClassTools<TableInfo> sct = new SerializableClassTools<TableInfo>();
             result = sct.Clone(this);
             return result;
         }

@@ -1,12 +1,11 @@
 using System;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
 using GALBERIX.ZHTJ.Lib.Controller.DataUpdate;
-using RALVAZA.Tools.XML;
 using System.IO;
 using System.Windows.Forms;
 using ADOX;
 using RALVAZA.Base.DataAccess;
-using RALVAZA.ExceptionEx;
+using RALVAZA.Base.Tools;
 namespace GALBERIX.ZHTJ.Lib.Module.ExportSysAccess
 {
     public class ExportSysAccess

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Data;
 using System.Globalization;
 using RALVAZA.Base.DataAccess;
-using RALVAZA.ExceptionEx;
+using RALVAZA.Base.Tools;
 using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
 
 namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate.UpdateHandle.TaskHandle
