@@ -1,0 +1,68 @@
+using System;
+using System.Windows.Forms;
+
+namespace RALVAZA.Windows.FormDesign.Controller
+{
+    /// <summary>
+    /// 表单设计器的全局状态：当前设计的表单、是否已修改、控件改名通知
+    /// </summary>
+    public class FormClass
+    {
+        #region 成员
+        private static Control m_TopFormCtrl = null;
+        private static bool m_IsEditedDesign = false;
+        #endregion
+
+        /// <summary>
+        /// 控件改名事件(旧名,新名)
+        /// </summary>
+        public static event Action<string, string> CurrentControlNameChanged;
+
+        #region 属性
+        /// <summary>
+        /// 当前设计的表单顶层控件
+        /// </summary>
+        public static Control TopFormCtrl
+        {
+            get { return m_TopFormCtrl; }
+            set { m_TopFormCtrl = value; }
+        }
+        /// <summary>
+        /// 设计是否已修改
+        /// </summary>
+        public static bool IsEditedDesign
+        {
+            get { return m_IsEditedDesign; }
+            set { m_IsEditedDesign = value; }
+        }
+        #endregion
+
+        #region 方法
+        /// <summary>
+        /// 在 top 之下(含 top)查找除 self 外名为 name 的控件
+        /// </summary>
+        public static bool TestNameSame(Control top, Control self, string name)
+        {
+            if (top == null)
+                return false;
+            if (top != self && string.Compare(top.Name, name, true) == 0)
+                return true;
+            foreach (Control c in top.Controls)
+            {
+                if (TestNameSame(c, self, name))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// 当前控件改名时通知设计器
+        /// </summary>
+        public static void ChangeCurrentControlName(string strOldName, string strNewName)
+        {
+            if (CurrentControlNameChanged != null)
+                CurrentControlNameChanged(strOldName, strNewName);
+        }
+        #endregion
+    }
+}
