@@ -4,7 +4,6 @@ using System.Data;
 using System.Windows.Forms;
 
 using RALVAZA.Base.DataAccess;
-using RALVAZA.Base.Controls;
 namespace RALVAZA.Windows.Module.SysManage
 {
     public partial class FormUserUnAttach2Org : Form
@@ -44,7 +43,7 @@ namespace RALVAZA.Windows.Module.SysManage
                                           " (SELECT        UserID " +
                                                 " FROM              Sys_UserOrganRelation) )";
             string errMsg = null;
-            m_ds = DBHelper.ExecuteDataset(sSQL, ref errMsg);
+            m_ds = DBHelper.ExecuteDataset(sSQL, out errMsg);
             // When the query returns no DataSet the grid keeps whatever it showed before, and the
             // delete code then finds no table.
             if (m_ds != null)
@@ -114,7 +113,7 @@ namespace RALVAZA.Windows.Module.SysManage
             {
                 string sSQL = string.Format("delete from sys_userdef where userid in ({0})", PKValues);
                 string errMsg = "";
-                DBHelper.ExecuteNonQuery(sSQL, ref errMsg);
+                DBHelper.ExecuteNonQuery(sSQL, out errMsg);
                 // Success is judged by errMsg alone, not by the number of rows affected.
                 if (errMsg != "")
                 {
