@@ -4,8 +4,6 @@ using System.Data;
 using System.Collections;
 using System.Windows.Forms;
 using System.Xml;
-using DevExpress.XtraEditors;
-using DevExpress.XtraGrid;
 namespace Report
 {
     /// <summary>
@@ -306,9 +304,9 @@ namespace Report
                 }
                 else
                 {
-                    dbConnection = new System.Data.OleDb.OleDbConnection(strStaticConnection);
-                    dbCommand = new System.Data.OleDb.OleDbCommand();
-                    dbDataAdapter = new System.Data.OleDb.OleDbDataAdapter(dbCommand as System.Data.OleDb.OleDbCommand);
+                    dbConnection = new OleDbConnection(strStaticConnection);
+                    dbCommand = new OleDbCommand();
+                    dbDataAdapter = new OleDbDataAdapter(dbCommand as OleDbCommand);
                 }
 
                 dbCommand.Connection = dbConnection;
@@ -355,13 +353,13 @@ namespace Report
                                     strSQLWhere = strSQLWhere.Replace("{?" + p_ParamterFieldRunTime.Name + "}", "'" + p_ParamterFieldRunTime.Value.ToString() + "'");
 
                             }
-
+                            strSQL = strSQLWhere;
                         }
 
                         if (strSQL == "") continue;
                         dbDataAdapter.SelectCommand.CommandText = strSQL + strOrderSql;
                         if (IsSQLServer) (dbDataAdapter as System.Data.SqlClient.SqlDataAdapter).Fill(m_ds, originalTable.Attributes.GetNamedItem("ReportValue").InnerText);
-                        else (dbDataAdapter as System.Data.OleDb.OleDbDataAdapter).Fill(m_ds, originalTable.Attributes.GetNamedItem("ReportValue").InnerText);
+                        else (dbDataAdapter as OleDbDataAdapter).Fill(m_ds, originalTable.Attributes.GetNamedItem("ReportValue").InnerText);
                         m_ds.Tables[originalTable.Attributes.GetNamedItem("ReportValue").InnerText].AcceptChanges();
 
 
@@ -411,7 +409,7 @@ namespace Report
                     if (dbDataAdapter != null)
                     {
                         if (IsSQLServer) (dbDataAdapter as System.Data.SqlClient.SqlDataAdapter).Dispose();
-                        else (dbDataAdapter as System.Data.OleDb.OleDbDataAdapter).Dispose();
+                        else (dbDataAdapter as OleDbDataAdapter).Dispose();
                     }
                     if (dbConnection != null)
                     {
@@ -463,8 +461,8 @@ namespace Report
             }
             else
             {
-                unitedConnection = new System.Data.OleDb.OleDbConnection(strStaticConnection);
-                commandTemp = new System.Data.OleDb.OleDbCommand(strSQL, unitedConnection as System.Data.OleDb.OleDbConnection);
+                unitedConnection = new OleDbConnection(strStaticConnection);
+                commandTemp = new OleDbCommand(strSQL, unitedConnection as OleDbConnection);
             }
 
             try
@@ -490,8 +488,8 @@ namespace Report
                 }
                 else
                 {
-                    sqlCommand = new System.Data.OleDb.OleDbDataAdapter(commandTemp as System.Data.OleDb.OleDbCommand);
-                    (sqlCommand as System.Data.OleDb.OleDbDataAdapter).Fill(dsTemp, strReportValue);
+                    sqlCommand = new OleDbDataAdapter(commandTemp as OleDbCommand);
+                    (sqlCommand as OleDbDataAdapter).Fill(dsTemp, strReportValue);
                 }
 
                 dsTemp.Tables[strReportValue].AcceptChanges();
@@ -557,7 +555,7 @@ namespace Report
 
                         sqlCommand.SelectCommand.CommandText = strSQL;
                         if (IsSQLServer) (sqlCommand as System.Data.SqlClient.SqlDataAdapter).Fill(dsTemp, strReportValue + "." + strLinkTable);
-                        else (sqlCommand as System.Data.OleDb.OleDbDataAdapter).Fill(dsTemp, strReportValue + "." + strLinkTable);
+                        else (sqlCommand as OleDbDataAdapter).Fill(dsTemp, strReportValue + "." + strLinkTable);
                         int n = dsTemp.Tables[strReportValue + "." + strLinkTable].Rows.Count;
                         string pp = strReportValue + "." + strLinkTable;
                         dsTemp.Tables[strReportValue + "." + strLinkTable].Columns[p_XmlNode.Attributes.GetNamedItem("LookupKey").InnerText].ColumnName = "ID";
@@ -584,7 +582,7 @@ namespace Report
                 if (sqlCommand != null)
                 {
                     if (IsSQLServer) (sqlCommand as System.Data.SqlClient.SqlDataAdapter).Dispose();
-                    else (sqlCommand as System.Data.OleDb.OleDbDataAdapter).Dispose();
+                    else (sqlCommand as OleDbDataAdapter).Dispose();
                 }
                 if (unitedConnection != null)
                 {
