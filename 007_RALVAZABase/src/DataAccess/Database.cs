@@ -339,6 +339,20 @@ namespace RALVAZA.Base.DataAccess
         }
         #endregion
 
+        /// <summary>
+        /// 带参数的查询，返回DataSet结果集
+        /// </summary>
+        /// <param name="strCommand">查询语句</param>
+        /// <param name="myParamArray">参数数组(与连接的种类一致)</param>
+        public DataSet ExecuteDataset(string strCommand, IDataParameter[] myParamArray)
+        {
+            ErrProcessor.WriteLog(strCommand);
+            if (m_blnIsSqlClient)
+                return m_objSQLDB.ExecuteDataset(strCommand, myParamArray);
+            else
+                return m_objOLEDB.ExecuteDataset(strCommand, myParamArray);
+        }
+
 
         /// <summary>
         /// 返回DataSet结果集

@@ -386,6 +386,35 @@ namespace RALVAZA.Base.DataAccess
 			}
 			return ret;
 		} 
+		/// <summary>
+		/// Execute for DataSet with parameters
+		/// </summary>
+		public DataSet ExecuteDataset(string strCommand, IDataParameter[] myParamArray)
+		{
+			OpenConn();
+			OleDbCommand command = new OleDbCommand(strCommand, m_objConn);
+			DataSet ret = new DataSet();
+			try
+			{
+				if (m_blnInTran)
+				{
+					command.Transaction = m_objTran;
+				}
+				for (int i = 0; i < myParamArray.Length; i++)
+				{
+					command.Parameters.Add(myParamArray[i]);
+				}
+				OleDbDataAdapter myDataAdapter = new OleDbDataAdapter(command);
+				myDataAdapter.Fill(ret);
+				command.Parameters.Clear();
+				myDataAdapter.Dispose();
+			}
+			finally
+			{
+				command.Dispose();
+			}
+			return ret;
+		}
 		#endregion
 		
 		#region ExequteScalar

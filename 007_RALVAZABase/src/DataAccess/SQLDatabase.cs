@@ -408,6 +408,35 @@ namespace RALVAZA.Base.DataAccess
 			}
 			return ret;
 		} 
+		/// <summary>
+		/// Execute for DataSet with parameters
+		/// </summary>
+		public DataSet ExecuteDataset(string strCommand, IDataParameter[] myParamArray)
+		{
+			OpenConn();
+			SqlCommand command = new SqlCommand(strCommand, m_objConn);
+			DataSet ret = new DataSet();
+			try
+			{
+				if (m_blnInTran)
+				{
+					command.Transaction = m_objTran;
+				}
+				for (int i = 0; i < myParamArray.Length; i++)
+				{
+					command.Parameters.Add(myParamArray[i]);
+				}
+				SqlDataAdapter myDataAdapter = new SqlDataAdapter(command);
+				myDataAdapter.Fill(ret);
+				command.Parameters.Clear();
+				myDataAdapter.Dispose();
+			}
+			finally
+			{
+				command.Dispose();
+			}
+			return ret;
+		}
 		#endregion
 		
 		#region ExequteScalar

@@ -82,6 +82,18 @@ namespace RALVAZA.Base.Tools
         }
 
         /// <summary>
+        /// 从XML文件反序列化
+        /// </summary>
+        /// <param name="fileName">XML文件名</param>
+        /// <returns>转换后对象，文件不存在时为默认值</returns>
+        public T ReadFromXMLFile(string fileName)
+        {
+            if (!File.Exists(fileName))
+                return default(T);
+            return CreateFromXMLString(File.ReadAllText(fileName));
+        }
+
+        /// <summary>
         /// 序列化转换
         /// </summary>
         /// <param name="value">对象</param>

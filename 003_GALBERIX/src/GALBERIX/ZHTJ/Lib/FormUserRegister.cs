@@ -1,7 +1,5 @@
 using System;
-using RALVAZA.Base.Runtime.AppFramework.Common;
 using System.Windows.Forms;
-using RALVAZA.Windows.Grid.DataGridViewGrid;
 using System.Data.OleDb;
 using System.Web;
 using RALVAZA.Base.DataAccess;

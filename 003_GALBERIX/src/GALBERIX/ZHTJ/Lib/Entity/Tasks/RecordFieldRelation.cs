@@ -120,7 +120,7 @@ namespace GALBERIX.ZHTJ.Lib.Entity.Tasks
                 if (dr.RowState != DataRowState.Deleted)
                 {
                     dr["TaskInfoID"] = strTaskInfoID;
-                    if (Convert.IsDBNull(dr["RelationNum"]) || dr["RelationNum"].ToString() == "-1")
+                    if (Convert.IsDBNull(dr["RelationNum"]) || int.Parse(dr["RelationNum"].ToString()) < 0)
                     {
                         dr["RelationNum"] = Utility.getMaxPKVlaue(db, "tbCustomRecordFieldRelation", "RelationNum", 0);
                     }

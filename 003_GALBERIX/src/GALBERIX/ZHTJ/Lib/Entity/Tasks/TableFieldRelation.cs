@@ -281,7 +281,7 @@ namespace GALBERIX.ZHTJ.Lib.Entity.Tasks
                 }
                 dr["TaskInfoID"] = strTaskInfoID;
                 //设置关系条件的自动标识，需要获取自增的标识
-                if (Convert.IsDBNull(dr["RelationNum"]) || dr["RelationNum"].ToString() == "-1")
+                if (Convert.IsDBNull(dr["RelationNum"]) || int.Parse(dr["RelationNum"].ToString()) < 0)
                 {
                     dr["RelationNum"] = Utility.getMaxPKVlaue(db, "tbCustomTableFieldRelation", "RelationNum", 0);
                 }

@@ -53,8 +53,8 @@ namespace GALBERIX.ZHTJ.Lib.Entity.Tasks
         
         public string AcceptStateNum
         {
-            get { return this.getValue("AcceptStateNum").ToString(); }
-            set { this.setValue("AcceptStateNum", value); }
+            get { return this.getValue("AcceptStatusNum").ToString(); }
+            set { this.setValue("AcceptStatusNum", value); }
         }
 
         public string HasErr

@@ -5,7 +5,6 @@ using System.Collections;
 using GALBERIX.ZHTJ.Lib.Entity.Tasks;
 using System.Xml;
 using RALVAZA.Expr;
-using RALVAZA.ExceptionExtend;
 using RALVAZA.SystemFrame;
 namespace GALBERIX.ZHTJ.Lib.Manager.Tasks
 {

@@ -9,8 +9,7 @@ using GALBERIX.ZHTJ.Lib.Manager.Tasks;
 using RALVAZA.Base.DataAccess;
 using RALVAZA.Windows.DataAccess;
 using RALVAZA.Base.Utility;
-using RALVAZA.Base.Exception;
-using RALVAZA.Base.Extensions.Windows;
+using RALVAZA.Expr;
 
 namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 {

@@ -9,10 +9,7 @@ using RALVAZA.Base.Utility;
 
 using RALVAZA.Windows.Controller;
 
-using RALVAZA.Windows.Common.Control;
 using RALVAZA.Windows.DataAccess;
-using RALVAZA.Windows.Module.Forms;
-using RALVAZA.Windows.Common;
 using RALVAZA.Tools;
 using Microsoft.Data.ConnectionUI;
 

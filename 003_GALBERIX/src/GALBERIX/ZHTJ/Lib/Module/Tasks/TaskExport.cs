@@ -12,8 +12,6 @@ using RALVAZA.Windows.Controller;
 using RALVAZA.Windows.DataAccess;
 using RALVAZA.Windows.DataTree ;
 using RALVAZA.Windows.Entity;
-using RALVAZA.Windows.Grid;
-using RALVAZA.Windows.Forms;
 
 namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 {
