@@ -153,7 +153,8 @@ public class PivotGridControl : UserControl, ISupportInitialize
         FillCustomization();
         if (!customization.Visible)
         {
-            if (FindForm() is Form owner) customization.Show(owner);
+            Form owner = FindForm();
+            if ((owner?.MdiParent ?? owner) is Form top) customization.Show(top);
             else customization.Show();
         }
         customization.Activate();
