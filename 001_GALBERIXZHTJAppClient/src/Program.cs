@@ -1,0 +1,41 @@
+using System;
+using System.Configuration;
+using System.Windows.Forms;
+using RALVAZA.Windows.Controller;
+using RALVAZA.Windows.Entity;
+
+namespace GALBERIX.ZHTJ.AppClient
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点：读设置、登录、进入主窗体
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            ReadSettings(LoginUser.CreateInstance());
+
+            FormLogin frmLogin = new FormLogin();
+            if (frmLogin.ShowDialog() != DialogResult.OK)
+                return;
+            frmLogin.Dispose();
+
+            Application.Run(new FormMain());
+        }
+
+        /// <summary>
+        /// 从 exe 旁的设置文件读取数据库连接串、服务器地址与代理
+        /// </summary>
+        /// <param name="user">登录用户</param>
+        public static void ReadSettings(WinUser user)
+        {
+            user.DbConnString = string.Format(ConfigurationManager.AppSettings["DbConnString"], Application.StartupPath);
+            user.ServerIP = ConfigurationManager.AppSettings["ServerIP"];
+            user.ServerProxy = ConfigurationManager.AppSettings["ServerProxy"] ?? "";
+        }
+    }
+}
