@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
-using RALVAZA.Base;
 using RALVAZA.Base.DataAccess;
 using RALVAZA.Base.Utility;
 using RALVAZA.Windows.Controller;
@@ -37,7 +35,7 @@ namespace GALBERIX.ZHTJ.AppClient
 
         #region 导航树
         /// <summary>
-        /// 读取浏览项数据，生成导航树
+        /// 读取浏览项数据，按顶级浏览项的节点配置生成导航树
         /// </summary>
         public void FillNavTree()
         {
@@ -53,7 +51,13 @@ namespace GALBERIX.ZHTJ.AppClient
                     return;
                 }
                 tvNav.Nodes.Clear();
-                AddNavNodes(tvNav.Nodes, "-1");
+                foreach (DataRow dr in m_NavTable.Select("PBizNavID=-1", "SortNum"))
+                {
+                    GTCommDataTreeCtrl ctrl = new GTCommDataTreeCtrl();
+                    ctrl.FillTree(int.Parse(dr["BizNavID"].ToString()), true);
+                    if (ctrl.info != null)
+                        AddNavNode(tvNav.Nodes, ctrl.info);
+                }
                 tvNav.ExpandAll();
             }
             finally
@@ -64,84 +68,50 @@ namespace GALBERIX.ZHTJ.AppClient
         }
 
         /// <summary>
-        /// 加入上级编号为 strPID 的浏览项
+        /// 加入一个浏览项及其下级(只加入启用的浏览项)
         /// </summary>
-        private void AddNavNodes(TreeNodeCollection nodes, string strPID)
+        private void AddNavNode(TreeNodeCollection nodes, DataClassTreeNodeInfo info)
         {
-            foreach (DataRow dr in m_NavTable.Select("PBizNavID=" + strPID, "SortNum"))
-            {
-                NavDataTreeCtrl ctrl = new NavDataTreeCtrl();
-                ctrl.info = CreateNodeInfo(dr);
-                DataClassTreeNode node = new DataClassTreeNode(ctrl);
-                node.Text = ctrl.info.Lable;
-                node.Name = ctrl.info.ID.ToString();
-                node.Tag = new TreeNodeInfo(dr, ctrl.info.ID.ToString());
-                nodes.Add(node);
-                AddNavNodes(node.Nodes, dr["BizNavID"].ToString());
-            }
-        }
-
-        /// <summary>
-        /// 由浏览项数据行生成节点信息：编号、名称、数据窗体类名与功能按钮
-        /// </summary>
-        private DataClassTreeNodeInfo CreateNodeInfo(DataRow dr)
-        {
-            DataClassTreeNodeInfo info = new DataClassTreeNodeInfo();
-            info.ID = int.Parse(dr["BizNavID"].ToString());
-            info.BizNavID = info.ID;
-            info.Lable = dr["NavName"].ToString();
-            info.DataWinName = dr["Page"].ToString();
-            info.OrderNr = dr["SortNum"] == DBNull.Value ? 0 : int.Parse(dr["SortNum"].ToString());
-            //功能按钮：名称|标签 以逗号分隔
-            string strControls = m_NavTable.Columns.Contains("Controls") && dr["Controls"] != DBNull.Value ? dr["Controls"].ToString() : "";
-            int i = 0;
-            foreach (string strControl in strControls.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                string[] parts = strControl.Split('|');
-                ControlInfo ci = new ControlInfo();
-                ci.ID = ++i;
-                ci.OrderNr = i;
-                ci.LableName = parts[0].Trim();
-                ci.Lable = parts.Length > 1 ? parts[1] : parts[0].Trim();
-                info.DataInfo.Controls.Add(ci);
-            }
-            return info;
+            DataRow[] rows = m_NavTable.Select("BizNavID=" + info.ID.ToString());
+            if (rows.Length == 0)
+                return;
+            DataClassTreeNode node = new DataClassTreeNode(info);
+            node.Tag = new TreeNodeInfo(rows[0], info.ID.ToString());
+            nodes.Add(node);
+            foreach (DataClassTreeNodeInfo child in info.ChildInfo)
+                AddNavNode(node.Nodes, child);
         }
 
         private void tvNav_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             DataClassTreeNode node = e.Node as DataClassTreeNode;
-            if (node != null)
-                OpenDataWindow(node);
+            if (node != null && node.TagObj != null && !string.IsNullOrEmpty(node.TagObj.info.DataWinName) && OpenDataWindow(node) == null)
+                MessageBox.Show("“" + node.Text + "”的功能窗体(" + node.TagObj.info.DataWinName + ")尚未加入本程序。", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         /// <summary>
-        /// 按节点的数据窗体类名打开窗体，已打开的只激活
+        /// 按节点的数据窗体类名打开窗体(由 AssemblyTool 查找类型，窗体带上节点与节点控制对象)，已打开的只激活
         /// </summary>
         /// <returns>打开的窗体，未能打开时为 null</returns>
         public AbstractDataWindow OpenDataWindow(DataClassTreeNode node)
         {
             AbstractDataTreeCtrl ctrl = node.TagObj;
-            if (ctrl == null || ctrl.info.DataWinName == "")
+            if (ctrl == null || string.IsNullOrEmpty(ctrl.info.DataWinName))
                 return null;
-            if (ctrl.DataWin != null && !ctrl.DataWin.IsDisposed)
-            {
-                ctrl.DataWin.Activate();
-                return ctrl.DataWin;
-            }
-            Type type = AssemblyTool.AssemblyType(ctrl.info.DataWinName);
-            if (type == null || !typeof(AbstractDataWindow).IsAssignableFrom(type))
-            {
-                MessageBox.Show("“" + node.Text + "”的功能窗体(" + ctrl.info.DataWinName + ")尚未加入本程序。", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            if (ctrl.DataWin != null && ctrl.DataWin.IsDisposed)
+                ctrl.DataWin = null;
+            if (ctrl.DataWin == null)
+                tvNav.FillNodeTag(node);
+            AbstractDataWindow win = ctrl.DataWin;
+            if (win == null)
                 return null;
+            if (win.MdiParent == null)
+            {
+                win.MdiParent = this;
+                win.WindowState = FormWindowState.Maximized;
             }
-            AbstractDataWindow win = (AbstractDataWindow)Activator.CreateInstance(type);
-            win.m_TreeNode = node;
-            win.OwnerDataCtrl = ctrl;
-            ctrl.DataWin = win;
-            win.MdiParent = this;
-            win.WindowState = FormWindowState.Maximized;
             win.Show();
+            win.Activate();
             return win;
         }
         #endregion
@@ -188,17 +158,6 @@ namespace GALBERIX.ZHTJ.AppClient
             this.statusStrip1.PerformLayout();
             this.ResumeLayout(false);
             this.PerformLayout();
-        }
-    }
-
-    /// <summary>
-    /// 导航项的节点控制类：导航项的下级已由主窗体按浏览项数据加入
-    /// </summary>
-    public class NavDataTreeCtrl : AbstractDataTreeCtrl
-    {
-        public override List<DataClassTreeNodeInfo> FillNextNode()
-        {
-            return new List<DataClassTreeNodeInfo>();
         }
     }
 }
