@@ -521,7 +521,7 @@ namespace RALVAZA.Windows.Module.CommonForm
                 treeView1.Nodes.Add(node);
                 // Each root's items are looked up by the root's m_strKey value through
                 // strRelationField.
-                AddNode(node, ds, "1", "ClassName", 1, m_strKey, strRaltionTableName, strRelationField, dr[m_strKey].ToString(), strShowField);
+                AddNode(node, ds, dr[m_strKey].ToString(), "ClassName", 1, m_strKey, strRaltionTableName, strRelationField, dr[m_strKey].ToString(), strShowField);
                 AddNode_File(node, strRaltionTableName, strRelationField, dr[m_strKey].ToString(),strShowField);
                 m_ds = ds;
             }
@@ -692,8 +692,7 @@ namespace RALVAZA.Windows.Module.CommonForm
         private void toolStripButton1_Click(object sender, EventArgs e)
         {
             Dictionary<string, DataRow> ValueTable = new Dictionary<string, DataRow>();
-            // Collection starts from the first root only.
-            GetSelectedNode(treeView1.Nodes[0], ref ValueTable);
+            foreach (TreeNode root in treeView1.Nodes) GetSelectedNode(root, ref ValueTable);
             this.DicData = ValueTable;
             // The form closes whether or not anything was chosen. The event is raised afterwards,
             // carrying the dictionary, which is never null here and may be empty.

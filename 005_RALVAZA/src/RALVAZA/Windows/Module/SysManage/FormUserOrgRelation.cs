@@ -78,8 +78,9 @@ namespace RALVAZA.Windows.Module.SysManage
                     }
                 }
 
-                // Keys are appended to the current PKValues, each followed by a comma, and the
+                // Keys are collected afresh, each followed by a comma, and the
                 // last comma is cut: keys 3 and 7 give "3,7".
+                PKValues = "";
                 foreach (DataRow dr2 in listDataRow)
                     PKValues += dr2[PKField].ToString() + ",";
                 if (PKValues.Length > 0)
