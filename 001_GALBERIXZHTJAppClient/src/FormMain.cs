@@ -9,6 +9,7 @@ using RALVAZA.Windows.DataTree;
 using RALVAZA.Windows.Entity;
 using RALVAZA.Windows.Event;
 using RALVAZA.Windows.Module.ClassTree.Functions;
+using GALBERIX.ZHTJ.AppClient.Module;
 
 namespace GALBERIX.ZHTJ.AppClient
 {
@@ -28,9 +29,15 @@ namespace GALBERIX.ZHTJ.AppClient
         /// </summary>
         private DataTable m_NavTable = null;
 
+        /// <summary>
+        /// 待办箱：已接收到的需要我填报的任务(导航编号 37)
+        /// </summary>
+        private const string TODO_BIZNAVID = "37";
+
         public FormMain()
         {
             InitializeComponent();
+            CommonEventCenter.OnEventToToolBarChanged += new CommonEventHandler(CommonEventCenter_OnEventToToolBarChanged);
         }
 
         #region 导航树
@@ -116,6 +123,42 @@ namespace GALBERIX.ZHTJ.AppClient
         }
         #endregion
 
+        #region 数据更新
+        /// <summary>
+        /// 网络连通时提示从服务器获取更新(任务、催办消息)
+        /// </summary>
+        private void FormMain_Shown(object sender, EventArgs e)
+        {
+            if (!LoginUser.CreateInstance().NetConnect)
+                return;
+            OptionForm frmOption = new OptionForm();
+            if (frmOption.ShowDialog(this) == DialogResult.OK)
+            {
+                FormDataUpdate frmDataUpdate = new FormDataUpdate(frmOption.m_OPType);
+                frmDataUpdate.ShowDialog(this);
+                frmDataUpdate.Dispose();
+            }
+            frmOption.Dispose();
+        }
+
+        /// <summary>
+        /// 数据更新完成后转到待办箱
+        /// </summary>
+        private void CommonEventCenter_OnEventToToolBarChanged(object sender, CommonEventArgs e)
+        {
+            TreeNode[] nodes = tvNav.Nodes.Find(TODO_BIZNAVID, true);
+            if (nodes.Length == 0)
+                return;
+            tvNav.SelectedNode = nodes[0];
+            OpenDataWindow((DataClassTreeNode)nodes[0]);
+        }
+
+        private void FormMain_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            CommonEventCenter.OnEventToToolBarChanged -= new CommonEventHandler(CommonEventCenter_OnEventToToolBarChanged);
+        }
+        #endregion
+
         private void FormMain_Load(object sender, EventArgs e)
         {
             WinUser user = LoginUser.CreateInstance();
@@ -154,6 +197,8 @@ namespace GALBERIX.ZHTJ.AppClient
             this.Text = "国土资源信息化建设情况统计网络直报系统";
             this.WindowState = FormWindowState.Maximized;
             this.Load += new EventHandler(this.FormMain_Load);
+            this.Shown += new EventHandler(this.FormMain_Shown);
+            this.FormClosed += new FormClosedEventHandler(this.FormMain_FormClosed);
             this.statusStrip1.ResumeLayout(false);
             this.statusStrip1.PerformLayout();
             this.ResumeLayout(false);

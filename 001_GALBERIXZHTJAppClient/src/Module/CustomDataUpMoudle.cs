@@ -8,6 +8,7 @@ using GALBERIX.ZHTJ.Lib;
 using GALBERIX.ZHTJ.Lib.Entity;
 using GALBERIX.ZHTJ.Lib.Controller.DataUpdate;
 using GALBERIX.ZHTJ.AppClient.DataUpdate;
+using Tools = RALVAZA.Tools.ZipLib.ZipTool;
 
 
 namespace GALBERIX.ZHTJ.AppClient.Module

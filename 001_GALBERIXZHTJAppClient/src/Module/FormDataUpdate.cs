@@ -523,7 +523,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module
                         break;
                     case EDataOperaType.FileExportConfigFile://生成配置文件
                     case EDataOperaType.FileExportTaskDataFile://按配置文件导出数据
-                        ExportOffLine(_ConfigFileName, _ExportData);
+                        ExportOffLine(_ConfigFileName, _LocalFileName);
                         break;
                 }
             }

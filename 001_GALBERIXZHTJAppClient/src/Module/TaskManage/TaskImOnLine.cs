@@ -5,10 +5,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module.TaskManage
 {
 using GALBERIX.ZHTJ.Lib;
 using GALBERIX.ZHTJ.Lib.Constant;
-using GT.HB.AppClient.WebReference;
-using GALBERIX.ZHTJ.AppClient.BaseForm.Controller;
 using RALVAZA.Windows.Controller;
-using GALBERIX.ZHTJ.Controller;
 
     public partial class TaskImOnLine : RALVAZA.Windows.DataTree.AbstractDataWindow
     {
@@ -18,6 +15,7 @@ using GALBERIX.ZHTJ.Controller;
             InitializeComponent();
             this.iProgressCount = 0;
             this.cbxAutoImp.Checked = true;
+            this.Load += delegate {//宿主在构造之后才设置 m_TreeNode
             if (this.m_TreeNode != null && this.m_TreeNode.Tag != null)
             {
                 RALVAZA.Windows.Module.ClassTree.Functions.TreeNodeInfo _TreeNodeInfo;
@@ -25,6 +23,7 @@ using GALBERIX.ZHTJ.Controller;
                 if (_TreeNodeInfo != null)
                     this.m_BizNavClassID = _TreeNodeInfo.BizNavClassID;
             }
+            };
 
         }
 
@@ -248,7 +247,7 @@ using GALBERIX.ZHTJ.Controller;
 
 
         /// <summary>
-        /// This value stands until the constructor reads a BizNavClassID from the tree node's tag.
+        /// This value stands until Load reads a BizNavClassID from the tree node's tag.
         /// </summary>
         private string m_BizNavClassID = "-1";
 

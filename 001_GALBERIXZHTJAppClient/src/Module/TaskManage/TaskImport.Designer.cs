@@ -57,6 +57,8 @@ namespace GALBERIX.ZHTJ.AppClient.Module.TaskManage
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.ClientSize = new System.Drawing.Size(645, 430);
+            this.Controls.Add(this.devgrcTaskList);
+            this.devgrcTaskList.BringToFront();
             this.Name = "TaskImport";
             ((System.ComponentModel.ISupportInitialize)(repositoryItemCheckEdit1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.devgrcTaskList)).EndInit();

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using RALVAZA.Base.DataAccess;
 using RALVAZA.Base.Utility;
-using RALVAZA.Base.ViewControl;
 using RALVAZA.Windows.Controller;
 using RALVAZA.Windows.DataAccess;
 using RALVAZA.Windows.Entity;
@@ -13,7 +12,6 @@ using GALBERIX.ZHTJ.Lib.Entity;
 using GALBERIX.ZHTJ.Lib.Constant;
 using GALBERIX.ZHTJ.Lib.Controller;
 using GALBERIX.ZHTJ.Lib.Controller.DataUpdate;
-using GALBERIX.ZHTJ.Lib.Controller.TransportTask;
 
 namespace GALBERIX.ZHTJ.AppClient.Module.TaskManage
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using RALVAZA.Windows;
 using RALVAZA.Windows.Entity;
-using RALVAZA.Windows.Module.Tools;
 using RALVAZA.Base.DataAccess;
 using RALVAZA.Windows.Controller;
 using RALVAZA.Windows.DataAccess;
@@ -654,6 +653,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module.Tasks
             this.btnClose.Size = new System.Drawing.Size(35, 34);
             this.btnClose.Text = "关闭";
             this.btnClose.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageAboveText;
+            this.btnClose.Click += new System.EventHandler(this.btnClose_Click);
             // 
             // contextMenuStrip1
             // 
