@@ -48,6 +48,11 @@ namespace RALVAZA.Base.DataAccess
         private bool m_blnOpend = false;
 
 
+        /// <summary>
+        /// 默认数据库连接字符串，由调用的exe设置，供无参数的构造函数使用
+        /// </summary>
+        public static string DefaultConnString;
+
         #region constructors
         /// <summary>
         /// 取配置文件中的默认数据库连接字符串
@@ -55,6 +60,7 @@ namespace RALVAZA.Base.DataAccess
         /// </summary>
         public Database()
         {
+            m_strConnString = DefaultConnString;
             m_intDataBaseType = 1;
             //验证是否是SQL Server数据库
             m_blnIsSqlClient = m_strConnString.ToUpper().IndexOf("PROVIDER") == -1;

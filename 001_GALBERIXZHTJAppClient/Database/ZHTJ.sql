@@ -1,0 +1,206 @@
+-- 统计网络直报系统 应用端本地数据库：表结构与初始数据（SQLite 方言，经 Jet 替身以 Access 库的身份使用）
+-- 表与列取自 001、003、005、007 的语句；文字列 COLLATE NOCASE，如 Jet 一样比较时不分大小写。
+-- 由 JetStandIn.DatabaseFile.Create(库文件, 本文件) 建库（见 README）。
+
+------------------------------------------------------------ 组织机构、角色、用户
+CREATE TABLE Sys_OrganClass (OrganClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT,
+  IntTarget INT, StrTarget TEXT COLLATE NOCASE, SortNum INT);
+CREATE TABLE Sys_RoleClass (RoleClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
+CREATE TABLE Sys_UserDef (UserID INT PRIMARY KEY, UserSerialNum TEXT COLLATE NOCASE, UserName TEXT COLLATE NOCASE,
+  PassWD TEXT, InitPassWD TEXT, SortNum INT, KeySerialNum TEXT);
+CREATE TABLE Sys_UserRoleRelation (UserRoleID INT PRIMARY KEY, UserID INT, RoleClassID INT);
+CREATE TABLE Sys_UserOrganRelation (UserOrganID INT PRIMARY KEY, UserID INT, OrganClassID INT);
+CREATE TABLE Sys_StaffDef (ST_ID INT PRIMARY KEY, ST_LoginName TEXT COLLATE NOCASE, ST_Name TEXT COLLATE NOCASE);
+CREATE TABLE Sys_UserTypeDef (UserTypeID INT PRIMARY KEY, UserTypeName TEXT COLLATE NOCASE);
+CREATE TABLE tbAdminAreaClass (AdminAreaClassID INT PRIMARY KEY, AdminAreaName TEXT COLLATE NOCASE, AdminAreaNum TEXT COLLATE NOCASE,
+  ClassDeep INT, Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT);
+CREATE TABLE tbStatLevelDic (StatLevelNum INT PRIMARY KEY, StatLevelName TEXT COLLATE NOCASE);
+
+------------------------------------------------------------ 权限、对象类型、导航、异常字典、主键
+CREATE TABLE Sys_ObjTypeDef (ObjTypeID INT PRIMARY KEY, ObjTypeName TEXT COLLATE NOCASE, ClassTableName TEXT COLLATE NOCASE,
+  IDField TEXT COLLATE NOCASE, NameField TEXT COLLATE NOCASE, TableFilter TEXT COLLATE NOCASE);
+CREATE TABLE Sys_PermTypeDef (PermTypeID INT PRIMARY KEY, PermTypeName TEXT COLLATE NOCASE);
+CREATE TABLE Sys_TypePermRelation (ObjTypeID INT, PermTypeID INT, PRIMARY KEY (ObjTypeID, PermTypeID));
+CREATE TABLE Sys_ObjPerm (OnlyID INT PRIMARY KEY, ObjectID TEXT COLLATE NOCASE, ObjTypeID INT, PermTypeID INT, PermValue INT,
+  UserTypeID INT, UserRoleID INT);
+-- 导航：NavName/Page/BizType_Id/Implement/BizNav_GUID 为 007 OutLookBarNav 所读；DataWinName 为打开的窗体类全名；
+-- NavXML 为 005 DataClassTreeNodeInfo 的 XML（标签、窗体与工具栏按钮 DataInfo.Controls，按钮 LableName 即各窗体
+-- OnFunControlClickEvent 分派所用的按钮名）。BizNav_GUID 与权限表 Sys_ObjPerm.ObjectID 对应（005 权限管理写入导航编号）。
+CREATE TABLE Sys_BizNavigation (BizNavID INT PRIMARY KEY, PBizNavID INT, BizNav_GUID TEXT COLLATE NOCASE, NavName TEXT COLLATE NOCASE,
+  Page TEXT COLLATE NOCASE, BizType_Id INT, Implement INT, SortNum INT, DataWinName TEXT COLLATE NOCASE, NavXML TEXT);
+CREATE TABLE Sys_ExceptionDic (ExBizCode TEXT COLLATE NOCASE, ExCode TEXT COLLATE NOCASE, ExName TEXT, ExCause TEXT, ExSolution TEXT,
+  PRIMARY KEY (ExBizCode, ExCode));
+CREATE TABLE Sys_MaxKey (ID INT PRIMARY KEY, TableName TEXT COLLATE NOCASE, KeyName TEXT COLLATE NOCASE, MaxKey INT, OrganID INT);
+CREATE TABLE tbVersion (VersionNum INT PRIMARY KEY, TableName TEXT COLLATE NOCASE, PKValue INT, VerNumber INT, LastPublishDate DATETIME);
+
+------------------------------------------------------------ 元数据：数据表、业务视图、表单、查询
+CREATE TABLE Sys_TableClass (TableClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
+CREATE TABLE Sys_TableDef (TABLE_ID INT PRIMARY KEY, TABLE_NAME TEXT COLLATE NOCASE, TABLE_DESC TEXT COLLATE NOCASE, TableClassID INT);
+CREATE TABLE Sys_TableFieldDef (FIELD_ID INT PRIMARY KEY, TABLE_ID INT, FIELD_NAME TEXT COLLATE NOCASE, FIELD_TYPE TEXT COLLATE NOCASE,
+  FIELD_LEN INT, FIELD_PRE INT, FIELD_PK INT, FIELD_DEFAULT TEXT, FIELD_UNIQUE INT, FIELD_ISNULL INT, FIELD_DESC TEXT COLLATE NOCASE);
+CREATE TABLE Sys_BizViewClass (BizViewClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
+CREATE TABLE Sys_BizViewDef (BizView_ID INT PRIMARY KEY, BizView_NAME TEXT COLLATE NOCASE, BizView_ShowName TEXT COLLATE NOCASE,
+  SelectSQL TEXT, BizViewClassID INT);
+CREATE TABLE Sys_BizViewTableDef (BizTable_ID INT PRIMARY KEY, VIEW_ID INT, TABLE_ID INT, BizView_AliasName TEXT COLLATE NOCASE);
+CREATE TABLE Sys_BizViewFieldDef (BizField_ID INT PRIMARY KEY, BizTable_ID INT, FIELD_ID INT, AliasName TEXT COLLATE NOCASE,
+  ShowName TEXT COLLATE NOCASE, DataType TEXT COLLATE NOCASE, isBizKey INT, isLookup INT, LKBizTable_ID INT,
+  LKField_Name TEXT COLLATE NOCASE, LKValueField_Name TEXT COLLATE NOCASE);
+CREATE TABLE Sys_BizViewTableJoinDef (ViewJoinID INT PRIMARY KEY, BizVIEW_ID INT, BizTable_ID INT, LKBizTable_ID INT,
+  JoinType TEXT COLLATE NOCASE, JoinCondition TEXT);
+CREATE TABLE Sys_FormClass (FormClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
+CREATE TABLE Sys_FormDef (FORM_ID INT PRIMARY KEY, FORM_NAME TEXT COLLATE NOCASE, Form_Code TEXT COLLATE NOCASE, Form_Type INT,
+  BizView_ID INT, FormClassID INT, Form_XML TEXT, FORM_DESC TEXT, FORM_VERNO INT, FORM_CREATORID INT, FORM_CREATEDATE DATETIME);
+CREATE TABLE Sys_QueryClass (QueryClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
+CREATE TABLE Sys_QueryDef (Query_ID INT PRIMARY KEY, Query_NAME TEXT COLLATE NOCASE, BizView_ID INT, Query_XML TEXT, QueryClassID INT);
+
+------------------------------------------------------------ 任务
+CREATE TABLE tbTaskClass (TaskClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
+CREATE TABLE tbTaskSendTypeDic (SendTypeID INT PRIMARY KEY, SendTypeName TEXT COLLATE NOCASE);
+CREATE TABLE tbTaskAcceptStatusDic (AcceptStatusNum INT PRIMARY KEY, AcceptStatusName TEXT COLLATE NOCASE);
+CREATE TABLE tbTaskInfo (TaskInfoID INT PRIMARY KEY, Title TEXT COLLATE NOCASE, TaskClassID INT, TaskStatusNum INT, SendTypeID INT,
+  ManageOrganID INT, Creator TEXT COLLATE NOCASE, CreatDatetime DATETIME, EndDate DATETIME, IsModified INT, StatYear INT, StatMonth INT,
+  Memo TEXT);
+CREATE TABLE tbTaskFormInfo (TaskFormInfoID INT PRIMARY KEY, TaskInfoID INT, TaskFormID INT, IsMultied INT, IsPublic INT, SortNum INT);
+CREATE TABLE tbTaskOrganInfo (TaskOrganID INT PRIMARY KEY, TaskInfoID INT, DeclareOrganID INT, AcceptOrganID INT, NextAcceptOrganID INT,
+  AcceptStatusNum INT, OrganName TEXT COLLATE NOCASE, StatLevel TEXT COLLATE NOCASE, AdminAreaNum TEXT COLLATE NOCASE,
+  StateName TEXT COLLATE NOCASE, CityName TEXT COLLATE NOCASE, CountyName TEXT COLLATE NOCASE, IsPublic INT, HasErr INT, ErrMsg TEXT);
+CREATE TABLE tbTaskOrganFormInfo (TaskOrganFormID INT PRIMARY KEY, TaskOrganID INT, TaskFormInfoID INT, TaskFormStorePKID INT);
+CREATE TABLE tbTaskLogInfo (TaskLogNum INT PRIMARY KEY, TaskOrganID INT, SaveOrganID INT, SaveDateTime DATETIME, Memo TEXT);
+CREATE TABLE tbTaskMsgInfo (UrgentMsgNum INT PRIMARY KEY, TaskOrganID INT, TaskMsgDetailNum INT, SendManageOrganID INT,
+  ReceiveManageOrganID INT, IsLooked INT, LookedUser INT);
+CREATE TABLE tbTaskMsgDetailInfo (TaskMsgDetailNum INT PRIMARY KEY, TaskMsgInfo TEXT, SendDateTime DATETIME);
+-- 勾稽关系（表内、表间、记录间）及用户自定义的同构三表
+CREATE TABLE tbFormFieldRelation (RelationNum INT PRIMARY KEY, RelationName TEXT COLLATE NOCASE, Message TEXT, Expression TEXT,
+  ChiExpression TEXT, RelationTypeNum INT, TaskFormID INT, TaskInfoID INT, IsAutoCalculate INT, ManageOrganID INT, UserID INT);
+CREATE TABLE tbTableFieldRelation (RelationNum INT PRIMARY KEY, RelationName TEXT COLLATE NOCASE, Message TEXT, Expression TEXT,
+  ChiExpression TEXT, RelationTypeNum INT, TaskInfoID INT, ManageOrganID INT, UserID INT);
+CREATE TABLE tbRecordFieldRelation (RelationNum INT PRIMARY KEY, RelationName TEXT COLLATE NOCASE, Message TEXT, Expression TEXT,
+  ChiExpression TEXT, RelationTypeNum INT, TaskInfoID INT, PreTaskInfoID INT, ManageOrganID INT, UserID INT);
+CREATE TABLE tbCustomFormFieldRelation (RelationNum INT PRIMARY KEY, RelationName TEXT COLLATE NOCASE, Message TEXT, Expression TEXT,
+  ChiExpression TEXT, RelationTypeNum INT, TaskFormID INT, TaskInfoID INT, IsAutoCalculate INT, ManageOrganID INT, UserID INT);
+CREATE TABLE tbCustomTableFieldRelation (RelationNum INT PRIMARY KEY, RelationName TEXT COLLATE NOCASE, Message TEXT, Expression TEXT,
+  ChiExpression TEXT, RelationTypeNum INT, TaskInfoID INT, ManageOrganID INT, UserID INT);
+CREATE TABLE tbCustomRecordFieldRelation (RelationNum INT PRIMARY KEY, RelationName TEXT COLLATE NOCASE, Message TEXT, Expression TEXT,
+  ChiExpression TEXT, RelationTypeNum INT, TaskInfoID INT, PreTaskInfoID INT, ManageOrganID INT, UserID INT);
+
+------------------------------------------------------------ 初始数据
+-- 组织机构树：部 → 省 → 市；StrTarget 为机构等级（用户 KEY 的等级位，1 位数字），IntTarget 为行政区
+INSERT INTO tbAdminAreaClass VALUES (1, '全国', '000000', 1, 1, NULL, NULL, NULL), (2, '示例省', '110000', 2, 1, 2, NULL, NULL),
+  (3, '示例市', '110100', 3, 1, 2, 3, NULL);
+INSERT INTO tbStatLevelDic VALUES (1, '部级'), (2, '省级'), (3, '市级'), (4, '县级');
+INSERT INTO Sys_OrganClass VALUES (1, '国土资源部', 1, 1, NULL, NULL, NULL, NULL, NULL, 1, '1', 1),
+  (2, '示例省国土资源厅', 2, 1, 2, NULL, NULL, NULL, NULL, 2, '2', 2),
+  (3, '示例市国土资源局', 3, 1, 2, 3, NULL, NULL, NULL, 3, '3', 3);
+INSERT INTO Sys_RoleClass VALUES (1, '系统管理员', 1, 1, NULL, NULL, NULL, NULL, NULL, 1);
+-- 用户：登录名 UserSerialNum = 机构等级 + 用户编号(6 位)，与用户信息界面相同；口令 123456 存为 Utility.MD5Encrypt 的结果；
+-- KeySerialNum 为 UserKeyManage.CreateKeySerialNum(db, "100001") 对这些行算出的值（测试核对两者相等）
+INSERT INTO Sys_UserDef VALUES (100001, '1100001', '系统管理员', '4QrcOUm6Wau+VuBX8g+IPg==', '4QrcOUm6Wau+VuBX8g+IPg==', 1, 'YWYYYWYNYYY');
+INSERT INTO Sys_UserRoleRelation VALUES (1, 100001, 1);
+INSERT INTO Sys_UserOrganRelation VALUES (1, 100001, 1);
+INSERT INTO Sys_UserTypeDef VALUES (1, '用户'), (2, '组织机构'), (3, '角色');
+
+-- 对象类型（编号即 EPermissionGroup）与权限类型（PermissionModule 等以 2 为“不可用”）
+INSERT INTO Sys_ObjTypeDef VALUES (1, '导航模块', 'Sys_BizNavigation', 'BizNavID', 'NavName', ''),
+  (3, '业务类型', 'Sys_BizViewClass', 'BizViewClassID', 'ClassName', ''),
+  (4, '报表', 'Sys_QueryDef', 'Query_ID', 'Query_NAME', ''),
+  (5, '表单', 'Sys_FormDef', 'FORM_ID', 'FORM_NAME', ''),
+  (6, '业务视图', 'Sys_BizViewDef', 'BizView_ID', 'BizView_NAME', '');
+INSERT INTO Sys_PermTypeDef VALUES (1, '可用'), (2, '不可用'), (3, '只读'), (4, '增加'), (5, '修改'), (6, '删除');
+INSERT INTO Sys_TypePermRelation VALUES (1, 1), (1, 2), (3, 1), (3, 2), (4, 1), (4, 2), (5, 1), (5, 2), (5, 3),
+  (6, 1), (6, 3), (6, 4), (6, 5), (6, 6);
+
+-- 字典
+INSERT INTO tbTaskSendTypeDic VALUES (1, '逐级上报'), (2, '直报');
+INSERT INTO tbTaskAcceptStatusDic VALUES (1, '未发布'), (2, '已发布'), (3, '填报中'), (4, '待上报'), (5, '已退回'),
+  (6, '重新上报'), (7, '已上报'), (8, '已重新上报');
+INSERT INTO tbTaskClass VALUES (1, '统计任务', 1, 1, NULL, NULL, NULL, NULL, NULL, 1);
+INSERT INTO tbVersion VALUES (1, 'SYS_ORGANCLASS', NULL, 1, NULL);
+
+-- 异常字典（ExBusiness/ExLog/ExNavigation/ExPermission 按 ExBizCode 读取）
+INSERT INTO Sys_ExceptionDic VALUES
+  ('Business', '00001', '数据库操作失败', '执行数据库语句时出错', '检查数据库连接与数据'),
+  ('Business', '00002', '业务视图读取失败', '业务视图定义不存在或无法读取', '检查业务视图定义及数据库连接'),
+  ('Log', '00001', '日志写入失败', '日志文件无法写入', '检查日志目录的写权限'),
+  ('Navigation', '00001', '导航读取失败', '导航表 Sys_BizNavigation 无法读取', '检查数据库连接'),
+  ('Permission', '00001', '没有权限', '当前用户没有使用该功能的权限', '请系统管理员在权限管理中授权');
+
+-- 导航：一级为分组，二级为窗体（001、003、005 的全部数据窗体）
+INSERT INTO Sys_BizNavigation VALUES
+ (1, -1, '1', '任务管理', NULL, 0, 0, 1, NULL, '<DataClassTreeNodeInfo><Lable>任务管理</Lable></DataClassTreeNodeInfo>'),
+ (2, -1, '2', '数据交换', NULL, 0, 0, 2, NULL, '<DataClassTreeNodeInfo><Lable>数据交换</Lable></DataClassTreeNodeInfo>'),
+ (3, -1, '3', '查询统计', NULL, 0, 0, 3, NULL, '<DataClassTreeNodeInfo><Lable>查询统计</Lable></DataClassTreeNodeInfo>'),
+ (4, -1, '4', '系统管理', NULL, 0, 0, 4, NULL, '<DataClassTreeNodeInfo><Lable>系统管理</Lable></DataClassTreeNodeInfo>'),
+ (101, 1, '101', '任务定义', 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage', 0, 0, 1, 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage',
+  '<DataClassTreeNodeInfo><Lable>任务定义</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>新建任务</Lable><LableName>AddTask</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (37, 1, '37', '需要我填报的任务', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport', 0, 0, 2, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport',
+  '<DataClassTreeNodeInfo><Lable>需要我填报的任务</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>上传消息</Lable><LableName>btnUploadMsg</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (102, 1, '102', '催办消息', 'GALBERIX.ZHTJ.AppClient.Module.Tasks.MessageListForm', 0, 0, 3, 'GALBERIX.ZHTJ.AppClient.Module.Tasks.MessageListForm',
+  '<DataClassTreeNodeInfo><Lable>催办消息</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.Tasks.MessageListForm</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>未读消息</Lable><LableName>ViewUnreadMsg</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>全部消息</Lable><LableName>ViewAllMsg</LableName><OrderNr>2</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>接收消息</Lable><LableName>GetLatestMsg</LableName><OrderNr>3</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>4</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (201, 2, '201', '任务导入', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine', 0, 0, 1, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine',
+  '<DataClassTreeNodeInfo><Lable>任务导入</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>导入</Lable><LableName>Import</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>2</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (202, 2, '202', '任务导出', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport', 0, 0, 2, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport',
+  '<DataClassTreeNodeInfo><Lable>任务导出</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>确定</Lable><LableName>Conform</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>上传消息</Lable><LableName>btnUploadMsg</LableName><Message>上传您发送的任务催办消息至网络服务器</Message><OrderNr>2</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>3</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (203, 2, '203', '任务导出（数据交换库）', 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport', 0, 0, 3, 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport',
+  '<DataClassTreeNodeInfo><Lable>任务导出（数据交换库）</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport</DataWinName></DataClassTreeNodeInfo>'),
+ (204, 2, '204', '辅助功能', 'GALBERIX.ZHTJ.Lib.Module.AssistantFunction.AssistantFunctionForm', 0, 0, 4, 'GALBERIX.ZHTJ.Lib.Module.AssistantFunction.AssistantFunctionForm',
+  '<DataClassTreeNodeInfo><Lable>辅助功能</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.AssistantFunction.AssistantFunctionForm</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>导出空库</Lable><LableName>ExportEmptyAccessDataBase</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>2</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (301, 3, '301', '查询目录', 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir', 0, 0, 1, 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir',
+  '<DataClassTreeNodeInfo><Lable>查询目录</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>设计查询</Lable><LableName>DesignQry</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (302, 3, '302', '查询结果', 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult', 0, 0, 2, 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult',
+  '<DataClassTreeNodeInfo><Lable>查询结果</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>执行查询</Lable><LableName>ExcQuery</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>导出结果</Lable><LableName>ExportResult</LableName><OrderNr>2</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>设计查询</Lable><LableName>DesignQry</LableName><OrderNr>3</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>删除查询</Lable><LableName>DelQuery</LableName><Message>确定删除此查询吗？</Message><OrderNr>4</OrderNr></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (303, 3, '303', '任务统计', 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalForm', 0, 0, 3, 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalForm',
+  '<DataClassTreeNodeInfo><Lable>任务统计</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalForm</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>重新统计</Lable><LableName>BtnReGet</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>上一步</Lable><LableName>BtnBefore</LableName><OrderNr>2</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>3</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (304, 3, '304', '统计报表管理', 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm', 0, 0, 4, 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm',
+  '<DataClassTreeNodeInfo><Lable>统计报表管理</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>新建报表</Lable><LableName>AddReport</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (401, 4, '401', '角色管理', 'RALVAZA.Windows.Module.SysManage.FormRoleManage', 0, 0, 1, 'RALVAZA.Windows.Module.SysManage.FormRoleManage',
+  '<DataClassTreeNodeInfo><Lable>角色管理</Lable><DataWinName>RALVAZA.Windows.Module.SysManage.FormRoleManage</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>添加用户</Lable><LableName>AddFile</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>移除用户</Lable><LableName>DeleteFile</LableName><OrderNr>2</OrderNr></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+ (402, 4, '402', '权限管理', 'RALVAZA.Windows.Module.SysManage.FormPermManage', 0, 0, 2, 'RALVAZA.Windows.Module.SysManage.FormPermManage',
+  '<DataClassTreeNodeInfo><Lable>权限管理</Lable><DataWinName>RALVAZA.Windows.Module.SysManage.FormPermManage</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo>');
+
+-- 角色“系统管理员”可用全部导航（ObjTypeID 1 = 导航模块，UserTypeID 3 = 角色，PermTypeID 1 = 可用）
+INSERT INTO Sys_ObjPerm (OnlyID, ObjectID, ObjTypeID, PermTypeID, PermValue, UserTypeID, UserRoleID)
+  SELECT BizNavID, BizNav_GUID, 1, 1, 1, 3, 1 FROM Sys_BizNavigation;
