@@ -80,6 +80,7 @@ namespace Update
 
             strProcessID = strProID;
             strAccessConn = string.Format(strAccessConn, System.Windows.Forms.Application.StartupPath);
+            strSqlServerConn = strAccessConn; //升级脚本在 strDataBaseUpdateType 所指的库上执行："1" 为 Access
 
             ReadUpdateUrlInfo();
         }
@@ -376,6 +377,7 @@ namespace Update
 
             RegistryKey rkl = Registry.CurrentUser;
             RegistryKey rk = rkl.OpenSubKey(strSubKeyPath, false);
+            if (rk == null) return strInternetProxyServer; //没有 Internet 设置键（如非 Windows 系统）时不用代理
 
             objProxyEnable = rk.GetValue("ProxyEnable", 1);
             if (objProxyEnable.ToString() == "1")
@@ -682,7 +684,7 @@ namespace Update
 
         private static bool IsPathInFolder(string strBaseFolder, string strPath)
         {
-            string strFullBase = Path.GetFullPath(strBaseFolder).TrimEnd('\\', '/') + "\\";
+            string strFullBase = Path.GetFullPath(strBaseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string strFullPath = Path.GetFullPath(strPath);
             return strFullPath.StartsWith(strFullBase, StringComparison.OrdinalIgnoreCase);
         }
@@ -1358,9 +1360,9 @@ namespace Update
                     else if (strDataBaseUpdateType == "3") param = new SQLiteParameter("@SqlFileName", strFileName);
                     cmd.Parameters.Add(param);
 
-                    if (strDataBaseUpdateType == "1") param = new OleDbParameter("@SqlText", strContent);
-                    else if (strDataBaseUpdateType == "2") param = new SqlParameter("@SqlText", strContent);
-                    else if (strDataBaseUpdateType == "3") param = new SQLiteParameter("@SqlText", strContent);
+                    if (strDataBaseUpdateType == "1") param = new OleDbParameter("@SqlText", strOldContent);
+                    else if (strDataBaseUpdateType == "2") param = new SqlParameter("@SqlText", strOldContent);
+                    else if (strDataBaseUpdateType == "3") param = new SQLiteParameter("@SqlText", strOldContent);
                     cmd.Parameters.Add(param);
 
                     cmd.ExecuteNonQuery();

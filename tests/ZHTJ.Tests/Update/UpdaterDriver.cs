@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace ZHTJ.Tests.Update
+{
+    /// <summary>
+    /// 在子进程中驱动升级程序的 MainForm（Mono 的 Application.StartupPath 取自进程的命令行，
+    /// 只有子进程才能让它指向测试的程序目录）。结果写到程序目录下的 result-*.txt。
+    /// args[0]：主程序进程ID（"-" 表示没有）；args[1]：check 或 install
+    /// </summary>
+    public static class UpdaterDriver
+    {
+        public static void Main(string[] args)
+        {
+            string dir = Application.StartupPath;
+            List<string> boxes = new List<string>();
+            bool stop = false;
+            // 关掉升级程序弹出的消息框，记下其内容
+            Thread watcher = new Thread(() =>
+            {
+                while (!stop)
+                {
+                    Form[] forms = new Form[0];
+                    try { forms = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)); }
+                    catch (InvalidOperationException) { }
+                    foreach (Form f in forms)
+                    {
+                        FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                        if (fi == null || !f.Visible) continue;
+                        lock (boxes) boxes.Add((string)fi.GetValue(f));
+                        f.Invoke(new MethodInvoker(() => { f.DialogResult = DialogResult.OK; }));
+                    }
+                    Thread.Sleep(100);
+                }
+            }) { IsBackground = true };
+            watcher.Start();
+
+            Form form = (Form)Activator.CreateInstance(Type.GetType("Update.MainForm, update"), args[0] == "-" ? "" : args[0]);
+            Call(form, "InitDataShow");
+            Write(dir, "result-check.txt", Text(form));
+            if (args[1] == "install") Call(form, "DownLoadFileForServer");
+            Write(dir, "result-log.txt", Text(form));
+            stop = true;
+            watcher.Join();
+            Write(dir, "result-boxes.txt", string.Join("\n====\n", boxes.ToArray()));
+            Environment.Exit(0);
+        }
+
+        /// <summary>代替尚未编译出的主程序：被启动时留下标记文件</summary>
+        public static void Client(string[] args)
+        {
+            Write(Application.StartupPath, "result-client.txt", "started");
+        }
+
+        static void Call(object o, string name)
+        {
+            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);
+        }
+
+        static string Text(Form form)
+        {
+            return ((RichTextBox)form.GetType().GetField("richTextBox1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text;
+        }
+
+        static void Write(string dir, string name, string text)
+        {
+            File.WriteAllText(Path.Combine(dir, name), text, Encoding.UTF8);
+        }
+    }
+}
