@@ -135,7 +135,7 @@ namespace Update
         private List<Process> ReadMainProcess()
         {
             List<Process> lstMainPro = new List<Process>();
-            System.Diagnostics.Process[] pro = System.Diagnostics.Process.GetProcesses();
+            System.Diagnostics.Process[] pro = System.Diagnostics.Process.GetProcessesByName("国土资源信息化建设情况统计网络直报系统应用端"); //只取主程序的进程：枚举中途退出的其它进程读不到进程名
             foreach (System.Diagnostics.Process proTemp in pro)
             {
                 if (string.Compare(proTemp.ProcessName, "国土资源信息化建设情况统计网络直报系统应用端", true) == 0)
@@ -171,7 +171,7 @@ namespace Update
                 MessageBox.Show(this, "主程序不存在！", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return false;
             }
-            System.Diagnostics.Process.Start(strExeFilePath);
+            System.Diagnostics.Process.Start(Path.GetFullPath(strExeFilePath)); //取全路径：非 Windows 系统下路径中的 \ 换成本机分隔符，主程序才能找到它旁边的程序集
             return true;
         }
 

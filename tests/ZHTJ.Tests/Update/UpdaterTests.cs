@@ -62,7 +62,7 @@ namespace ZHTJ.Tests.Update
         public void Dispose()
         {
             StopServer();
-            Directory.Delete(root, true);
+            if (Environment.GetEnvironmentVariable("KEEP_UPD") == null) Directory.Delete(root, true);
         }
 
         /// <summary>在空闲端口上启动 python3 http.server，update.xml 指向它</summary>
@@ -96,7 +96,7 @@ namespace ZHTJ.Tests.Update
         /// <summary>子进程运行 driver.exe，返回 result-name.txt 的内容</summary>
         string Run(string pid, string job)
         {
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "driver.exe " + pid + " " + job) { WorkingDirectory = app, UseShellExecute = false };
+            ProcessStartInfo psi = new ProcessStartInfo("sh", "-c \"mono driver.exe " + pid + " " + job + " >>driver.log 2>&1\"") { WorkingDirectory = app, UseShellExecute = false };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (Process p = Process.Start(psi))
             {
@@ -109,6 +109,88 @@ namespace ZHTJ.Tests.Update
         {
             string f = Path.Combine(app, "result-" + name + ".txt");
             return File.Exists(f) ? File.ReadAllText(f) : null;
+        }
+
+        /// <summary>客户端数据库 epdmdb.mdb（经 Jet 替身）：只有升级程序用到的 tbDataBaseManage</summary>
+        void CreateClientDatabase()
+        {
+            string sql = Path.Combine(root, "schema.sql");
+            File.WriteAllText(sql, "create table tbDataBaseManage (ID integer primary key autoincrement, SqlFileName varchar(255), SqlText text);");
+            JetStandIn.DatabaseFile.Create(Path.Combine(app, "epdmdb.mdb"), sql);
+        }
+
+        object Scalar(string sql)
+        {
+            using (JetStandIn.OleDbConnection conn = new JetStandIn.OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.Combine(app, "epdmdb.mdb")))
+            using (JetStandIn.OleDbCommand cmd = new JetStandIn.OleDbCommand(sql, conn))
+            {
+                conn.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        /// <summary>服务器上换一份 version.xml，另放几个文件（名称, 内容）</summary>
+        void ServerFiles(string files, params string[] nameText)
+        {
+            File.WriteAllText(Path.Combine(srv, "version.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><root ID=\"0\">" + files + "</root>");
+            for (int i = 0; i < nameText.Length; i += 2) File.WriteAllText(Path.Combine(srv, nameText[i]), nameText[i + 1]);
+        }
+
+        [Fact]
+        public void InstallCopiesTheFilesRunsAndRecordsTheScriptAndStartsTheClientAgain()
+        {
+            CreateClientDatabase();
+            StartServer();
+            Run("4242", "install");
+            Assert.Equal(File.ReadAllText(Path.Combine(srv, "Help", "ReadMe.txt")), File.ReadAllText(Path.Combine(app, "Help", "ReadMe.txt")));
+            Assert.True(File.Exists(Path.Combine(app, "001.sql.txt")));
+            Assert.Equal(File.ReadAllText(Path.Combine(srv, "version.xml")), File.ReadAllText(Path.Combine(app, "version.xml")));
+            Assert.Contains("执行数据库脚本文件：001.sql.txt 更新数据库成功！", Result("log"));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("select count(*) from tbVersionNote")));
+            // 记录的是整个脚本，不只是最后一个 GO 之后的部分
+            Assert.Equal(File.ReadAllText(Path.Combine(srv, "001.sql.txt")), Scalar("select SqlText from tbDataBaseManage where SqlFileName='001.sql.txt'"));
+            Assert.Equal("更新完成！", Result("boxes"));
+            for (int i = 0; i < 100 && Result("client") == null; i++) Thread.Sleep(100);
+            Assert.Equal("started", Result("client"));
+            // 装过之后再检查：没有要更新的
+            Assert.Equal("没有更新的版本下载", Run("-", "check"));
+        }
+
+        [Fact]
+        public void AFailingScriptIsRolledBackNotRecordedNotCopiedAndListedAgain()
+        {
+            CreateClientDatabase();
+            ServerFiles("<File Name=\"002.sql.txt\" Ver=\"1.0\" Path=\"\">坏脚本</File>",
+                "002.sql.txt", "create table tbVersionNote (NoteID int)\r\nGO\r\ninsert into tbNoSuchTable values (1)\r\n");
+            StartServer();
+            Run("-", "install");
+            Assert.Contains("执行数据库脚本文件：002.sql.txt 更新数据库失败！", Result("log"));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from tbDataBaseManage")));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from sqlite_master where name='tbVersionNote'")));
+            Assert.False(File.Exists(Path.Combine(app, "002.sql.txt")));
+            Assert.Contains("1、002.sql.txt 需要更新", Run("-", "check"));
+        }
+
+        [Fact]
+        public void ScriptsRunInTheOrderOfTheirNumbers()
+        {
+            CreateClientDatabase();
+            ServerFiles("<File Name=\"10.sql.txt\" Ver=\"1.0\" Path=\"\">二</File><File Name=\"9.sql.txt\" Ver=\"1.0\" Path=\"\">一</File>",
+                "10.sql.txt", "insert into tbVersionNote (NoteID) values (10)", "9.sql.txt", "create table tbVersionNote (NoteID int)");
+            StartServer();
+            Run("-", "install");
+            Assert.Contains("执行数据库脚本文件：10.sql.txt 更新数据库成功！", Result("log"));
+            Assert.Equal(10L, Convert.ToInt64(Scalar("select NoteID from tbVersionNote")));
+        }
+
+        [Fact]
+        public void AFileOutsideTheProgramFolderIsRefused()
+        {
+            ServerFiles("<File Name=\"../outside.txt\" Ver=\"1.0\" Path=\"\">越界</File>", "outside.txt", "x");
+            StartServer();
+            Run("-", "install");
+            Assert.StartsWith("安装更新失败！\r\n原因：文件：../outside.txt 的路径不在程序目录内！", Result("boxes"));
+            Assert.False(File.Exists(Path.Combine(root, "outside.txt")));
         }
 
         [Fact]
