@@ -18,23 +18,26 @@ namespace ZHTJ.Tests.Update
         public static void Main(string[] args)
         {
             string dir = Application.StartupPath;
-            List<string> boxes = new List<string>();
+            List<Form> boxes = new List<Form>();
+            List<string> texts = new List<string>();
             bool stop = false;
             // 关掉升级程序弹出的消息框，记下其内容
             Thread watcher = new Thread(() =>
             {
                 while (!stop)
                 {
-                    Form[] forms = new Form[0];
-                    try { forms = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)); }
-                    catch (InvalidOperationException) { }
-                    foreach (Form f in forms)
+                    try // 窗体集合由界面线程改动，读到一半出错时下一轮再看
                     {
-                        FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                        if (fi == null || !f.Visible) continue;
-                        lock (boxes) boxes.Add((string)fi.GetValue(f));
-                        f.Invoke(new MethodInvoker(() => { f.DialogResult = DialogResult.OK; }));
+                        foreach (Form f in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)))
+                        {
+                            FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                            if (fi == null || !f.Visible || boxes.Contains(f)) continue;
+                            f.Invoke(new MethodInvoker(() => { f.DialogResult = DialogResult.OK; }));
+                            boxes.Add(f);
+                            texts.Add((string)fi.GetValue(f));
+                        }
                     }
+                    catch (Exception) { }
                     Thread.Sleep(100);
                 }
             }) { IsBackground = true };
@@ -47,7 +50,7 @@ namespace ZHTJ.Tests.Update
             Write(dir, "result-log.txt", Text(form));
             stop = true;
             watcher.Join();
-            Write(dir, "result-boxes.txt", string.Join("\n====\n", boxes.ToArray()));
+            Write(dir, "result-boxes.txt", string.Join("\n====\n", texts.ToArray()));
             Environment.Exit(0);
         }
 
