@@ -395,7 +395,7 @@ namespace RALVAZA.Base.Utility
             }
             finally
             {
-                if (decrStream != null) decrStream.Close();
+                try { if (decrStream != null) decrStream.Close(); } catch (Exception) { }
                 if (itemp != null) itemp.Close();
             }
             return data;
