@@ -141,7 +141,7 @@ namespace RALVAZA.Windows.FormDesign.Controller
 
             try
             {
-                db.ExecuteNonQuery(strSql, sqlParas);
+                db.ExecuteNonQuery(strSql, DbParams(db, sqlParas));
 
                 return true;
             }
@@ -175,7 +175,7 @@ namespace RALVAZA.Windows.FormDesign.Controller
                 SqlParameter[] sqlParas = new SqlParameter[1];
                 sqlParas[0] = new SqlParameter("@FORM_ID", cFormEntity.FormID);
 
-                db.ExecuteNonQuery(strSql, sqlParas);
+                db.ExecuteNonQuery(strSql, DbParams(db, sqlParas));
 
                 strErrMsg = string.Empty;
                 return true;
@@ -210,7 +210,7 @@ namespace RALVAZA.Windows.FormDesign.Controller
             {
                 db = DataAccess.WinConnectionPool.getInstance();
 
-                db.ExecuteNonQuery(strSqlUpdate, sqlParas);
+                db.ExecuteNonQuery(strSqlUpdate, DbParams(db, sqlParas));
 
                 return true;
             }
@@ -227,5 +227,18 @@ namespace RALVAZA.Windows.FormDesign.Controller
         }
 
        
+
+        /// <summary>
+        /// 参数按连接的数据库类型交给命令：SQL Server 用 SqlParameter，OLE DB(Access)换成同名同值的 OleDbParameter
+        /// </summary>
+        private static IDataParameter[] DbParams(RALVAZA.Base.DataAccess.Database db, SqlParameter[] sqlParas)
+        {
+            if (db.lnIsSqlClient)
+                return sqlParas;
+            IDataParameter[] paras = new IDataParameter[sqlParas.Length];
+            for (int i = 0; i < sqlParas.Length; i++)
+                paras[i] = new OleDbParameter(sqlParas[i].ParameterName, sqlParas[i].Value);
+            return paras;
+        }
     }
 }
