@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Windows.Forms;
+using RALVAZA.Base.DataAccess;
 using RALVAZA.Windows.Controller;
 using RALVAZA.Windows.Entity;
 
@@ -23,6 +24,8 @@ namespace GALBERIX.ZHTJ.AppClient
             if (frmLogin.ShowDialog() != DialogResult.OK)
                 return;
             frmLogin.Dispose();
+            //无参数的 Database() 使用登录后的数据库连接
+            Database.DefaultConnString = LoginUser.CreateInstance().DbConnString;
 
             Application.Run(new FormMain());
         }

@@ -146,7 +146,17 @@ namespace JetStandIn
                 }
                 else { sb.Append(c); i++; }
             }
-            return sb.ToString();
+            return UnqualifyUpdateTargets(sb.ToString());
+        }
+
+        private static readonly Regex s_UpdateTable = new Regex(@"^\s*UPDATE\s+(\w+)\s+SET\b", RegexOptions.IgnoreCase);
+
+        /// <summary>UPDATE t SET t.列 = …：SQLite 的 SET 目标不能带表名，去掉更新表自己的表名前缀</summary>
+        private static string UnqualifyUpdateTargets(string sql)
+        {
+            Match m = s_UpdateTable.Match(sql);
+            if (!m.Success) return sql;
+            return Regex.Replace(sql, @"\b" + Regex.Escape(m.Groups[1].Value) + @"\.(?=\w+\s*=)", "", RegexOptions.IgnoreCase);
         }
 
         private static bool IsWord(char c) { return char.IsLetterOrDigit(c) || c == '_'; }

@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using GALBERIX.ZHTJ.AppClient;
+using RALVAZA.Windows.Controller;
+using RALVAZA.Windows.DataTree;
+using RALVAZA.Windows.Entity;
+using RALVAZA.Windows.Module.ClassTree.Functions;
+using ZHTJ.Tests.Database;
+using Xunit;
+
+namespace ZHTJ.Tests.Client
+{
+    /// <summary>客户端的启动：登录(无服务器时用本地库)与主窗体的导航</summary>
+    [Collection("LoginUser")]
+    public class ClientStartTests : IDisposable
+    {
+        private readonly SeededDatabase m_Db = new SeededDatabase();
+        private readonly WinUser m_User = LoginUser.CreateInstance();
+
+        public ClientStartTests()
+        {
+            m_User.DbConnString = m_Db.ConnString;
+            m_User.ServerIP = "127.0.0.1:1";   // 没有服务器在听
+            m_User.ServerProxy = "";
+            m_User.UserPermission = new System.Collections.Hashtable();   // 同一进程里的单例用户再次登录
+        }
+
+        public void Dispose() { m_Db.Dispose(); }
+
+        [Fact]
+        public void SeedUserLogsInOnTheLocalDatabaseWhenNoServerAnswers()
+        {
+            string msg;
+            Assert.True(FormLogin.Login(m_User, "1100001", "123456", out msg), msg);
+            Assert.False(m_User.NetConnect);
+            Assert.Equal(100001, m_User.UserID);
+            Assert.Equal("系统管理员", m_User.UserShowName);
+            Assert.True(m_User.OrganID > 0);
+            Assert.Equal(m_Db.ConnString, m_User.DbConnString);
+        }
+
+        [Fact]
+        public void WrongPasswordAndUnknownUserAreRefusedWithTheLoginMessage()
+        {
+            string msg;
+            Assert.False(FormLogin.Login(m_User, "1100001", "654321", out msg));
+            Assert.Equal("用户名称或者密码输入有误。", msg);
+            Assert.False(FormLogin.Login(m_User, "nobody", "123456", out msg));
+            Assert.Equal("数据库中无此登录用户。", msg);
+        }
+
+        [Fact]
+        public void MainWindowBuildsTheNavigationAndOpensAJoinedScreenWithItsButtons()
+        {
+            string msg;
+            Assert.True(FormLogin.Login(m_User, "1100001", "123456", out msg), msg);
+            using (RALVAZA.Base.DataAccess.Database db = m_Db.Open())
+                db.ExecuteNonQuery("INSERT INTO Sys_BizNavigation (BizNavID, PBizNavID, NavName, Implement, SortNum, DataWinName, NavXML) VALUES (999, 4, '未加入的窗体', 0, 99, 'No.Such.Window', NULL)");
+            // AssemblyTool 按入口程序集(客户端 exe)的引用找窗体类型；测试宿主没有入口程序集，这里把 exe 会找到的类型交给它
+            var cache = (System.Collections.Generic.Dictionary<string, Type>)typeof(RALVAZA.Base.AssemblyTool)
+                .GetField("typeCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            cache["RALVAZA.Windows.Module.SysManage.FormPermManage"] = typeof(RALVAZA.Windows.Module.SysManage.FormPermManage);
+            cache["No.Such.Window"] = null;
+            using (FormMain main = new FormMain())
+            {
+                main.Show();
+                DataClassTree tree = (DataClassTree)main.Controls.Find("tvNav", true)[0];
+                Assert.Equal(new[] { "任务管理", "数据交换", "查询统计", "系统管理" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+
+                DataClassTreeNode perm = (DataClassTreeNode)tree.Nodes.Find("402", true)[0];
+                Assert.Equal("402", ((TreeNodeInfo)perm.Tag).BizNavClassID);
+                AbstractDataWindow win = main.OpenDataWindow(perm);
+                Assert.Equal("RALVAZA.Windows.Module.SysManage.FormPermManage", win.GetType().FullName);
+                Assert.Same(perm, win.m_TreeNode);
+                Assert.Same(perm.TagObj, win.OwnerDataCtrl);
+                Assert.True(win.MdiParent == main && win.Visible);
+                Assert.NotNull(win.FindButtonByName("Close"));
+                Assert.Same(win, main.OpenDataWindow(perm));
+
+                Assert.Null(main.OpenDataWindow((DataClassTreeNode)tree.Nodes.Find("999", true)[0]));
+            }
+        }
+    }
+}
