@@ -52,6 +52,10 @@ namespace Report
         private int DetailCount = 1;
         private bool m_IsExportExecl = false;
         private PageMinRowColInfo pageminrowcolinfo = null;
+        /// <summary>
+        /// 预览、打印时重画一页所用的页面(画在调用方的 Graphics 上)
+        /// </summary>
+        private PrintPageInfo m_DrawPageInfo = null;
         private static Regex m_FieldRegex = new Regex(@"\[([^\[\]]+)\]");
         #endregion
 
@@ -337,6 +341,43 @@ namespace Report
         }
         #endregion
 
+        #region 预览与打印
+        /// <summary>
+        /// 把排好的一页画到 g 上(预览、打印)：页中各单元格经 PrintReportCrossTableCell 重画一遍，
+        /// 坐标与页的 Metafile 相同。不直接画 Metafile：Mono 的 libgdiplus 不往 Metafile 里记录图形，
+        /// 在那里 Metafile 是空白的。
+        /// </summary>
+        internal void DrawPage(PrintPageInfo pageInfo, Graphics g, bool IsPreView)
+        {
+            if (m_DrawPageInfo == null)
+                m_DrawPageInfo = new PrintPageInfo();
+            System.Reflection.FieldInfo graphics = typeof(PrintPageInfo).GetField("m_Graphics", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            int nCount = PrintCellList.Count;
+            try
+            {
+                graphics.SetValue(m_DrawPageInfo, g);
+                m_DrawPageInfo.PageIndex = pageInfo.PageIndex;
+                m_DrawPageInfo.Height = pageInfo.Height;
+                m_DrawPageInfo.PageWidth = pageInfo.PageWidth;
+                m_DrawPageInfo.Margin.Left = pageInfo.Margin.Left;
+                m_DrawPageInfo.SuitPrint = pageInfo.SuitPrint;
+                CurrentPage = pageInfo.PageIndex % DetailCount;
+                XmlDocument doc = new XmlDocument();
+                foreach (string strCell in pageInfo.ToatlePagesNodeList)
+                {
+                    doc.LoadXml(strCell);
+                    PrintReportCrossTableCell(m_DrawPageInfo, doc.DocumentElement, pageInfo.Margin.Top, IsPreView);
+                }
+            }
+            finally
+            {
+                // 重画不改变排版记下的单元格位置
+                PrintCellList.RemoveRange(nCount, PrintCellList.Count - nCount);
+                graphics.SetValue(m_DrawPageInfo, null);
+            }
+        }
+        #endregion
+
         #region 导出 Excel
         /// <summary>
         /// 把排好的全部页拼成一张表，写成 Excel 可打开的 HTML 文件
@@ -566,6 +607,8 @@ namespace Report
         public void Close()
         {
             ClosePages();
+            if (m_DrawPageInfo != null) m_DrawPageInfo.Close();
+            m_DrawPageInfo = null;
             m_DataSource = null;
         }
         #endregion

@@ -131,9 +131,7 @@ namespace Report
         {
             if (m_Report.PageList.Count == 0)
                 return;
-            PrintPageInfo pageInfo = (PrintPageInfo)m_Report.PageList[m_nPage];
-            if (pageInfo.Metafile != null)
-                e.Graphics.DrawImage(pageInfo.Metafile, new Rectangle(Point.Empty, PageSize(pageInfo)));
+            m_Report.DrawPage((PrintPageInfo)m_Report.PageList[m_nPage], e.Graphics, true);
         }
         #endregion
 
@@ -163,7 +161,7 @@ namespace Report
         private void pd_PrintPage(object sender, PrintPageEventArgs e)
         {
             PrintPageInfo pageInfo = (PrintPageInfo)m_Report.PageList[m_nPrintPage];
-            e.Graphics.DrawImage(pageInfo.Metafile, new Rectangle(Point.Empty, PageSize(pageInfo)));
+            m_Report.DrawPage(pageInfo, e.Graphics, false);
             m_nPrintPage++;
             e.HasMorePages = m_nPrintPage < m_Report.PageList.Count;
         }
