@@ -26,7 +26,8 @@ namespace Report
     ///     &lt;Section Type="Footer"&gt;  最后一页末尾
     ///   每个 Section 下是 &lt;Cell Left Top Width Height Text CellAlign ForceColor BackColor ...&gt;&lt;Font&gt;宋体,9[,Bold]&lt;/Font&gt;&lt;/Cell&gt;
     ///   (Top 相对于所在带)。Text 中 [字段] 取本行数据，[Sum(字段)] 等取整表统计，{?参数} 取参数值。
-    /// 单元格宽出一页时按页宽横向分页(DetailCount 为横向页数)，PageIndex = 竖向页号 * DetailCount + 横向页号。
+    /// 单元格宽出一页时按页宽横向分页(DetailCount 为横向页数)，PageIndex = 竖向页号 * DetailCount + 横向页号；
+    /// 横跨两页的单元格在两页上各画一段(画在页的版心内)。
     /// </summary>
     public partial class Report
     {
@@ -253,6 +254,7 @@ namespace Report
                         pageInfo.SuitPrint = page != null && page.GetAttribute("SuitPrint") == "1";
                         pageInfo.Metafile = new Metafile(pageInfo.PageIntPtr, new Rectangle(0, 0, nWidth, nHeight), MetafileFrameUnit.Pixel, EmfType.EmfPlusDual);
                         CurrentPage = c;
+                        pageInfo.PageGraphics.SetClip(ContentRectangle(pageInfo));
                         foreach (object[] band in vPages[v])
                         {
                             XmlElement section = (XmlElement)band[0];
@@ -260,7 +262,7 @@ namespace Report
                             foreach (XmlElement cell in section.SelectNodes("Cell"))
                             {
                                 int nCellLeft = GetInt(cell, "Left", 0) - c * nContentWidth;
-                                if (nCellLeft < 0 || nCellLeft >= nContentWidth)
+                                if (nCellLeft + GetInt(cell, "Width", 0) <= 0 || nCellLeft >= nContentWidth)
                                     continue;
                                 XmlElement pageCell = (XmlElement)cell.CloneNode(true);
                                 pageCell.SetAttribute("Left", nCellLeft.ToString());
@@ -356,6 +358,7 @@ namespace Report
             try
             {
                 graphics.SetValue(m_DrawPageInfo, g);
+                g.SetClip(ContentRectangle(pageInfo));
                 m_DrawPageInfo.PageIndex = pageInfo.PageIndex;
                 m_DrawPageInfo.Height = pageInfo.Height;
                 m_DrawPageInfo.PageWidth = pageInfo.PageWidth;
@@ -374,7 +377,16 @@ namespace Report
                 // 重画不改变排版记下的单元格位置
                 PrintCellList.RemoveRange(nCount, PrintCellList.Count - nCount);
                 graphics.SetValue(m_DrawPageInfo, null);
+                g.ResetClip();
             }
+        }
+
+        /// <summary>
+        /// 页的版心(多出一点，让正好在版心边上的边线也画得出来)
+        /// </summary>
+        private static Rectangle ContentRectangle(PrintPageInfo pageInfo)
+        {
+            return new Rectangle(pageInfo.Margin.Left, pageInfo.Margin.Top, pageInfo.PageWidth + 1, pageInfo.PageHeight + 1);
         }
         #endregion
 
