@@ -207,3 +207,26 @@ INSERT INTO Sys_BizNavigation VALUES
 -- 角色“系统管理员”可用全部导航（ObjTypeID 1 = 导航模块，UserTypeID 3 = 角色，PermTypeID 1 = 可用）
 INSERT INTO Sys_ObjPerm (OnlyID, ObjectID, ObjTypeID, PermTypeID, PermValue, UserTypeID, UserRoleID)
   SELECT BizNavID, BizNav_GUID, 1, 1, 1, 3, 1 FROM Sys_BizNavigation;
+
+-- 统计报表：组织机构名录（Report.ReportMainForm 按 Report_XML 运行；单位 1/100 英寸）。参数“最大级次”(数值)筛选
+-- Sys_OrganClass 的级次，不填时列出全部；参数“制表人”(字符串)印在表头；表头“单位”横跨两列、“编号”竖跨两行
+INSERT INTO Sys_ReportDef (REPORT_ID, REPORT_NAME, Report_XML, ReportClassID) VALUES (1, '组织机构名录',
+  '<Report Name="组织机构名录"><Page PaperName="A4" Width="827" Height="1169" Landscape="0" Left="50" Top="50" Right="50" Bottom="50" SuitPrint="0"/>'
+  || '<DataSource><ConnectionString IsSQLServer="0" UserID="" Password="" DataBase="" Server=""/><Data>'
+  || '<Table TableType="3" ReportValue="单位" SQL="select OrganClassID, ClassName, ClassDeep from Sys_OrganClass where ClassDeep &lt;= {?最大级次}" OrderFieldName="OrganClassID" Asc="asc"></Table></Data></DataSource>'
+  || '<ParamterFileds><Item Name="最大级次" Default="" DataType="3"/><Item Name="制表人" Default="" DataType="2"/></ParamterFileds>'
+  || '<Sections><Section Type="Header" Height="110">'
+  || '<Cell Left="0" Top="0" Width="600" Height="40" Text="组织机构名录" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1"><Font>宋体,16,Bold</Font></Cell>'
+  || '<Cell Left="0" Top="40" Width="600" Height="20" Text="制表人：{?制表人}" CellAlign="16" ForceColor="-16777216" BackColor="-1" IsPrint="1"><Font>宋体,9</Font></Cell>'
+  || '<Cell Left="0" Top="60" Width="100" Height="50" Text="编号" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
+  || '<Cell Left="100" Top="60" Width="500" Height="25" Text="单位" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
+  || '<Cell Left="100" Top="85" Width="350" Height="25" Text="名称" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
+  || '<Cell Left="450" Top="85" Width="150" Height="25" Text="级次" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
+  || '</Section><Section Type="Detail" DataTable="单位" Height="25">'
+  || '<Cell Left="0" Top="0" Width="100" Height="25" Text="[OrganClassID]" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
+  || '<Cell Left="100" Top="0" Width="350" Height="25" Text="[ClassName]" CellAlign="16" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
+  || '<Cell Left="450" Top="0" Width="150" Height="25" Text="[ClassDeep]" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
+  || '</Section><Section Type="Footer" Height="25">'
+  || '<Cell Left="0" Top="0" Width="450" Height="25" Text="合计" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
+  || '<Cell Left="450" Top="0" Width="150" Height="25" Text="[Count(OrganClassID)]" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
+  || '</Section></Sections></Report>', 1);
