@@ -85,6 +85,7 @@ namespace JetStandIn
             if (string.IsNullOrEmpty(sql)) return sql;
             StringBuilder sb = new StringBuilder(sql.Length + 16);
             int i = 0, n = sql.Length;
+            bool ddl = s_Ddl.IsMatch(sql);
             while (i < n)
             {
                 char c = sql[i];
@@ -136,7 +137,11 @@ namespace JetStandIn
                         sb.Append(word).Append("('").Append(m.Groups[1].Value).Append("',");
                         i = m.Index + m.Length;
                     }
-                    else sb.Append(word);
+                    else
+                    {
+                        sb.Append(word);
+                        if (ddl && s_TextType.IsMatch(word) && AfterName(sb, word.Length)) i = AppendNoCase(sql, i, sb);
+                    }
                 }
                 else if (IsWord(c))
                 {
@@ -146,7 +151,102 @@ namespace JetStandIn
                 }
                 else { sb.Append(c); i++; }
             }
-            return UnqualifyUpdateTargets(sb.ToString());
+            return SplitAddColumns(UnqualifyUpdateTargets(sb.ToString()));
+        }
+
+        private static readonly Regex s_Ddl = new Regex(@"^\s*(CREATE|ALTER)\s+TABLE\b", RegexOptions.IgnoreCase);
+        private static readonly Regex s_TextType = new Regex(@"^(n?varchar|n?char|text|memo|longtext)$", RegexOptions.IgnoreCase);
+        private static readonly Regex s_Collate = new Regex(@"\G(\s*\(\s*\d+\s*\))?(\s+COLLATE\b)?");
+
+        /// <summary>类型名跟在列名之后（前面不是“(”或“,”），列名本身不算</summary>
+        private static bool AfterName(StringBuilder sb, int wordLength)
+        {
+            int k = sb.Length - wordLength - 1;
+            while (k >= 0 && char.IsWhiteSpace(sb[k])) k--;
+            return k >= 0 && sb[k] != '(' && sb[k] != ',';
+        }
+
+        /// <summary>Jet 比较文字不分大小写：建表、加列、改列时文字类型的列加 COLLATE NOCASE</summary>
+        private static int AppendNoCase(string sql, int i, StringBuilder sb)
+        {
+            Match m = s_Collate.Match(sql, i);
+            int end = m.Groups[1].Success ? m.Groups[1].Index + m.Groups[1].Length : i;
+            sb.Append(sql, i, end - i);
+            if (!m.Groups[2].Success) sb.Append(" COLLATE NOCASE");
+            return end;
+        }
+
+        private static readonly Regex s_AlterAdd = new Regex(@"^\s*ALTER\s+TABLE\s*(\[[^\]]+\]|\w+)\s+ADD\s+(?!COLUMN\b|CONSTRAINT\b|PRIMARY\b)(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        /// <summary>Jet 的 ALTER TABLE t ADD a 类型, b 类型 一次加多列；SQLite 一条语句只加一列</summary>
+        private static string SplitAddColumns(string sql)
+        {
+            Match m = s_AlterAdd.Match(sql);
+            if (!m.Success) return sql;
+            StringBuilder sb = new StringBuilder();
+            foreach (string col in SplitTopLevel(m.Groups[2].Value))
+                if (col.Trim() != "") sb.Append("ALTER TABLE ").Append(m.Groups[1].Value).Append(" ADD COLUMN ").Append(col.Trim()).Append(";\n");
+            return sb.ToString();
+        }
+
+        /// <summary>按不在括号、引号与方括号里的逗号切开</summary>
+        private static System.Collections.Generic.List<string> SplitTopLevel(string text)
+        {
+            var parts = new System.Collections.Generic.List<string>();
+            int depth = 0, start = 0;
+            for (int i = 0; i < text.Length; i++)
+            {
+                char c = text[i];
+                if (c == '\'') i = EndOfQuoted(text, i, '\'') - 1;
+                else if (c == '[') { int j = text.IndexOf(']', i); i = j < 0 ? text.Length - 1 : j; }
+                else if (c == '(') depth++;
+                else if (c == ')') depth--;
+                else if (c == ',' && depth == 0) { parts.Add(text.Substring(start, i - start)); start = i + 1; }
+            }
+            parts.Add(text.Substring(start));
+            return parts;
+        }
+
+        private static readonly Regex s_AlterColumn = new Regex(@"^\s*ALTER\s+TABLE\s*(\[[^\]]+\]|\w+)\s+ALTER\s+COLUMN\s+(\[[^\]]+\]|\w+)\s+(.*?)[\s;]*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static string Unbracket(string name) { return name.Trim().TrimStart('[').TrimEnd(']'); }
+
+        /// <summary>
+        /// Jet 的 ALTER TABLE t ALTER COLUMN c 类型：SQLite 没有这一句，改为重建表——原表改名，
+        /// 按原建表语句（只换这一列的定义）建新表，搬回数据，删去原表。sql 为改写后的语句。
+        /// </summary>
+        internal static bool AlterColumn(SQLiteConnection conn, SQLiteTransaction tran, string sql)
+        {
+            Match m = s_AlterColumn.Match(sql);
+            if (!m.Success) return false;
+            string table = Unbracket(m.Groups[1].Value), column = Unbracket(m.Groups[2].Value);
+            string create;
+            using (SQLiteCommand cmd = new SQLiteCommand("SELECT name, sql FROM sqlite_master WHERE type = 'table' AND name = @t COLLATE NOCASE", conn, tran))
+            {
+                cmd.Parameters.AddWithValue("@t", table);
+                using (SQLiteDataReader dr = cmd.ExecuteReader())
+                {
+                    if (!dr.Read()) throw new SQLiteException("找不到表“" + table + "”。");
+                    table = dr.GetString(0); create = dr.GetString(1);
+                }
+            }
+            int open = create.IndexOf('('), close = create.LastIndexOf(')');
+            System.Collections.Generic.List<string> defs = SplitTopLevel(create.Substring(open + 1, close - open - 1));
+            bool found = false;
+            for (int k = 0; k < defs.Count; k++)
+            {
+                string first = Regex.Match(defs[k].Trim(), @"^(\[[^\]]+\]|""[^""]+""|\w+)").Value;
+                if (string.Equals(Unbracket(first.Trim('"')), column, StringComparison.OrdinalIgnoreCase))
+                {
+                    defs[k] = " [" + column + "] " + m.Groups[3].Value; found = true;
+                }
+            }
+            if (!found) throw new SQLiteException("表“" + table + "”中没有列“" + column + "”。");
+            string old = table + "__jet_alter";
+            string script = string.Format("ALTER TABLE [{0}] RENAME TO [{1}];\n{2}({3});\nINSERT INTO [{0}] SELECT * FROM [{1}];\nDROP TABLE [{1}];",
+                table, old, create.Substring(0, open), string.Join(",", defs.ToArray()));
+            using (SQLiteCommand cmd = new SQLiteCommand(script, conn, tran)) cmd.ExecuteNonQuery();
+            return true;
         }
 
         private static readonly Regex s_UpdateTable = new Regex(@"^\s*UPDATE\s+(\w+)\s+SET\b", RegexOptions.IgnoreCase);

@@ -63,7 +63,11 @@ namespace JetStandIn
 
         public override int ExecuteNonQuery()
         {
-            using (SQLiteCommand cmd = Build()) return cmd.ExecuteNonQuery();
+            using (SQLiteCommand cmd = Build())
+            {
+                if (JetSql.AlterColumn(cmd.Connection, cmd.Transaction, cmd.CommandText)) return 0;
+                return cmd.ExecuteNonQuery();
+            }
         }
         public override object ExecuteScalar()
         {
