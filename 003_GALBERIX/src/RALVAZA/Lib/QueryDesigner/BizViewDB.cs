@@ -1,5 +1,4 @@
 using System;
-using RALVAZA.Base.Runtime;
 using System.Data;
 using RALVAZA.Dict;
 using System.Text;

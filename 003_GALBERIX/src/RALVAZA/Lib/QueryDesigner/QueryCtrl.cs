@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using RALVAZA.BizReportEngine.Dict;
 using System.Data;
 using RALVAZA.Base.DataAccess;
-using RALVAZA.Base.DB;
 using RALVAZA.Windows.DataAccess;
 using RALVAZA.Dict;
 

@@ -3,17 +3,12 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 
-using RALVAZA.Windows.Module.Forms;
 using RALVAZA.Windows.Controller;
 using RALVAZA.Windows.DataAccess;
-using RALVAZA.Windows.UserDict;
-using RALVAZA.Windows.Common.Control;
 
 using GALBERIX.ZHTJ.Lib.Properties;
-using GALBERIX.ZHTJ.Lib.Checker;
 using GALBERIX.ZHTJ.Lib.Constant;
 using GALBERIX.ZHTJ.Lib.Controller;
-using GALBERIX.ZHTJ.Lib.Module.TaskDesign;
 
 using RALVAZA.Windows.Module.ClassTree;
 using RALVAZA.Windows.Module.ClassTree.Functions;

@@ -88,7 +88,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
         private void Import(object isWrite)
         {
             Database db = WinConnectionPool.getInstance();
-            int iType = Utility.GetClientType(db);
+            int iType = Controller.Utility.GetClientType(db);
             string ConnStr = db.ConnectionString;
             // Only the connection string is kept; the backup helpers below take the string, not
             // this instance.
@@ -144,7 +144,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             Database db = null;
             db = WinConnectionPool.getInstance();
             DeskClient objClient = new DeskClient();
-            int iType = Utility.GetClientType(db);
+            int iType = Controller.Utility.GetClientType(db);
             dum = DataUpdateModule.CreateWinClient(db, iType, objClient, LoginUser.CreateInstance());
 
             dum.BeforUpdate += new EventHandler(BeforeUpDate);

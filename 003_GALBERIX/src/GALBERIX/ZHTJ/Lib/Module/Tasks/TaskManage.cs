@@ -5,17 +5,10 @@ using System.Windows.Forms;
 using System.Data;
 using RALVAZA.Base.DataAccess;
 using RALVAZA.Windows.DataAccess;
-using RALVAZA.Windows.UserDict;
 using RALVAZA.Dict;
-using RALVAZA.Windows.Grid;
-using RALVAZA.Windows.Common.Control;
 using System.Runtime.Remoting;
-using RALVAZA.Windows.Common;
 using RALVAZA.Base.Utility;
-using RALVAZA.Base.Common;
-using RALVAZA.Base.Exception;
 using GALBERIX.ZHTJ.Lib.Properties;
-using GALBERIX.ZHTJ.Lib.Checker;
 using GALBERIX.ZHTJ.Lib.Constant;
 using GALBERIX.ZHTJ.Lib.Controller;
 

@@ -1,0 +1,169 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using RALVAZA.Base.DataAccess;
+using RALVAZA.SystemFrame;
+using RALVAZA.Windows.Controller;
+using RALVAZA.Windows.DataAccess;
+using RALVAZA.Windows.DataTree;
+using RALVAZA.Windows.Module.ClassTree.Functions;
+
+namespace GALBERIX.ZHTJ.Lib.Module.Tasks
+{
+    /// <summary>
+    /// 任务向导：在选中的任务分类下新建并发布一个任务
+    /// 写入任务(tbTaskInfo，状态2 已发布)、任务报表(tbTaskFormInfo)、各申报单位(tbTaskOrganInfo)和任务版本(tbVersion)
+    /// </summary>
+    public class TaskGuidForm : AbstractDataWindow
+    {
+        private string m_TaskClassID = "";
+        private TextBox txtTitle = new TextBox();
+        private DateTimePicker dtpEndDate = new DateTimePicker();
+        private NumericUpDown nudYear = new NumericUpDown();
+        private NumericUpDown nudMonth = new NumericUpDown();
+        private ComboBox cbxSendType = new ComboBox();
+        private CheckedListBox clbForms = new CheckedListBox();
+        private CheckedListBox clbOrgans = new CheckedListBox();
+        private Button btnOK = new Button();
+        private Label lblMsg = new Label();
+
+        /// <param name="node">选中的任务分类节点</param>
+        public TaskGuidForm(TreeNode node)
+        {
+            if (node != null && node.Tag is TreeNodeInfo && ((TreeNodeInfo)node.Tag).NodeRow != null)
+                m_TaskClassID = ((TreeNodeInfo)node.Tag).NodeRow[0].ToString();
+            InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            this.Text = "任务向导";
+            this.ClientSize = new Size(640, 460);
+            int y = 12;
+            AddRow("任务名称", txtTitle, ref y);
+            AddRow("截止日期", dtpEndDate, ref y);
+            nudYear.Maximum = 9999; nudYear.Value = DateTime.Today.Year;
+            nudMonth.Minimum = 1; nudMonth.Maximum = 12; nudMonth.Value = DateTime.Today.Month;
+            AddRow("统计年份", nudYear, ref y);
+            AddRow("统计月份", nudMonth, ref y);
+            cbxSendType.DropDownStyle = ComboBoxStyle.DropDownList;
+            AddRow("报送方式", cbxSendType, ref y);
+            AddLabel("任务报表", 12, y); AddLabel("申报单位", 330, y);
+            clbForms.SetBounds(12, y + 20, 300, 250);
+            clbOrgans.SetBounds(330, y + 20, 298, 250);
+            clbForms.CheckOnClick = clbOrgans.CheckOnClick = true;
+            btnOK.Text = "发布任务";
+            btnOK.SetBounds(540, y + 280, 88, 26);
+            btnOK.Click += new EventHandler(btnOK_Click);
+            lblMsg.SetBounds(12, y + 285, 500, 20);
+            this.Controls.AddRange(new Control[] { clbForms, clbOrgans, btnOK, lblMsg });
+            this.Load += new EventHandler(TaskGuidForm_Load);
+        }
+
+        private void AddRow(string text, Control ctrl, ref int y)
+        {
+            AddLabel(text, 12, y);
+            ctrl.SetBounds(100, y, 250, 22);
+            this.Controls.Add(ctrl);
+            y += 30;
+        }
+
+        private void AddLabel(string text, int x, int y)
+        {
+            Label lbl = new Label();
+            lbl.Text = text;
+            lbl.AutoSize = true;
+            lbl.Location = new Point(x, y + 3);
+            this.Controls.Add(lbl);
+        }
+
+        private void TaskGuidForm_Load(object sender, EventArgs e)
+        {
+            Database db = WinConnectionPool.getInstance();
+            try
+            {
+                cbxSendType.DisplayMember = "SendTypeName";
+                cbxSendType.ValueMember = "SendTypeID";
+                cbxSendType.DataSource = db.ExecuteDataset("select SendTypeID, SendTypeName from tbTaskSendTypeDic order by SendTypeID").Tables[0];
+                foreach (DataRow dr in db.ExecuteDataset("select FORM_ID, FORM_NAME from Sys_FormDef order by FORM_ID").Tables[0].Rows)
+                    clbForms.Items.Add(new Item(dr["FORM_ID"].ToString(), dr["FORM_NAME"].ToString()));
+                // 本单位及其下级单位
+                int organID = LoginUser.CreateInstance().OrganID;
+                object deep = db.ExecuteScalar("select ClassDeep from Sys_OrganClass where OrganClassID = " + organID);
+                if (deep != null)
+                {
+                    string sql = string.Format("select OrganClassID, ClassName from Sys_OrganClass where Class{0}ID = {1} order by OrganClassID", Convert.ToInt32(deep), organID);
+                    foreach (DataRow dr in db.ExecuteDataset(sql).Tables[0].Rows)
+                        clbOrgans.Items.Add(new Item(dr["OrganClassID"].ToString(), dr["ClassName"].ToString()));
+                }
+            }
+            finally
+            {
+                db.Dispose();
+            }
+        }
+
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            if (txtTitle.Text.Trim() == "" || clbForms.CheckedItems.Count == 0 || clbOrgans.CheckedItems.Count == 0)
+            {
+                MessageBox.Show("请输入任务名称，并选择任务报表和申报单位！", "提示", MessageBoxButtons.OK);
+                return;
+            }
+            Database db = WinConnectionPool.getInstance();
+            int organID = LoginUser.CreateInstance().OrganID;
+            EDataBaseType kind = db.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
+            try
+            {
+                db.BeginTran();
+                int taskID = NewKey(db, "tbTaskInfo", "TaskInfoID", organID);
+                db.ExecuteNonQuery("INSERT INTO tbTaskInfo (TaskInfoID, Title, CreatDatetime, EndDate, Creator, IsModified, ManageOrganID, SendTypeID, TaskClassID, TaskStatusNum, StatYear, StatMonth) VALUES (@TaskInfoID, @Title, @CreatDatetime, @EndDate, @Creator, 0, @ManageOrganID, @SendTypeID, @TaskClassID, 2, @StatYear, @StatMonth)",
+                    ReflectionHelper.GetSqlParameterArray(new object[] { taskID, txtTitle.Text.Trim(), DateTime.Today, dtpEndDate.Value.Date, LoginUser.CreateInstance().UserShowName, organID,
+                        cbxSendType.SelectedValue == null ? 0 : Convert.ToInt32(cbxSendType.SelectedValue), m_TaskClassID == "" ? 0 : int.Parse(m_TaskClassID), (int)nudYear.Value, (int)nudMonth.Value },
+                        new string[] { "TaskInfoID", "Title", "CreatDatetime", "EndDate", "Creator", "ManageOrganID", "SendTypeID", "TaskClassID", "StatYear", "StatMonth" }, kind));
+                foreach (Item form in clbForms.CheckedItems)
+                {
+                    db.ExecuteNonQuery("INSERT INTO tbTaskFormInfo (TaskFormInfoID, TaskInfoID, TaskFormID, IsMultied, IsPublic) VALUES (@TaskFormInfoID, @TaskInfoID, @TaskFormID, 0, 0)",
+                        ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbTaskFormInfo", "TaskFormInfoID", organID), taskID, int.Parse(form.ID) },
+                            new string[] { "TaskFormInfoID", "TaskInfoID", "TaskFormID" }, kind));
+                }
+                foreach (Item organ in clbOrgans.CheckedItems)
+                {
+                    db.ExecuteNonQuery("INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, OrganName) VALUES (@TaskOrganID, @TaskInfoID, @DeclareOrganID, @OrganName)",
+                        ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbTaskOrganInfo", "TaskOrganID", organID), taskID, int.Parse(organ.ID), organ.Name },
+                            new string[] { "TaskOrganID", "TaskInfoID", "DeclareOrganID", "OrganName" }, kind));
+                }
+                db.ExecuteNonQuery("INSERT INTO tbVersion (VersionNum, TableName, PKValue, VerNumber) VALUES (@VersionNum, 'TBTASKINFO', @PKValue, 1)",
+                    ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbVersion", "VersionNum", organID), taskID },
+                        new string[] { "VersionNum", "PKValue" }, kind));
+                db.Commit();
+                lblMsg.Text = "任务已发布：" + txtTitle.Text.Trim();
+                if (OwnerDataCtrl != null && m_TreeNode != null && m_TreeNode.Tag is TreeNodeInfo)
+                    RefreshTree(int.Parse(((TreeNodeInfo)m_TreeNode.Tag).BizNavClassID));
+            }
+            catch (Exception ex)
+            {
+                db.Rollback();
+                MessageBox.Show("发布任务失败：" + ex.Message, "提示", MessageBoxButtons.OK);
+            }
+            finally
+            {
+                db.Dispose();
+            }
+        }
+
+        private static int NewKey(Database db, string table, string field, int organID)
+        {
+            return int.Parse(RALVAZA.Base.Utility.Utility.getMaxPKVlaue(db, table, field, organID));
+        }
+
+        private class Item
+        {
+            public string ID;
+            public string Name;
+            public Item(string id, string name) { ID = id; Name = name; }
+            public override string ToString() { return Name; }
+        }
+    }
+}
