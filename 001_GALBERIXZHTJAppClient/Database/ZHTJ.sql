@@ -63,8 +63,9 @@ CREATE TABLE Sys_QueryDef (Query_ID INT PRIMARY KEY, Query_NAME TEXT COLLATE NOC
 CREATE TABLE Sys_ReportDef (REPORT_ID INT PRIMARY KEY, REPORT_NAME TEXT COLLATE NOCASE, Report_XML TEXT, ReportClassID INT);
 
 ------------------------------------------------------------ 任务
-CREATE TABLE tbTaskClass (TaskClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
-  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
+-- tbTaskClass 的列序：TaskManage.CheckRepeat 按列号读分组行(第 0 列编号、第 8 列层次)
+CREATE TABLE tbTaskClass (TaskClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, ClassDeep INT, SortNum INT);
 CREATE TABLE tbTaskSendTypeDic (SendTypeID INT PRIMARY KEY, SendTypeName TEXT COLLATE NOCASE);
 CREATE TABLE tbTaskAcceptStatusDic (AcceptStatusNum INT PRIMARY KEY, AcceptStatusName TEXT COLLATE NOCASE);
 CREATE TABLE tbTaskInfo (TaskInfoID INT PRIMARY KEY, Title TEXT COLLATE NOCASE, TaskClassID INT, TaskStatusNum INT, SendTypeID INT,
@@ -123,7 +124,7 @@ INSERT INTO Sys_TypePermRelation VALUES (1, 1), (1, 2), (3, 1), (3, 2), (4, 1), 
 INSERT INTO tbTaskSendTypeDic VALUES (1, '逐级上报'), (2, '直报');
 INSERT INTO tbTaskAcceptStatusDic VALUES (1, '未发布'), (2, '已发布'), (3, '填报中'), (4, '待上报'), (5, '已退回'),
   (6, '重新上报'), (7, '已上报'), (8, '已重新上报');
-INSERT INTO tbTaskClass VALUES (1, '统计任务', 1, 1, NULL, NULL, NULL, NULL, NULL, 1);
+INSERT INTO tbTaskClass VALUES (1, '统计任务', 1, NULL, NULL, NULL, NULL, NULL, 1, 1);
 INSERT INTO tbVersion VALUES (1, 'SYS_ORGANCLASS', NULL, 1, NULL);
 
 -- 异常字典（ExBusiness/ExLog/ExNavigation/ExPermission 按 ExBizCode 读取）
@@ -141,7 +142,8 @@ INSERT INTO Sys_BizNavigation VALUES
  (3, -1, '3', '查询统计', NULL, 0, 0, 3, NULL, '<DataClassTreeNodeInfo><Lable>查询统计</Lable></DataClassTreeNodeInfo>'),
  (4, -1, '4', '系统管理', NULL, 0, 0, 4, NULL, '<DataClassTreeNodeInfo><Lable>系统管理</Lable></DataClassTreeNodeInfo>'),
  (101, 1, '101', '任务定义', 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage', 0, 0, 1, 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage',
-  '<DataClassTreeNodeInfo><Lable>任务定义</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage</DataWinName><DataInfo><Controls>'
+  '<DataClassTreeNodeInfo><Lable>任务定义</Lable><TableName>tbTaskClass</TableName><PrimaryKey>TaskClassID</PrimaryKey><ForeignKey>TaskClassID</ForeignKey>'
+  || '<LableNameField>ClassName</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage</DataWinName><DataInfo><TableName>tbTaskInfo</TableName><Controls>'
   || '<ControlInfo><Lable>新建任务</Lable><LableName>AddTask</LableName><OrderNr>1</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (37, 1, '37', '需要我填报的任务', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport', 0, 0, 2, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport',
@@ -230,3 +232,27 @@ INSERT INTO Sys_ReportDef (REPORT_ID, REPORT_NAME, Report_XML, ReportClassID) VA
   || '<Cell Left="0" Top="0" Width="450" Height="25" Text="合计" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
   || '<Cell Left="450" Top="0" Width="150" Height="25" Text="[Count(OrganClassID)]" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
   || '</Section></Sections></Report>', 1);
+
+------------------------------------------------------------ 示例业务：一张填报表(业务数据表、业务视图、表单)，供任务向导、填报、查询使用
+CREATE TABLE tbLandSurvey (FieldPKID INT PRIMARY KEY, FieldFKID INT, AreaA REAL, AreaB REAL, AreaTotal REAL, Memo TEXT);
+INSERT INTO Sys_TableClass (TableClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (1, '业务数据表', 1, 1, 1);
+INSERT INTO Sys_TableDef (TABLE_ID, TABLE_NAME, TABLE_DESC, TableClassID) VALUES (1, 'tbLandSurvey', '土地调查表', 1);
+INSERT INTO Sys_TableFieldDef (FIELD_ID, TABLE_ID, FIELD_NAME, FIELD_TYPE, FIELD_LEN, FIELD_PRE, FIELD_PK, FIELD_ISNULL, FIELD_DESC) VALUES
+  (1, 1, 'FieldPKID', 'I', 4, 0, 1, 0, '主键'), (2, 1, 'FieldFKID', 'I', 4, 0, 0, 1, '任务单位报表'),
+  (3, 1, 'AreaA', 'F', 8, 2, 0, 1, '耕地面积'), (4, 1, 'AreaB', 'F', 8, 2, 0, 1, '林地面积'),
+  (5, 1, 'AreaTotal', 'F', 8, 2, 0, 1, '合计面积'), (6, 1, 'Memo', 'A', 200, 0, 0, 1, '备注');
+INSERT INTO Sys_BizViewClass (BizViewClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (1, '业务视图', 1, 1, 1);
+INSERT INTO Sys_BizViewDef (BizView_ID, BizView_NAME, AliasName, SelectSQL, BizViewClassID) VALUES
+  (1, 'tbLandSurvey', '土地调查', 'select * from tbLandSurvey', 1);
+INSERT INTO Sys_BizViewTableDef (BizTable_ID, VIEW_ID, TABLE_ID, BizView_AliasName, BizView_ShowName, UPDATEROLE) VALUES (1, 1, 1, 'tbLandSurvey', '土地调查表', 1);
+INSERT INTO Sys_BizViewFieldDef (BizField_ID, BizTable_ID, FIELD_ID, AliasName, ShowName, DataType, isBizKey, isLookup, isVisible, isUpdate, isRequired, SortNum) VALUES
+  (1, 1, 1, 'FieldPKID', '主键', 'I', 1, 0, 0, 0, 0, 1), (2, 1, 2, 'FieldFKID', '任务单位报表', 'I', 0, 0, 0, 0, 0, 2), (3, 1, 3, 'AreaA', '耕地面积', 'F', 0, 0, 1, 1, 0, 3),
+  (4, 1, 4, 'AreaB', '林地面积', 'F', 0, 0, 1, 1, 0, 4), (5, 1, 5, 'AreaTotal', '合计面积', 'F', 0, 0, 1, 1, 0, 5), (6, 1, 6, 'Memo', '备注', 'A', 0, 0, 1, 1, 0, 6);
+INSERT INTO Sys_FormClass (FormClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (1, '填报表单', 1, 1, 1);
+INSERT INTO Sys_FormDef (FORM_ID, FORM_NAME, BizView_ID, FormClassID, Form_XML) VALUES (1, '土地调查表', 1, 1,
+  '<root><Form><Text>土地调查表</Text><Width>480</Width><Height>200</Height>'
+  || '<Item Name="Label"><Left>20</Left><Top>20</Top><Width>90</Width><Text>耕地面积</Text></Item><Item Name="TextBox" ID="AreaA"><Left>120</Left><Top>18</Top><Width>120</Width></Item>'
+  || '<Item Name="Label"><Left>20</Left><Top>50</Top><Width>90</Width><Text>林地面积</Text></Item><Item Name="TextBox" ID="AreaB"><Left>120</Left><Top>48</Top><Width>120</Width></Item>'
+  || '<Item Name="Label"><Left>20</Left><Top>80</Top><Width>90</Width><Text>合计面积</Text></Item><Item Name="TextBox" ID="AreaTotal"><Left>120</Left><Top>78</Top><Width>120</Width></Item>'
+  || '<Item Name="Label"><Left>20</Left><Top>110</Top><Width>90</Width><Text>备注</Text></Item><Item Name="TextBox" ID="Memo"><Left>120</Left><Top>108</Top><Width>300</Width></Item>'
+  || '</Form></root>');

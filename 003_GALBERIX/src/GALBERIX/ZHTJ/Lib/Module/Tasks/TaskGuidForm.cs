@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
+using GALBERIX.ZHTJ.Lib.Entity.Tasks;
 using RALVAZA.Base.DataAccess;
 using RALVAZA.SystemFrame;
 using RALVAZA.Windows.Controller;
@@ -13,7 +14,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 {
     /// <summary>
     /// 任务向导：在选中的任务分类下新建并发布一个任务
-    /// 写入任务(tbTaskInfo，状态2 已发布)、任务报表(tbTaskFormInfo)、各申报单位(tbTaskOrganInfo)和任务版本(tbVersion)
+    /// 经 Task、TaskFormDef、TaskOrgan 写入任务(tbTaskInfo，状态2 已发布)、任务报表(tbTaskFormInfo)、各申报单位(tbTaskOrganInfo，由本单位接收)和任务版本(tbVersion)
     /// </summary>
     public class TaskGuidForm : AbstractDataWindow
     {
@@ -117,27 +118,57 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             try
             {
                 db.BeginTran();
-                int taskID = NewKey(db, "tbTaskInfo", "TaskInfoID", organID);
-                db.ExecuteNonQuery("INSERT INTO tbTaskInfo (TaskInfoID, Title, CreatDatetime, EndDate, Creator, IsModified, ManageOrganID, SendTypeID, TaskClassID, TaskStatusNum, StatYear, StatMonth) VALUES (@TaskInfoID, @Title, @CreatDatetime, @EndDate, @Creator, 0, @ManageOrganID, @SendTypeID, @TaskClassID, 2, @StatYear, @StatMonth)",
-                    ReflectionHelper.GetSqlParameterArray(new object[] { taskID, txtTitle.Text.Trim(), DateTime.Today, dtpEndDate.Value.Date, LoginUser.CreateInstance().UserShowName, organID,
-                        cbxSendType.SelectedValue == null ? 0 : Convert.ToInt32(cbxSendType.SelectedValue), m_TaskClassID == "" ? 0 : int.Parse(m_TaskClassID), (int)nudYear.Value, (int)nudMonth.Value },
-                        new string[] { "TaskInfoID", "Title", "CreatDatetime", "EndDate", "Creator", "ManageOrganID", "SendTypeID", "TaskClassID", "StatYear", "StatMonth" }, kind));
-                foreach (Item form in clbForms.CheckedItems)
-                {
-                    db.ExecuteNonQuery("INSERT INTO tbTaskFormInfo (TaskFormInfoID, TaskInfoID, TaskFormID, IsMultied, IsPublic) VALUES (@TaskFormInfoID, @TaskInfoID, @TaskFormID, 0, 0)",
-                        ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbTaskFormInfo", "TaskFormInfoID", organID), taskID, int.Parse(form.ID) },
-                            new string[] { "TaskFormInfoID", "TaskInfoID", "TaskFormID" }, kind));
-                }
+                // 任务
+                Task task = new Task();
+                task.TaskInfoID = NewKey(db, "tbTaskInfo", "TaskInfoID", organID).ToString();
+                task.TaskName = txtTitle.Text.Trim();
+                task.TaskEndDate = dtpEndDate.Value.Date;
+                task.TaskCreateTime = DateTime.Today;
+                task.TaskCreator = LoginUser.CreateInstance().UserShowName;
+                task.TaskSendTypeID = cbxSendType.SelectedValue == null ? "0" : cbxSendType.SelectedValue.ToString();
+                task.TaskStatusNum = "2";
+                task.TaskYear = nudYear.Value.ToString();
+                task.TaskMonth = nudMonth.Value.ToString();
+                task.IsModified = "0";
+                task.ManageOrganID = organID.ToString();
+                task.TaskClassID = m_TaskClassID == "" ? "0" : m_TaskClassID;
+                // 申报单位：由本单位接收，状态为已发布
+                TaskOrgan taskOrgan = new TaskOrgan(db.ExecuteDataset("select * from tbTaskOrganInfo where 1=0"));
                 foreach (Item organ in clbOrgans.CheckedItems)
                 {
-                    db.ExecuteNonQuery("INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, OrganName) VALUES (@TaskOrganID, @TaskInfoID, @DeclareOrganID, @OrganName)",
-                        ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbTaskOrganInfo", "TaskOrganID", organID), taskID, int.Parse(organ.ID), organ.Name },
-                            new string[] { "TaskOrganID", "TaskInfoID", "DeclareOrganID", "OrganName" }, kind));
+                    taskOrgan.AddNewRow(int.Parse(organ.ID));
+                    taskOrgan.DeclareOrganID = organ.ID;
+                    taskOrgan.OrganName = organ.Name;
+                    taskOrgan.AcceptOrganID = organID.ToString();
+                    taskOrgan.AcceptStateNum = "2";
+                }
+                taskOrgan.beforeSave(db, "-1", task.TaskInfoID);
+                db.ExecuteNonQuery("INSERT INTO tbTaskInfo (TaskInfoID, Title, CreatDatetime, EndDate, Creator, IsModified, ManageOrganID, SendTypeID, TaskClassID, TaskStatusNum, StatYear, StatMonth) VALUES (@TaskInfoID, @Title, @CreatDatetime, @EndDate, @Creator, @IsModified, @ManageOrganID, @SendTypeID, @TaskClassID, @TaskStatusNum, @StatYear, @StatMonth)",
+                    ReflectionHelper.GetSqlParameterArray(new object[] { int.Parse(task.TaskInfoID), task.TaskName, task.TaskCreateTime, task.TaskEndDate, task.TaskCreator, int.Parse(task.IsModified), organID,
+                        int.Parse(task.TaskSendTypeID), int.Parse(task.TaskClassID), int.Parse(task.TaskStatusNum), int.Parse(task.TaskYear), int.Parse(task.TaskMonth) },
+                        new string[] { "TaskInfoID", "Title", "CreatDatetime", "EndDate", "Creator", "IsModified", "ManageOrganID", "SendTypeID", "TaskClassID", "TaskStatusNum", "StatYear", "StatMonth" }, kind));
+                // 任务报表
+                foreach (Item form in clbForms.CheckedItems)
+                {
+                    TaskFormDef formDef = new TaskFormDef();
+                    formDef.TaskFormID = form.ID;
+                    formDef.FormName = form.Name;
+                    db.ExecuteNonQuery("INSERT INTO tbTaskFormInfo (TaskFormInfoID, TaskInfoID, TaskFormID, IsMultied, IsPublic) VALUES (@TaskFormInfoID, @TaskInfoID, @TaskFormID, @IsMultied, 0)",
+                        ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbTaskFormInfo", "TaskFormInfoID", organID), int.Parse(task.TaskInfoID), int.Parse(formDef.TaskFormID), formDef.IsMulited ? 1 : 0 },
+                            new string[] { "TaskFormInfoID", "TaskInfoID", "TaskFormID", "IsMultied" }, kind));
+                }
+                foreach (DataRow dr in taskOrgan.dsBase.Tables[0].Rows)
+                {
+                    db.ExecuteNonQuery("INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, AcceptOrganID, NextAcceptOrganID, AcceptStatusNum, OrganName, IsPublic) VALUES (@TaskOrganID, @TaskInfoID, @DeclareOrganID, @AcceptOrganID, @NextAcceptOrganID, @AcceptStatusNum, @OrganName, @IsPublic)",
+                        ReflectionHelper.GetSqlParameterArray(new object[] { Convert.ToInt32(dr["TaskOrganID"]), Convert.ToInt32(dr["TaskInfoID"]), Convert.ToInt32(dr["DeclareOrganID"]), Convert.ToInt32(dr["AcceptOrganID"]),
+                            Convert.ToInt32(dr["NextAcceptOrganID"]), Convert.ToInt32(dr["AcceptStatusNum"]), dr["OrganName"].ToString(), Convert.ToInt32(dr["IsPublic"]) },
+                            new string[] { "TaskOrganID", "TaskInfoID", "DeclareOrganID", "AcceptOrganID", "NextAcceptOrganID", "AcceptStatusNum", "OrganName", "IsPublic" }, kind));
                 }
                 db.ExecuteNonQuery("INSERT INTO tbVersion (VersionNum, TableName, PKValue, VerNumber) VALUES (@VersionNum, 'TBTASKINFO', @PKValue, 1)",
-                    ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbVersion", "VersionNum", organID), taskID },
+                    ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbVersion", "VersionNum", organID), int.Parse(task.TaskInfoID) },
                         new string[] { "VersionNum", "PKValue" }, kind));
                 db.Commit();
+                taskOrgan.afterSave();
                 lblMsg.Text = "任务已发布：" + txtTitle.Text.Trim();
                 if (OwnerDataCtrl != null && m_TreeNode != null && m_TreeNode.Tag is TreeNodeInfo)
                     RefreshTree(int.Parse(((TreeNodeInfo)m_TreeNode.Tag).BizNavClassID));
