@@ -22,7 +22,8 @@ namespace ZHTJ.Tests.Tools
             byte[] data = Source();
             MemoryStream target = new MemoryStream();
             List<ProgressEventArgs> events = new List<ProgressEventArgs>();
-            StreamUtils.Copy(new MemoryStream(data), target, new byte[4096], (s, e) => events.Add(e), TimeSpan.FromTicks(-1), this, "task.dat");
+            // 每次读都报告；报告到目标后不再继续（报告会把 copying 设回 ContinueRunning）
+            StreamUtils.Copy(new MemoryStream(data), target, new byte[4096], (s, e) => { events.Add(e); e.ContinueRunning = e.Processed < e.Target; }, TimeSpan.FromTicks(-1), this, "task.dat");
             Assert.Equal(data, target.ToArray());
             Assert.Equal(0, events[0].Processed);
             Assert.Equal(10000, events[0].Target);
