@@ -39,6 +39,8 @@ namespace ZHTJ.WebServices
         public void Init(NameValueCollection settings)
         {
             Settings = settings;
+            // 无参数构造的 Database 用服务端库
+            RALVAZA.Base.DataAccess.Database.DefaultConnString = ServerDatabase.ConnString(settings);
         }
 
         public AspResponse ProcessRequest(string method, string path, string query, string[] headers, byte[] body)

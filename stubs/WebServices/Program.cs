@@ -14,7 +14,7 @@ namespace ZHTJ.WebServices
     public static class Program
     {
         /// <summary>
-        /// 启动：WebServices.exe [Port=端口] [ServerDb=服务端库文件] [ClientConnString=返回给客户端的连接串]
+        /// 启动：WebServices.exe [Port=端口] [ServerDb=服务端库文件] [SchemaFile=表结构文件] [ClientConnString=返回给应用端的连接串]
         /// 未给出的取 WebServices.exe.config 的 appSettings
         /// </summary>
         public static int Main(string[] args)
@@ -25,6 +25,9 @@ namespace ZHTJ.WebServices
                 int i = arg.IndexOf('=');
                 if (i > 0) settings[arg.Substring(0, i)] = arg.Substring(i + 1);
             }
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            settings["ServerDb"] = Path.GetFullPath(settings["ServerDb"]);
+            ServerDatabase.Prepare(settings);
             WebHost host = new WebHost(AppDomain.CurrentDomain.BaseDirectory, settings);
             host.Start();
             Console.WriteLine("http://127.0.0.1:" + host.Port + "/");

@@ -1,0 +1,116 @@
+// 替身的一部分：两个网络服务所用的服务端数据库（经 Jet 替身的 Access 库），及其初始数据。
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.Data.OleDb;
+using System.IO;
+using RALVAZA.Base;
+using RALVAZA.Base.DataAccess;
+using RALVAZA.Base.Utility;
+
+namespace ZHTJ.WebServices
+{
+    /// <summary>
+    /// 服务端数据库：连接串、建库与初始数据、用户验证
+    /// </summary>
+    public static class ServerDatabase
+    {
+        /// <summary>
+        /// 服务端库的连接串（由设置 ServerDb 给出库文件）
+        /// </summary>
+        public static string ConnString(NameValueCollection settings)
+        {
+            return "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.GetFullPath(settings["ServerDb"]);
+        }
+
+        public static Database Open()
+        {
+            return new Database(ConnString(AspHost.Settings));
+        }
+
+        /// <summary>
+        /// 库文件不在时，由应用端同一份表结构文件（设置 SchemaFile）建库，再写入服务端的初始数据
+        /// </summary>
+        public static void Prepare(NameValueCollection settings)
+        {
+            string file = Path.GetFullPath(settings["ServerDb"]);
+            if (File.Exists(file)) return;
+            JetStandIn.DatabaseFile.Create(file, settings["SchemaFile"]);
+            Database db = new Database(ConnString(settings));
+            try
+            {
+                Seed(db);
+            }
+            finally
+            {
+                db.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// 服务端初始数据：应用端用户（表结构文件所带的用户）的序列号由 UserKeyManage 重新生成；
+        /// 上级单位（应用端单位的上一级，最高一级时为其本身）向应用端单位发布一个任务，并发出一条催办消息
+        /// </summary>
+        private static void Seed(Database db)
+        {
+            DataRow user = db.ExecuteDataset("SELECT Sys_UserDef.UserID, Sys_UserOrganRelation.OrganClassID FROM Sys_UserDef INNER JOIN Sys_UserOrganRelation ON Sys_UserDef.UserID = Sys_UserOrganRelation.UserID ORDER BY Sys_UserDef.UserID").Tables[0].Rows[0];
+            string userID = user["UserID"].ToString();
+            int clientOrg = Convert.ToInt32(user["OrganClassID"]);
+            db.ExecuteNonQuery("UPDATE Sys_UserDef SET KeySerialNum = ? WHERE UserID = ?",
+                new IDataParameter[] { Text(db, UserKeyManage.CreateKeySerialNum(db, userID)), Int(db, int.Parse(userID)) });
+
+            DataRow org = db.ExecuteDataset("SELECT * FROM Sys_OrganClass WHERE OrganClassID = ?", new IDataParameter[] { Int(db, clientOrg) }).Tables[0].Rows[0];
+            int deep = Convert.ToInt32(org["ClassDeep"]);
+            int upperOrg = deep > 1 ? Convert.ToInt32(org["Class" + (deep - 1) + "ID"]) : clientOrg;
+            DateTime now = DateTime.Now;
+
+            #region 发布任务
+            int taskID = int.Parse(Utility.GetAccessMaxKey(db, "tbTaskInfo", "TaskInfoID", upperOrg));
+            db.ExecuteNonQuery("INSERT INTO tbTaskInfo (TaskInfoID, Title, TaskClassID, TaskStatusNum, SendTypeID, ManageOrganID, Creator, CreatDatetime, EndDate, IsModified, StatYear) VALUES (?, ?, 1, 2, 2, ?, ?, ?, ?, 0, ?)",
+                new IDataParameter[] { Int(db, taskID), Text(db, now.Year + "年度国土资源信息化建设情况统计"), Int(db, upperOrg), Text(db, "系统管理员"),
+                    Date(db, now.Date), Date(db, now.Date.AddYears(1)), Int(db, now.Year) });
+            int taskOrganID = int.Parse(Utility.GetAccessMaxKey(db, "tbTaskOrganInfo", "TaskOrganID", upperOrg));
+            db.ExecuteNonQuery("INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, OrganName, IsPublic, HasErr) VALUES (?, ?, ?, ?, 0, 0)",
+                new IDataParameter[] { Int(db, taskOrganID), Int(db, taskID), Int(db, clientOrg), Text(db, org["ClassName"].ToString()) });
+            object ver = db.ExecuteScalar("SELECT MAX(VersionNum) FROM tbVersion");
+            db.ExecuteNonQuery("INSERT INTO tbVersion (VersionNum, TableName, PKValue, VerNumber, LastPublishDate) VALUES (?, 'TBTASKINFO', ?, 1, ?)",
+                new IDataParameter[] { Int(db, ver == null || ver == DBNull.Value ? 1 : Convert.ToInt32(ver) + 1), Int(db, taskID), Date(db, now) });
+            #endregion
+
+            #region 催办消息
+            int detailNum = int.Parse(Utility.GetAccessMaxKey(db, "tbTaskMsgDetailInfo", "TaskMsgDetailNum", upperOrg));
+            db.ExecuteNonQuery("INSERT INTO tbTaskMsgDetailInfo (TaskMsgDetailNum, TaskMsgInfo, SendDateTime) VALUES (?, ?, ?)",
+                new IDataParameter[] { Int(db, detailNum), Text(db, "请于截止日期前完成本年度统计任务的填报并上报。"), Date(db, now) });
+            int msgNum = int.Parse(Utility.GetAccessMaxKey(db, "tbTaskMsgInfo", "UrgentMsgNum", upperOrg));
+            db.ExecuteNonQuery("INSERT INTO tbTaskMsgInfo (UrgentMsgNum, TaskOrganID, TaskMsgDetailNum, SendManageOrganID, ReceiveManageOrganID, IsLooked) VALUES (?, ?, ?, ?, ?, 0)",
+                new IDataParameter[] { Int(db, msgNum), Int(db, taskOrganID), Int(db, detailNum), Int(db, upperOrg), Int(db, clientOrg) });
+            #endregion
+        }
+
+        /// <summary>
+        /// 按用户名与序列号验证用户（007 的登录）；不通过时 strErrMsg 为其给出的原因
+        /// </summary>
+        public static User CheckUser(Database db, string userName, string keySerialNum, out string strErrMsg)
+        {
+            User user = new User();
+            if (Utility.Login(db, userName, keySerialNum, null, ref user, out strErrMsg))
+                return user;
+            return null;
+        }
+
+        public static IDataParameter Int(Database db, object value)
+        {
+            return db.MakeInParam("@p", OleDbType.Integer, 0, value);
+        }
+
+        public static IDataParameter Text(Database db, object value)
+        {
+            return db.MakeInParam("@p", OleDbType.VarWChar, 0, value);
+        }
+
+        public static IDataParameter Date(Database db, object value)
+        {
+            return db.MakeInParam("@p", OleDbType.Date, 0, value);
+        }
+    }
+}

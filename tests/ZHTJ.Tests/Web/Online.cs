@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using GALBERIX.ZHTJ.AppClient;
+using RALVAZA.Windows.Controller;
+using RALVAZA.Windows.Entity;
+using Xunit;
+using ZHTJ.Tests.Database;
+
+namespace ZHTJ.Tests.Web
+{
+    /// <summary>登录用户（LoginUser）与数据交换模块是进程内唯一的：用到它们的测试逐个运行</summary>
+    [CollectionDefinition("LoginUser", DisableParallelization = true)]
+    public class LoginUserCollection { }
+
+    /// <summary>
+    /// 联网的应用端：一份应用端库（种子数据）、一台用自己服务端库的替身服务器（登录时把应用端库的连接串交给应用端），
+    /// 以及经应用端自己的登录（FormLogin.Login）登录的用户
+    /// </summary>
+    public sealed class Online : IDisposable
+    {
+        public const string UserName = "1100001";
+        public const string Password = "123456";
+        public readonly SeededDatabase Client = new SeededDatabase();
+        public readonly string ServerDb;
+        public WebServer Server;
+        public readonly WinUser User = LoginUser.CreateInstance();
+
+        public Online()
+        {
+            ServerDb = Path.Combine(Client.Folder, "server.mdb");
+            Server = new WebServer("ServerDb=" + ServerDb, "ClientConnString=" + Client.ConnString);
+            User.ServerIP = Server.ServerIP;
+            User.ServerProxy = "";
+        }
+
+        /// <summary>应用端登录：连通时经服务器验证并取回连接串（与设置里的写法不同），再在其上验证本地用户</summary>
+        public bool Login(string password, out string err)
+        {
+            User.DbConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Client.File;
+            return FormLogin.Login(User, UserName, password, out err);
+        }
+
+        public RALVAZA.Base.DataAccess.Database OpenServer()
+        {
+            return new RALVAZA.Base.DataAccess.Database("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + ServerDb);
+        }
+
+        public void Dispose()
+        {
+            if (Server != null) Server.Dispose();
+            Client.Dispose();
+        }
+    }
+}
