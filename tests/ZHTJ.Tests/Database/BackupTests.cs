@@ -8,6 +8,7 @@ using Xunit;
 namespace ZHTJ.Tests.Database
 {
     /// <summary>OleDBBackupUtility：DDL 前备份、失败后还原，状态记在启动目录的 EVMETIX_Server.xml</summary>
+    [Collection("LoginUser")]
     public class BackupTests : IDisposable
     {
         readonly SeededDatabase seed = new SeededDatabase();

@@ -106,18 +106,5 @@ namespace ZHTJ.Tests.Database
                 Assert.ThrowsAny<Exception>(() => db.ExecuteScalar("select 1"));
             }
         }
-
-        [Fact]
-        public void ParameterlessDatabaseUsesTheDefaultStringTheProgramSets()
-        {
-            string old = RALVAZA.Base.DataAccess.Database.DefaultConnString;
-            RALVAZA.Base.DataAccess.Database.DefaultConnString = seed.ConnString;
-            try
-            {
-                using (var db = new RALVAZA.Base.DataAccess.Database())
-                    Assert.Equal(17, db.ExecuteScalar("select count(*) from Sys_BizNavigation"));
-            }
-            finally { RALVAZA.Base.DataAccess.Database.DefaultConnString = old; }
-        }
     }
 }

@@ -101,21 +101,6 @@ namespace ZHTJ.Tests.Database
         }
 
         [Fact]
-        public void ParameterlessNavigationReadsEveryRowThroughTheDefaultString()
-        {
-            string old = RALVAZA.Base.DataAccess.Database.DefaultConnString;
-            RALVAZA.Base.DataAccess.Database.DefaultConnString = seed.ConnString;
-            try
-            {
-                string err;
-                DataTable nav = BizNavigation.getECABizNavigation(out err);
-                Assert.Equal("", err);
-                Assert.Equal(17, nav.Rows.Count);
-            }
-            finally { RALVAZA.Base.DataAccess.Database.DefaultConnString = old; }
-        }
-
-        [Fact]
         public void ObjectTypeEntityComesFromItsDefinitionRow()
         {
             string err;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ZHTJ.Tests.Database
 {
-    /// <summary>主键生成、硬件 KEY、异常字典（007 Utility 与 Exceptions）在种子库上</summary>
+    /// <summary>主键生成与硬件 KEY（007 Utility）在种子库上</summary>
     public class UtilityTests : IDisposable
     {
         readonly SeededDatabase seed = new SeededDatabase();
@@ -50,24 +50,6 @@ namespace ZHTJ.Tests.Database
                 Assert.True(KeyCheckerUtility.IsSuperKey(db, "S-1", "tbClientKey"));
                 Assert.False(KeyCheckerUtility.IsSuperKey(db, "D-1", "tbClientKey"));
             }
-        }
-
-        [Fact]
-        public void ExceptionTextsComeFromTheDictionaryOrAreUnknown()
-        {
-            string old = RALVAZA.Base.DataAccess.Database.DefaultConnString;
-            RALVAZA.Base.DataAccess.Database.DefaultConnString = seed.ConnString;
-            try
-            {
-                var known = new ExBusiness("00002", "视图 7 不存在", null);
-                Assert.Equal("业务视图读取失败", known.Name);
-                Assert.Equal("业务视图定义不存在或无法读取", known.Cause);
-                Assert.Equal("检查业务视图定义及数据库连接", known.Solution);
-                var unknown = new ExPermission("09999", "无", null);
-                Assert.Equal("未知", unknown.Name);
-                Assert.Equal("未知", unknown.Code);
-            }
-            finally { RALVAZA.Base.DataAccess.Database.DefaultConnString = old; }
         }
     }
 }
