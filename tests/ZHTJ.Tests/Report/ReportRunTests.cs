@@ -13,7 +13,12 @@ using Xunit;
 
 namespace ZHTJ.Tests.ReportEngine
 {
+    /// <summary>窗体测试单独运行：不与别的测试同时开窗体、应答消息框</summary>
+    [CollectionDefinition("ReportForms", DisableParallelization = true)]
+    public class ReportFormsCollection { }
+
     /// <summary>种子报表“组织机构名录”经 ReportMainForm 运行：参数 → 数据 → 排页 → 预览 → 导出</summary>
+    [Collection("ReportForms")]
     public class ReportRunTests
     {
         /// <summary>读出种子报表并像统计界面那样把连接指向本地库；参数按设计列出(同 003 的 LoadParamterFieldShow)</summary>
@@ -49,7 +54,7 @@ namespace ZHTJ.Tests.ReportEngine
             {
                 timer.Tick += delegate
                 {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToArray())
                     {
                         if (f.GetType().Name == "MessageBoxForm")
                         {
@@ -90,7 +95,7 @@ namespace ZHTJ.Tests.ReportEngine
                 {
                     timer.Tick += delegate
                     {
-                        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f.GetType().Name == "MessageBoxForm").ToArray())
                         {
                             messages.Add(f.Text);
                             f.Close();
