@@ -92,6 +92,27 @@ namespace ZHTJ.Tests.Screens
         protected object Scalar(string sql) { using (var db = Seed.Open()) return db.ExecuteScalar(sql); }
         protected void Exec(string sql) { using (var db = Seed.Open()) db.ExecuteNonQuery(sql); }
 
+        /// <summary>
+        /// 一个已发布的任务(分类 1，报表 1，截止日期在 30 天后)，由本单位(1)接收三个单位(1、2、3)的申报，
+        /// 各单位报表的数据键(TaskFormStorePKID)为 任务编号*10+单位
+        /// </summary>
+        protected void AddTask(int id, string title)
+        {
+            using (var db = Seed.Open())
+            {
+                db.ExecuteNonQuery("insert into tbTaskInfo (TaskInfoID, Title, TaskClassID, TaskStatusNum, SendTypeID, ManageOrganID, Creator, CreatDatetime, EndDate, IsModified, StatYear, StatMonth) values (@ID, @Title, 1, 2, 1, 1, '系统管理员', @Today, @EndDate, 0, 2026, 12)",
+                    RALVAZA.SystemFrame.ReflectionHelper.GetSqlParameterArray(new object[] { id, title, DateTime.Today, DateTime.Today.AddDays(30) }, new[] { "ID", "Title", "Today", "EndDate" }, RALVAZA.Base.DataAccess.EDataBaseType.ACCESS));
+                db.ExecuteNonQuery(string.Format("insert into tbTaskFormInfo (TaskFormInfoID, TaskInfoID, TaskFormID, IsMultied, IsPublic) values ({0}, {0}, 1, 0, 0)", id));
+                db.ExecuteNonQuery(string.Format("insert into tbVersion (VersionNum, TableName, PKValue, VerNumber) values ({0}, 'TBTASKINFO', {0}, 1)", id));
+                for (int organ = 1; organ <= 3; organ++)
+                {
+                    db.ExecuteNonQuery(string.Format("insert into tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, AcceptOrganID, NextAcceptOrganID, AcceptStatusNum, OrganName, IsPublic) " +
+                        "select {0}, {1}, OrganClassID, 1, OrganClassID, 2, ClassName, 1 from Sys_OrganClass where OrganClassID = {2}", id * 10 + organ, id, organ));
+                    db.ExecuteNonQuery(string.Format("insert into tbTaskOrganFormInfo (TaskOrganFormID, TaskOrganID, TaskFormInfoID, TaskFormStorePKID) values ({0}, {0}, {1}, {0})", id * 10 + organ, id));
+                }
+            }
+        }
+
         /// <summary>设了环境变量 SCREENS_SHOT_DIR 时截下整个屏幕(只供人看，不进仓库)</summary>
         protected static void Shot(string name)
         {

@@ -158,6 +158,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             this.btnConfirm.Size = new System.Drawing.Size(44, 37);
             this.btnConfirm.Text = "确  定";
             this.btnConfirm.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageAboveText;
+            this.btnConfirm.Click += new System.EventHandler(this.btnConfirm_Click);
             this.btnClose.Image = ((System.Drawing.Image)(resources.GetObject("btnClose.Image")));
             this.btnClose.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.btnClose.Name = "btnClose";
@@ -1040,8 +1041,12 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                         _isExportDone = true;
                         return;
                     }
-                    string FileName = @"C:\taskData.dat";
-                    ExportTask(FileName, outTasks);
+                    if (saveFileDialog1.ShowDialog() != DialogResult.OK || saveFileDialog1.FileName.Length == 0)
+                    {
+                        _isExportDone = true;
+                        return;
+                    }
+                    ExportTask(saveFileDialog1.FileName, outTasks);
 
                     break;
                 case 5:
@@ -1315,6 +1320,15 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                     txtLogs.Text += "\n\t" + ma.Msg;
                 }
             }
+        }
+
+        /// <summary>
+        /// 确定：导出到本地文件
+        /// </summary>
+        private void btnConfirm_Click(object sender, EventArgs e)
+        {
+            _isExportDone = false;
+            ExportOffLine();
         }
 
         private void lblwarn_Click(object sender, EventArgs e)
