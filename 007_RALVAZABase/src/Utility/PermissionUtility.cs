@@ -23,15 +23,15 @@ namespace RALVAZA.Base.Utility
         {
             //初始化集合
 
-            user.UserPermission.Add(getPermissionGroupType(EPermissionGroup.BIZNAV), new Hashtable());
+            user.UserPermission[getPermissionGroupType(EPermissionGroup.BIZNAV)] = new Hashtable();
 
-            user.UserPermission.Add(getPermissionGroupType(EPermissionGroup.BIZTYPE), new Hashtable());
+            user.UserPermission[getPermissionGroupType(EPermissionGroup.BIZTYPE)] = new Hashtable();
 
-            user.UserPermission.Add(getPermissionGroupType(EPermissionGroup.REPORT), new Hashtable());
+            user.UserPermission[getPermissionGroupType(EPermissionGroup.REPORT)] = new Hashtable();
 
-            user.UserPermission.Add(getPermissionGroupType(EPermissionGroup.FORM), new Hashtable());
+            user.UserPermission[getPermissionGroupType(EPermissionGroup.FORM)] = new Hashtable();
 
-            user.UserPermission.Add(getPermissionGroupType(EPermissionGroup.BIZVIEW), new Hashtable());
+            user.UserPermission[getPermissionGroupType(EPermissionGroup.BIZVIEW)] = new Hashtable();
 
             while (drPermission.Read())
             {

@@ -37,6 +37,10 @@ namespace ZHTJ.Tests.Database
             Assert.Equal(1, user.OrganID);
             Assert.Equal(Utility.MD5Encrypt("123456"), user.getAttributeValue("InitPassWD"));
             Assert.Equal(17, ((Hashtable)user.UserPermission[EPermissionGroup.BIZNAV.ToString()]).Count);
+            // 同一个用户对象再次登录（如程序里唯一的登录用户），权限重新装载
+            using (var db = seed.Open())
+                Assert.True(Utility.Login(db, LoginName, Utility.MD5Encrypt("123456"), null, ref user, true, out err), err);
+            Assert.Equal(17, ((Hashtable)user.UserPermission[EPermissionGroup.BIZNAV.ToString()]).Count);
         }
 
         [Fact]
