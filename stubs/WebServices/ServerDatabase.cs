@@ -68,7 +68,7 @@ namespace ZHTJ.WebServices
             int taskID = int.Parse(Utility.GetAccessMaxKey(db, "tbTaskInfo", "TaskInfoID", upperOrg));
             db.ExecuteNonQuery("INSERT INTO tbTaskInfo (TaskInfoID, Title, TaskClassID, TaskStatusNum, SendTypeID, ManageOrganID, Creator, CreatDatetime, EndDate, IsModified, StatYear) VALUES (?, ?, 1, 2, 2, ?, ?, ?, ?, 0, ?)",
                 new IDataParameter[] { Int(db, taskID), Text(db, now.Year + "年度国土资源信息化建设情况统计"), Int(db, upperOrg), Text(db, "系统管理员"),
-                    Date(db, now.Date), Date(db, now.Date.AddYears(1)), Int(db, now.Year) });
+                    Date(db, now.Date.AddDays(-1)), Date(db, now.Date.AddYears(1)), Int(db, now.Year) });
             int taskOrganID = int.Parse(Utility.GetAccessMaxKey(db, "tbTaskOrganInfo", "TaskOrganID", upperOrg));
             db.ExecuteNonQuery("INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, OrganName, IsPublic, HasErr) VALUES (?, ?, ?, ?, 0, 0)",
                 new IDataParameter[] { Int(db, taskOrganID), Int(db, taskID), Int(db, clientOrg), Text(db, org["ClassName"].ToString()) });

@@ -37,6 +37,8 @@ namespace ZHTJ.Tests.Web
         public bool Login(string password, out string err)
         {
             User.DbConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Client.File;
+            // 进程里唯一的登录用户：每次像新启动的应用端一样从空的权限表登录
+            User.UserPermission.Clear();
             return FormLogin.Login(User, UserName, password, out err);
         }
 

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using GALBERIX.ZHTJ.Lib.Constant;
+using GALBERIX.ZHTJ.Lib.Manager.Tasks;
+using Xunit;
+
+namespace ZHTJ.Tests.Web
+{
+    /// <summary>应用端的联网数据交换：进度窗体 FormDataUpdate → CustomDataUpMoudle / WebClient → DataUpdateServer.asmx</summary>
+    [Collection("LoginUser")]
+    public class ExchangeTests
+    {
+        private static Online LoggedIn()
+        {
+            Online online = new Online();
+            string err;
+            Assert.True(online.Login(Online.Password, out err), err);
+            return online;
+        }
+
+        private static int Count(RALVAZA.Base.DataAccess.Database db, string sql)
+        {
+            using (db) return Convert.ToInt32(db.ExecuteScalar(sql));
+        }
+
+        [Fact]
+        public void DownloadReminders_ArriveInTheClientDatabase_Once()
+        {
+            using (Online online = LoggedIn())
+            {
+                string log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
+                Assert.Contains("导入成功", log);
+                using (var db = online.Client.Open())
+                {
+                    DataRow r = db.ExecuteDataset("select * from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 1").Tables[0].Rows[0];
+                    Assert.Equal("请于截止日期前完成本年度统计任务的填报并上报。", r["TaskMsgInfo"]);
+                    Assert.Equal(100001, Convert.ToInt32(r["UrgentMsgNum"]));
+                }
+                // 本地已有的消息编号随请求送上，服务器不再给
+                log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
+                Assert.Contains("没有最新的消息", log);
+                Assert.Equal(1, Count(online.Client.Open(), "select count(*) from tbTaskMsgInfo"));
+            }
+        }
+
+        [Fact]
+        public void UploadReminders_ArriveInTheServerDatabase()
+        {
+            using (Online online = LoggedIn())
+            {
+                using (var db = online.Client.Open())
+                {
+                    string detail = "";
+                    Assert.True(TaskDataManage.SaveTaskMsgDetailInfo(db, "请尽快上报示例省的数据。", ref detail));
+                    Assert.True(TaskDataManage.SaveTaskMsgInfo(db, "100001", detail, "1", "2"));
+                }
+                List<string> seen = new List<string>();
+                Dialogs.Run(EDataOperaType.OnLineMSGUpLoad, null, seen);
+                Assert.Contains(seen, s => s.Contains("操作完成"));
+                using (var db = online.OpenServer())
+                    Assert.Equal("请尽快上报示例省的数据。", db.ExecuteScalar("select TaskMsgInfo from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 2"));
+                // 上传过的消息在本地标记为已上传（LookedUser = -1），不再上传
+                Assert.Equal(-1, Count(online.Client.Open(), "select LookedUser from tbTaskMsgInfo where ReceiveManageOrganID = 2"));
+            }
+        }
+
+        [Fact]
+        public void WrongKeySerial_IsRefusedWithTheServersReason()
+        {
+            using (Online online = LoggedIn())
+            {
+                online.User.KeySerialNum = "YWYYYWYNYYW";
+                string log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
+                Assert.Contains("用户名称或者序列号输入有误。", log);
+                Assert.Equal(0, Count(online.Client.Open(), "select count(*) from tbTaskMsgInfo"));
+            }
+        }
+
+        [Fact]
+        public void ServerStopped_ClientSaysItCannotConnect()
+        {
+            using (Online online = LoggedIn())
+            {
+                online.Server.Dispose();
+                online.Server = null;
+                string log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
+                Assert.Contains("服务器出现异常", log);
+                Assert.Contains("没有最新的消息，导入终止", log);
+            }
+        }
+    }
+}
