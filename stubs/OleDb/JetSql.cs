@@ -92,7 +92,7 @@ namespace JetStandIn
                 if (c == '\'')
                 {
                     int j = EndOfQuoted(sql, i, '\'');
-                    sb.Append(sql, i, j - i); i = j;
+                    sb.Append(QuotedDate(sql.Substring(i, j - i))); i = j;
                 }
                 else if (c == '"')
                 {
@@ -247,6 +247,17 @@ namespace JetStandIn
                 table, old, create.Substring(0, open), string.Join(",", defs.ToArray()));
             using (SQLiteCommand cmd = new SQLiteCommand(script, conn, tran)) cmd.ExecuteNonQuery();
             return true;
+        }
+
+        private static readonly Regex s_QuotedDate = new Regex(@"^'(\d{1,2}/\d{1,2}/\d{4}|\d{4}/\d{1,2}/\d{1,2})( \d{1,2}:\d{2}(:\d{2})?)?'$");
+
+        /// <summary>'12/31/2030 0:00:00'、'2030/12/31 0:00:00' 这样的日期字符串(Jet 认作日期)改为 ISO 写法，SQLite 才读得回日期</summary>
+        private static string QuotedDate(string literal)
+        {
+            DateTime d;
+            if (!s_QuotedDate.IsMatch(literal) || !DateTime.TryParse(literal.Substring(1, literal.Length - 2), CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
+                return literal;
+            return "'" + d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
         }
 
         private static readonly Regex s_UpdateTable = new Regex(@"^\s*UPDATE\s+(\w+)\s+SET\b", RegexOptions.IgnoreCase);

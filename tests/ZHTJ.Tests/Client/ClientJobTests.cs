@@ -32,6 +32,9 @@ namespace ZHTJ.Tests.Client
                 .GetField("typeCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             foreach (Type t in typeof(FormMain).Assembly.GetTypes().Where(t => typeof(AbstractDataWindow).IsAssignableFrom(t)))
                 cache[t.FullName] = t;
+            // 交换引擎是进程里的单例(连同表结构缓存)，每个测试像新启动的客户端一样从头建
+            typeof(GALBERIX.ZHTJ.Lib.Controller.DataUpdate.DataUpdateModule).GetField("singleMoudle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            GALBERIX.ZHTJ.Lib.Controller.DataUpdate.DataUpdateModule.RemoteClearSysTablesCache();
             // 一个下级单位报上来的任务与发给本单位的两条催办消息(一条 IsLooked=0，一条为空)
             Exec("INSERT INTO tbTaskInfo (TaskInfoID, Title, TaskClassID, TaskStatusNum, SendTypeID, ManageOrganID, EndDate) VALUES (1, '土地调查年报', 1, 2, 1, 1, '2030-12-31')",
                  "INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, AcceptOrganID, NextAcceptOrganID, AcceptStatusNum, OrganName) VALUES (1, 1, 2, 1, 1, 3, '示例省')",
@@ -124,6 +127,114 @@ namespace ZHTJ.Tests.Client
                 Assert.True(grid.Visible);
                 Assert.Equal(1, grid.Rows.Count);
                 Assert.NotNull(win.FindButtonByName("btnUploadMsg"));
+            }
+        }
+
+        /// <summary>交换引擎按 Sys_TableDef/Sys_TableFieldDef 读写表；种子库里还没有任务表的这些行，按表结构补上</summary>
+        private void RegisterExchangeTables(params string[] tables)
+        {
+            using (RALVAZA.Base.DataAccess.Database db = m_Db.Open())
+            {
+                int tableID = 9000, fieldID = 90000;
+                foreach (string t in tables)
+                {
+                    if (Convert.ToInt64(db.ExecuteScalar("SELECT COUNT(*) FROM Sys_TableDef WHERE TABLE_NAME = '" + t + "'")) > 0) continue;
+                    tableID++;
+                    db.ExecuteNonQuery(string.Format("INSERT INTO Sys_TableDef (TABLE_ID, TABLE_NAME, TABLE_DESC, TableClassID) VALUES ({0}, '{1}', '{1}', 1)", tableID, t));
+                    foreach (DataRow c in db.ExecuteDataset("PRAGMA table_info(" + t + ")").Tables[0].Rows)
+                    {
+                        string type = c["type"].ToString().ToUpper();
+                        string code = type.StartsWith("INT") ? "I" : type.StartsWith("DATE") ? "D" : type == "REAL" ? "F" : "A";
+                        db.ExecuteNonQuery(string.Format("INSERT INTO Sys_TableFieldDef (FIELD_ID, TABLE_ID, FIELD_NAME, FIELD_TYPE, FIELD_LEN, FIELD_PRE, FIELD_PK, FIELD_ISNULL, FIELD_DESC) VALUES ({0}, {1}, '{2}', '{3}', 50, 0, {4}, {5}, '{2}')",
+                            ++fieldID, tableID, c["name"], code, Convert.ToInt32(c["pk"]) > 0 ? 1 : 0, Convert.ToInt32(c["pk"]) > 0 ? 0 : 1));
+                    }
+                }
+            }
+        }
+
+        private static string RunProgress(FormDataUpdate dlg, DialogDriver driver)
+        {
+            using (dlg)
+            {
+                Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+                Assert.Contains(dlg, driver.ClosedProgress);
+                return dlg.txtLogs.Text;
+            }
+        }
+
+        [Fact]
+        public void TasksExportToADatFileAndImportOfflineNormalAndForced()
+        {
+            string file = System.IO.Path.Combine(m_Db.Folder, "1_任务定义.dat");
+            using (DialogDriver driver = new DialogDriver())
+            {
+                FormDataUpdate export = ExportDialog(GALBERIX.ZHTJ.Lib.Constant.EDataOperaType.SelectTask_Class_TaskInfo_Data_ToFile, file);
+                export._ExportData.Add(new GALBERIX.ZHTJ.Lib.Module.Tasks.TaskPack { TaskOrgID = "1", TaskInfoID = "1" });
+                string log = RunProgress(export, driver);
+                Assert.True(System.IO.File.Exists(file), log);
+
+                // 删掉本地的任务，再从文件导入(非强制、强制)
+                Exec("DELETE FROM tbTaskOrganInfo", "DELETE FROM tbTaskInfo", "DELETE FROM tbVersion WHERE TableName = 'TBTASKINFO'");
+                FormDataUpdate import = new FormDataUpdate(GALBERIX.ZHTJ.Lib.Constant.EDataOperaType.LOCAL_Task_ImportUnForce);
+                import._LocalFileName = file;
+                log = RunProgress(import, driver);
+                Assert.True("土地调查年报" == Convert.ToString(Scalar("SELECT Title FROM tbTaskInfo WHERE TaskInfoID = 1")), log);
+                Assert.Contains("操作完成!转到待办箱查看您的最新待办信息吗?", driver.Messages);
+                Exec("UPDATE tbTaskInfo SET Title = '改过的标题'");
+                FormDataUpdate force = new FormDataUpdate(GALBERIX.ZHTJ.Lib.Constant.EDataOperaType.LOCAL_Task_ImportForce);
+                force._LocalFileName = file;
+                log = RunProgress(force, driver);
+                Assert.True("土地调查年报" == Convert.ToString(Scalar("SELECT Title FROM tbTaskInfo WHERE TaskInfoID = 1")), log);
+            }
+        }
+
+        private static GALBERIX.ZHTJ.Lib.Entity.DataUpdate.DataPackage ReadPackage(string file)
+        {
+            return (GALBERIX.ZHTJ.Lib.Entity.DataUpdate.DataPackage)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter()
+                .Deserialize(new System.IO.MemoryStream(RALVAZA.Tools.ZipLib.ZipTool.DecompressBytes(System.IO.File.ReadAllBytes(file))));
+        }
+
+        private FormDataUpdate ExportDialog(GALBERIX.ZHTJ.Lib.Constant.EDataOperaType type, string file)
+        {
+            RegisterExchangeTables("tbTaskClass", "tbTaskInfo", "tbTaskOrganInfo", "tbTaskOrganFormInfo", "tbTaskFormInfo", "tbRecordFieldRelation", "tbTableFieldRelation", "tbVersion");
+            Exec("INSERT INTO tbVersion VALUES (2, 'TBTASKINFO', 1, 1, NULL)");
+            FormDataUpdate dlg = new FormDataUpdate(type);
+            dlg._LocalFileName = file;
+            return dlg;
+        }
+
+        [Fact]
+        public void TaskDataExportsToADatFile()
+        {
+            string file = System.IO.Path.Combine(m_Db.Folder, "1_任务数据.dat");
+            using (DialogDriver driver = new DialogDriver())
+            {
+                FormDataUpdate export = ExportDialog(GALBERIX.ZHTJ.Lib.Constant.EDataOperaType.SelectTask_Class_TaskData_ToFile, file);
+                export._ExportData.Add(new GALBERIX.ZHTJ.Lib.Module.Tasks.TaskPack { TaskOrgID = "1", TaskInfoID = "1" });
+                string log = RunProgress(export, driver);
+                Assert.True(System.IO.File.Exists(file), log);
+                Assert.Equal(1, ReadPackage(file).Tables["TBTASKINFO"].DataRows.Count);
+            }
+        }
+
+        [Fact]
+        public void ExportByClientConfigFileWritesTheTasksTheConfigAsksFor()
+        {
+            // 客户端配置文件：下级要的任务(任务 1)，与交换包同一格式
+            GALBERIX.ZHTJ.Lib.Entity.DataUpdate.DataPackage config = new GALBERIX.ZHTJ.Lib.Entity.DataUpdate.DataPackage(new GALBERIX.ZHTJ.Lib.Entity.DataUpdate.ClientInfo { OrgID = "1", UserID = "100001" });
+            config.DataType = GALBERIX.ZHTJ.Lib.Controller.DataUpdate.UpdateHandle.Data.CommonEnumer.DataType.GetTaskData;
+            config.Tasks.Add("1", 1);
+            string cfg = System.IO.Path.Combine(m_Db.Folder, "client.dat"), file = System.IO.Path.Combine(m_Db.Folder, "out.dat");
+            System.IO.MemoryStream ms = new System.IO.MemoryStream();
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(ms, config);
+            System.IO.File.WriteAllBytes(cfg, RALVAZA.Tools.ZipLib.ZipTool.CompressBytes(ms.ToArray()));
+            using (DialogDriver driver = new DialogDriver())
+            {
+                FormDataUpdate export = ExportDialog(GALBERIX.ZHTJ.Lib.Constant.EDataOperaType.UserConf_Class_TaskInfo_Data_ToFile, file);
+                export._ConfigFileName = cfg;
+                string log = RunProgress(export, driver);
+                Assert.True(System.IO.File.Exists(file), log);
+                Assert.Equal("土地调查年报", ReadPackage(file).Tables["TBTASKINFO"].DataRows.Values.First().ValueLst["TITLE"]);
             }
         }
     }
