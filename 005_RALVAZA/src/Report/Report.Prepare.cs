@@ -532,7 +532,8 @@ namespace Report
         private string GetFontHtml(Font font)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("font-family:{0};font-size:{1}pt", font.Name, font.SizeInPoints);
+            // 设计中的字体名(本机没有该字体时 Font.Name 是替代字体的名称)
+            sb.AppendFormat("font-family:{0};font-size:{1}pt", font.OriginalFontName ?? font.Name, font.SizeInPoints);
             if (font.Bold) sb.Append(";font-weight:bold");
             if (font.Italic) sb.Append(";font-style:italic");
             if (font.Underline) sb.Append(";text-decoration:underline");
