@@ -256,3 +256,11 @@ INSERT INTO Sys_FormDef (FORM_ID, FORM_NAME, BizView_ID, FormClassID, Form_XML) 
   || '<Item Name="Label"><Left>20</Left><Top>80</Top><Width>90</Width><Text>合计面积</Text></Item><Item Name="TextBox" ID="AreaTotal"><Left>120</Left><Top>78</Top><Width>120</Width></Item>'
   || '<Item Name="Label"><Left>20</Left><Top>110</Top><Width>90</Width><Text>备注</Text></Item><Item Name="TextBox" ID="Memo"><Left>120</Left><Top>108</Top><Width>300</Width></Item>'
   || '</Form></root>');
+-- 系统字典表的表结构元数据(数据交换与“导出空库”按 Sys_TableDef/Sys_TableFieldDef 建表)
+INSERT INTO Sys_TableClass (TableClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (2, '系统字典表', 1, 2, 2);
+INSERT INTO Sys_TableDef (TABLE_ID, TABLE_NAME, TABLE_DESC, TableClassID) VALUES (2, 'tbStatLevelDic', '机构等级', 2),
+  (3, 'tbTaskSendTypeDic', '任务报送方式', 2), (4, 'tbTaskAcceptStatusDic', '任务状态', 2);
+INSERT INTO Sys_TableFieldDef (FIELD_ID, TABLE_ID, FIELD_NAME, FIELD_TYPE, FIELD_LEN, FIELD_PRE, FIELD_PK, FIELD_ISNULL, FIELD_DESC) VALUES
+  (7, 2, 'StatLevelNum', 'I', 4, 0, 1, 0, '等级'), (8, 2, 'StatLevelName', 'A', 50, 0, 0, 1, '名称'),
+  (9, 3, 'SendTypeID', 'I', 4, 0, 1, 0, '报送方式'), (10, 3, 'SendTypeName', 'A', 50, 0, 0, 1, '名称'),
+  (11, 4, 'AcceptStatusNum', 'I', 4, 0, 1, 0, '状态'), (12, 4, 'AcceptStatusName', 'A', 50, 0, 0, 1, '名称');

@@ -89,6 +89,18 @@ namespace ZHTJ.Tests.Screens
             throw new MissingMethodException(name);
         }
 
+        /// <summary>文件对话框(Mono 的对话框窗体)：文件名框填入 file 并按“保存/打开”；不是文件对话框时返回 false</summary>
+        protected static bool ChooseFile(Form f, string file)
+        {
+            ComboBox name = Descendants(f).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+            if (name == null || !(f.AcceptButton is Button)) return false;
+            name.Text = file;
+            ((Button)f.AcceptButton).PerformClick();
+            return true;
+        }
+
+        static IEnumerable<Control> Descendants(Control c) { return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x))); }
+
         protected object Scalar(string sql) { using (var db = Seed.Open()) return db.ExecuteScalar(sql); }
         protected void Exec(string sql) { using (var db = Seed.Open()) db.ExecuteNonQuery(sql); }
 

@@ -23,9 +23,7 @@ namespace ZHTJ.Tests.Screens
             {
                 if (f.Text != save.Title) return false;
                 suggested = save.FileName;
-                Field<ComboBox>(save, "fileNameComboBox").Text = file;
-                Field<Button>(save, "openSaveButton").PerformClick();
-                return true;
+                return ChooseFile(f, file);
             };
             TreeView organs = Field<TreeView>(win, "treeView2"), tasks = Field<TreeView>(win, "treeView1");
             Assert.Equal("国土资源部", organs.Nodes[0].Text);
