@@ -116,6 +116,17 @@ namespace ZHTJ.Tests.Client
         }
 
         [Fact]
+        public void EveryDataExchangeScreenOpensFromItsEntryWithItsButtons()
+        {
+            using (FormMain main = new FormMain())
+            {
+                main.Show();
+                Assert.NotNull(Open(main, "201").FindButtonByName("Import"));     // TaskImOnLine
+                Assert.NotNull(Open(main, "202").FindButtonByName("Conform"));    // TaskExport
+            }
+        }
+
+        [Fact]
         public void TaskListWindowListsTheTasksToFillIn()
         {
             using (FormMain main = new FormMain())
