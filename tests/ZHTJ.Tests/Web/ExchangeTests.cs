@@ -11,13 +11,6 @@ namespace ZHTJ.Tests.Web
     [Collection("LoginUser")]
     public class ExchangeTests
     {
-        private static Online LoggedIn()
-        {
-            Online online = new Online();
-            string err;
-            Assert.True(online.Login(Online.Password, out err), err);
-            return online;
-        }
 
         private static int Count(RALVAZA.Base.DataAccess.Database db, string sql)
         {
@@ -27,7 +20,7 @@ namespace ZHTJ.Tests.Web
         [Fact]
         public void DownloadReminders_ArriveInTheClientDatabase_Once()
         {
-            using (Online online = LoggedIn())
+            using (Online online = Online.LoggedIn())
             {
                 string log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
                 Assert.Contains("导入成功", log);
@@ -47,7 +40,7 @@ namespace ZHTJ.Tests.Web
         [Fact]
         public void UploadReminders_ArriveInTheServerDatabase()
         {
-            using (Online online = LoggedIn())
+            using (Online online = Online.LoggedIn())
             {
                 using (var db = online.Client.Open())
                 {
@@ -68,7 +61,7 @@ namespace ZHTJ.Tests.Web
         [Fact]
         public void WrongKeySerial_IsRefusedWithTheServersReason()
         {
-            using (Online online = LoggedIn())
+            using (Online online = Online.LoggedIn())
             {
                 online.User.KeySerialNum = "YWYYYWYNYYW";
                 string log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
@@ -80,7 +73,7 @@ namespace ZHTJ.Tests.Web
         [Fact]
         public void ServerStopped_ClientSaysItCannotConnect()
         {
-            using (Online online = LoggedIn())
+            using (Online online = Online.LoggedIn())
             {
                 online.Server.Dispose();
                 online.Server = null;

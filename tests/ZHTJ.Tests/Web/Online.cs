@@ -33,6 +33,18 @@ namespace ZHTJ.Tests.Web
             User.ServerProxy = "";
         }
 
+        /// <summary>启动服务器并以种子用户登录；登录不成时停下服务器</summary>
+        public static Online LoggedIn()
+        {
+            Online online = new Online();
+            string err = null;
+            bool ok = false;
+            try { ok = online.Login(Password, out err); }
+            finally { if (!ok) online.Dispose(); }
+            Assert.True(ok, err);
+            return online;
+        }
+
         /// <summary>应用端登录：连通时经服务器验证并取回连接串（与设置里的写法不同），再在其上验证本地用户</summary>
         public bool Login(string password, out string err)
         {
