@@ -267,7 +267,10 @@ namespace JetStandIn
         {
             Match m = s_UpdateTable.Match(sql);
             if (!m.Success) return sql;
-            return Regex.Replace(sql, @"\b" + Regex.Escape(m.Groups[1].Value) + @"\.(?=\w+\s*=)", "", RegexOptions.IgnoreCase);
+            // 只改 SET 子句：WHERE 里(如子查询的联接条件)的表名前缀要留着
+            Match w = Regex.Match(sql, @"\bWHERE\b", RegexOptions.IgnoreCase);
+            int end = w.Success ? w.Index : sql.Length;
+            return Regex.Replace(sql.Substring(0, end), @"\b" + Regex.Escape(m.Groups[1].Value) + @"\.(?=\w+\s*=)", "", RegexOptions.IgnoreCase) + sql.Substring(end);
         }
 
         private static bool IsWord(char c) { return char.IsLetterOrDigit(c) || c == '_'; }

@@ -31,20 +31,21 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate.UpdateHandle.Data
 
     /// <summary>
     /// 任务单位的接收状态(tbTaskOrganInfo.AcceptStatusNum, tbTaskAcceptStatusDic)
+    /// 待上报(4)、待回退上报(6)上报后分别为 7、8
     /// </summary>
     public enum AcceptStatus
     {
-        /// <summary>已下发(已被接收单位接收)</summary>
+        /// <summary>已发布(已被接收单位接收)</summary>
         Send = 2,
+        /// <summary>撤销</summary>
+        Repeal = 3,
         /// <summary>待上报</summary>
         Waiting = 4,
-        /// <summary>撤销</summary>
-        Repeal = 5,
-        /// <summary>待回退</summary>
+        /// <summary>已退回</summary>
+        Rejected = 5,
+        /// <summary>退回后待重新上报</summary>
         BackWait = 6,
         /// <summary>已上报(报送途中)</summary>
-        StartSend = 7,
-        /// <summary>已退回(回退途中)</summary>
-        Rejected = 8
+        StartSend = 7
     }
 }

@@ -1,0 +1,56 @@
+using System.IO;
+using GALBERIX.ZHTJ.Lib.Controller.DataUpdate;
+using GALBERIX.ZHTJ.Lib.Entity.DataUpdate;
+using Xunit;
+
+namespace ZHTJ.Tests.Lib
+{
+    /// <summary>数据交换引擎：.dat 文件的导出与导入、本地信息、版本表、服务端应答</summary>
+    [Collection("DataUpdateModule")]
+    public class DataUpdateTests : System.IDisposable
+    {
+        readonly ExchangeSeed seed = new ExchangeSeed();
+        public void Dispose() { seed.Dispose(); }
+
+        static DataPackage Request(int dataType, string orgID)
+        {
+            ClientInfo client = new ClientInfo();
+            client.OrgID = orgID;
+            client.UserID = "100001";
+            DataPackage p = new DataPackage(client);
+            p.DataType = dataType;
+            p.Tasks.Add(ExchangeSeed.TaskID.ToString(), 1);
+            return p;
+        }
+
+        [Fact]
+        public void TaskThenTaskDataTravelByDatFileAndStatusesMove()
+        {
+            string taskFile = Path.Combine(seed.Folder, "task.dat"), dataFile = Path.Combine(seed.Folder, "data.dat");
+            Assert.Equal(0, ExchangeSeed.Client(seed.Upper, 1).ExportTask(Request(1, "2"), taskFile));
+            Assert.Equal(0, ExchangeSeed.Client(seed.Lower, 2).Import(taskFile, false));
+
+            // 任务、报表定义、版本与数据表结构到达下级；本单位的任务单元由下级接收(已发布)
+            Assert.Equal("年度土地统计", ExchangeSeed.Scalar(seed.Lower, "select Title from tbTaskInfo where TaskInfoID = 100001"));
+            Assert.Equal(1, ExchangeSeed.Scalar(seed.Lower, "select VerNumber from tbVersion where TableName = 'TBTASKINFO' and PKValue = 100001"));
+            Assert.Equal("土地调查表", ExchangeSeed.Scalar(seed.Lower, "select FORM_NAME from Sys_FormDef where FORM_ID = 1"));
+            Assert.Equal(2, ExchangeSeed.Scalar(seed.Lower, "select AcceptStatusNum from tbTaskOrganInfo where TaskOrganID = 100001"));
+            Assert.Equal(2, ExchangeSeed.Scalar(seed.Lower, "select AcceptOrganID from tbTaskOrganInfo where TaskOrganID = 100001"));
+
+            // 下级填报并提交上报(待上报，下一接收单位为部)，导出任务数据：状态 4 改为 7
+            ExchangeSeed.Exec(seed.Lower, "INSERT INTO tbLandSurvey VALUES (200001, 300001, 12.5, 7.5, 20, '已核实')",
+                "INSERT INTO tbTaskOrganFormInfo VALUES (1, 100001, 100001, 300001)",
+                "UPDATE tbTaskOrganInfo SET AcceptStatusNum = 4, NextAcceptOrganID = 1 WHERE TaskOrganID = 100001");
+            Assert.Equal(0, ExchangeSeed.Client(seed.Lower, 2).ExportTaskData(Request(4, "2"), dataFile));
+            Assert.Equal(7, ExchangeSeed.Scalar(seed.Lower, "select AcceptStatusNum from tbTaskOrganInfo where TaskOrganID = 100001"));
+
+            // 部导入：数据行到达，已上报的单元由部接收为已发布
+            Assert.Equal(0, ExchangeSeed.Client(seed.Upper, 1).Import(dataFile, false));
+            Assert.Equal("已核实", ExchangeSeed.Scalar(seed.Upper, "select Memo from tbLandSurvey where FieldFKID = 300001"));
+            Assert.Equal(20.0, ExchangeSeed.Scalar(seed.Upper, "select AreaTotal from tbLandSurvey where FieldFKID = 300001"));
+            Assert.Equal(300001, ExchangeSeed.Scalar(seed.Upper, "select TaskFormStorePKID from tbTaskOrganFormInfo where TaskOrganID = 100001"));
+            Assert.Equal(2, ExchangeSeed.Scalar(seed.Upper, "select AcceptStatusNum from tbTaskOrganInfo where TaskOrganID = 100001"));
+            Assert.Equal(1, ExchangeSeed.Scalar(seed.Upper, "select AcceptOrganID from tbTaskOrganInfo where TaskOrganID = 100001"));
+        }
+    }
+}
