@@ -52,5 +52,46 @@ namespace ZHTJ.Tests.Lib
             Assert.Equal(2, ExchangeSeed.Scalar(seed.Upper, "select AcceptStatusNum from tbTaskOrganInfo where TaskOrganID = 100001"));
             Assert.Equal(1, ExchangeSeed.Scalar(seed.Upper, "select AcceptOrganID from tbTaskOrganInfo where TaskOrganID = 100001"));
         }
+        [Fact]
+        public void LocalInfoFileDrivesTheUpperExportOfTasksTheLowerLacks()
+        {
+            string infoFile = Path.Combine(seed.Folder, "info.dat"), taskFile = Path.Combine(seed.Folder, "task.dat");
+            Assert.Equal(0, ExchangeSeed.Client(seed.Lower, 2).ExportLocInfo(infoFile));
+            Assert.Equal(0, ExchangeSeed.Client(seed.Upper, 1).ExportTask(infoFile, taskFile));
+            Assert.Equal(0, ExchangeSeed.Client(seed.Lower, 2).Import(taskFile, false));
+            Assert.Equal("年度土地统计", ExchangeSeed.Scalar(seed.Lower, "select Title from tbTaskInfo where TaskInfoID = 100001"));
+        }
+
+        [Fact]
+        public void ServerAnswersAClientPackageWithTheTasksForItsOrgan()
+        {
+            string infoFile = Path.Combine(seed.Folder, "info.dat"), answerFile = Path.Combine(seed.Folder, "answer.dat");
+            Assert.Equal(0, ExchangeSeed.Client(seed.Lower, 2).ExportLocInfo(infoFile));
+            ExchangeSeed.Reset();
+            RALVAZA.Base.User server = new RALVAZA.Base.User();
+            server.OrganID = 1;
+            server.UserName = "国土WebService";
+            byte[] answer;
+            Assert.Equal(0, DataUpdateModule.CreateWebClient(seed.Upper.Open(), server).WebImport(File.ReadAllBytes(infoFile), out answer));
+            File.WriteAllBytes(answerFile, answer);
+            Assert.Equal(0, ExchangeSeed.Client(seed.Lower, 2).Import(answerFile, false));
+            Assert.Equal(2, ExchangeSeed.Scalar(seed.Lower, "select AcceptStatusNum from tbTaskOrganInfo where TaskOrganID = 100001"));
+        }
+
+        [Fact]
+        public void VersionedSystemTableIsReplacedOnlyByANewerVersion()
+        {
+            string file = Path.Combine(seed.Folder, "data.dat");
+            ExchangeSeed.Exec(seed.Upper, "UPDATE Sys_OrganClass SET ClassName = '示例省自然资源厅' WHERE OrganClassID = 2");
+            Assert.Equal(0, ExchangeSeed.Client(seed.Upper, 1).ExportTaskData(Request(4, "2"), file));
+            Assert.Equal(0, ExchangeSeed.Client(seed.Lower, 2).Import(file, false));
+            Assert.Equal("示例省国土资源厅", ExchangeSeed.Scalar(seed.Lower, "select ClassName from Sys_OrganClass where OrganClassID = 2"));
+
+            ExchangeSeed.Exec(seed.Upper, "UPDATE tbVersion SET VerNumber = 2 WHERE TableName = 'SYS_ORGANCLASS'");
+            Assert.Equal(0, ExchangeSeed.Client(seed.Upper, 1).ExportTaskData(Request(4, "2"), file));
+            Assert.Equal(0, ExchangeSeed.Client(seed.Lower, 2).Import(file, false));
+            Assert.Equal("示例省自然资源厅", ExchangeSeed.Scalar(seed.Lower, "select ClassName from Sys_OrganClass where OrganClassID = 2"));
+            Assert.Equal(2, ExchangeSeed.Scalar(seed.Lower, "select VerNumber from tbVersion where TableName = 'SYS_ORGANCLASS'"));
+        }
     }
 }
