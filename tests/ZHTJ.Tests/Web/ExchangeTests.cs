@@ -67,6 +67,10 @@ namespace ZHTJ.Tests.Web
                 string log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
                 Assert.Contains("用户名称或者序列号输入有误。", log);
                 Assert.Equal(0, Count(online.Client.Open(), "select count(*) from tbTaskMsgInfo"));
+                // 数据包交换（WebClient → DataUpdate2）同样被拒绝，任务不导入
+                log = Dialogs.Run(EDataOperaType.WebDataImportAuto, null, null);
+                Assert.Contains("获取网络服务器数据包异常:用户名称或者序列号输入有误。", log);
+                Assert.Equal(0, Count(online.Client.Open(), "select count(*) from tbTaskInfo"));
             }
         }
 

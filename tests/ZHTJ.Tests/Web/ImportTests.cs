@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Windows.Forms;
+using GALBERIX.ZHTJ.AppClient;
 using GALBERIX.ZHTJ.Lib.Constant;
 using GALBERIX.ZHTJ.Lib.Module.Tasks;
 using Xunit;
@@ -30,11 +32,16 @@ namespace ZHTJ.Tests.Web
         }
 
         [Fact]
-        public void LoginTimeUpdate_BringsTasksThenReminders()
+        public void UpdatePrompt_FetchBoth_LoginTimeUpdateBringsTasksThenReminders()
         {
             using (Online online = Online.LoggedIn())
             {
-                Dialogs.Run(EDataOperaType.Login, null, null);
+                // 登录后的提示（默认“同时获取”）按下“获取更新”
+                OptionForm prompt = new OptionForm();
+                prompt.Shown += delegate { ((Button)Dialogs.Field(prompt, "button2")).PerformClick(); };
+                Assert.Equal(DialogResult.OK, prompt.ShowDialog());
+                Assert.Equal(EDataOperaType.Login, prompt.m_OPType);
+                Dialogs.Run(prompt.m_OPType, null, null);
                 Assert.Equal(1, Tasks(online));
                 using (var db = online.Client.Open())
                     Assert.Equal(1, Convert.ToInt32(db.ExecuteScalar("select count(*) from tbTaskMsgInfo where ReceiveManageOrganID = 1")));
