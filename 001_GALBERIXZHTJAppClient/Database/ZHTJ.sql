@@ -94,6 +94,10 @@ CREATE TABLE tbCustomTableFieldRelation (RelationNum INT PRIMARY KEY, RelationNa
 CREATE TABLE tbCustomRecordFieldRelation (RelationNum INT PRIMARY KEY, RelationName TEXT COLLATE NOCASE, Message TEXT, Expression TEXT,
   ChiExpression TEXT, RelationTypeNum INT, TaskInfoID INT, PreTaskInfoID INT, ManageOrganID INT, UserID INT);
 
+------------------------------------------------------------ 升级程序（002）
+-- 升级程序在本库上执行 NNN.sql.txt 数据库脚本，执行后记入此表（ID 如 Access 的自动编号）
+CREATE TABLE tbDataBaseManage (ID INTEGER PRIMARY KEY, SqlFileName TEXT COLLATE NOCASE, SqlText TEXT);
+
 ------------------------------------------------------------ 初始数据
 -- 组织机构树：部 → 省 → 市；StrTarget 为机构等级（用户 KEY 的等级位，1 位数字），IntTarget 为行政区
 INSERT INTO tbAdminAreaClass VALUES (1, '全国', '000000', 1, 1, NULL, NULL, NULL), (2, '示例省', '110000', 2, 1, 2, NULL, NULL),

@@ -18,14 +18,15 @@ namespace ZHTJ.Tests.Update
     {
         const string ClientExe = "国土资源信息化建设情况统计网络直报系统应用端.exe";
         readonly string root = Path.Combine(Path.GetTempPath(), "zhtj-upd-" + Guid.NewGuid().ToString("N"));
-        readonly string app, srv;
+        readonly string app, srv, repo;
         Process server;
 
         public UpdaterTests()
         {
             app = Path.Combine(root, "app");
             srv = Path.Combine(root, "server");
-            string bin = AppDomain.CurrentDomain.BaseDirectory, repo = bin;
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            repo = bin;
             while (!Directory.Exists(Path.Combine(repo, "002_Update", "UpdateServer"))) repo = Path.GetDirectoryName(repo.TrimEnd('/'));
             Copy(Path.Combine(repo, "002_Update", "UpdateServer"), srv, SearchOption.AllDirectories);
             Copy(bin, app, SearchOption.TopDirectoryOnly);
@@ -111,12 +112,10 @@ namespace ZHTJ.Tests.Update
             return File.Exists(f) ? File.ReadAllText(f) : null;
         }
 
-        /// <summary>客户端数据库 epdmdb.mdb（经 Jet 替身）：只有升级程序用到的 tbDataBaseManage</summary>
+        /// <summary>客户端数据库 epdmdb.mdb：由应用端的建库脚本经 Jet 替身建出</summary>
         void CreateClientDatabase()
         {
-            string sql = Path.Combine(root, "schema.sql");
-            File.WriteAllText(sql, "create table tbDataBaseManage (ID integer primary key autoincrement, SqlFileName varchar(255), SqlText text);");
-            JetStandIn.DatabaseFile.Create(Path.Combine(app, "epdmdb.mdb"), sql);
+            JetStandIn.DatabaseFile.Create(Path.Combine(app, "epdmdb.mdb"), Path.Combine(repo, "001_GALBERIXZHTJAppClient", "Database", "ZHTJ.sql"));
         }
 
         object Scalar(string sql)
