@@ -6,7 +6,7 @@ using Xunit;
 namespace ZHTJ.Tests.Lib
 {
     /// <summary>数据交换引擎：.dat 文件的导出与导入、本地信息、版本表、服务端应答</summary>
-    [Collection("DataUpdateModule")]
+    [Collection("LoginUser")]
     public class DataUpdateTests : System.IDisposable
     {
         readonly ExchangeSeed seed = new ExchangeSeed();

@@ -9,7 +9,7 @@ using ZHTJ.Tests.Client;
 namespace ZHTJ.Tests.Lib
 {
     /// <summary>离线导入窗口(003 FormDataUpdate)：普通与强制导入，导入失败时用备份恢复本地库</summary>
-    [Collection("DataUpdateModule")]
+    [Collection("LoginUser")]
     public class FormDataUpdateTests : System.IDisposable
     {
         readonly ExchangeSeed seed = new ExchangeSeed();

@@ -9,7 +9,7 @@ using ZHTJ.Tests.Database;
 namespace ZHTJ.Tests.Lib
 {
     /// <summary>用户注册(FormUserRegister)：序列号由 UserKeyManage.CreateKeySerialNum 生成</summary>
-    [Collection("DataUpdateModule")]
+    [Collection("LoginUser")]
     public class FormUserRegisterTests : System.IDisposable
     {
         readonly SeededDatabase seed = new SeededDatabase();

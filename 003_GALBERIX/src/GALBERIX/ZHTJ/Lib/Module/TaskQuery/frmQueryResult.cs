@@ -161,7 +161,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.TaskQuery
                         string[] UsedColumns = new[] {"TaskInfoID", "DeclareOrganID", "AcceptOrganID"};
                         // Columns named here go to the row area; any other string column is added
                         // hidden, and any non-string column becomes a data (summed) field.
-                        string[] CombinationColumn = new[] {"行政区划", "省名", "市名", "县名"};
+                        string[] CombinationColumn = new[] {"行政区划", "省级行政", "市级行政", "县级行政"};
 
                         //是否启用台账设置
                         List<PersonalDef> currentConfig = FormMain.GetPersonalConfig();
