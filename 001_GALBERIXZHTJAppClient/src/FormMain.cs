@@ -153,7 +153,7 @@ namespace GALBERIX.ZHTJ.AppClient
             OpenDataWindow((DataClassTreeNode)nodes[0]);
         }
 
-        private void FormMain_FormClosed(object sender, FormClosedEventArgs e)
+        private void FormMain_Disposed(object sender, EventArgs e)
         {
             CommonEventCenter.OnEventToToolBarChanged -= new CommonEventHandler(CommonEventCenter_OnEventToToolBarChanged);
         }
@@ -198,7 +198,7 @@ namespace GALBERIX.ZHTJ.AppClient
             this.WindowState = FormWindowState.Maximized;
             this.Load += new EventHandler(this.FormMain_Load);
             this.Shown += new EventHandler(this.FormMain_Shown);
-            this.FormClosed += new FormClosedEventHandler(this.FormMain_FormClosed);
+            this.Disposed += new EventHandler(this.FormMain_Disposed);
             this.statusStrip1.ResumeLayout(false);
             this.statusStrip1.PerformLayout();
             this.ResumeLayout(false);

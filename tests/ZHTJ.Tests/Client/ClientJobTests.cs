@@ -127,6 +127,24 @@ namespace ZHTJ.Tests.Client
         }
 
         [Fact]
+        public void WithTheServerUpTheUpdatePromptFollowsAndTheToolbarEventOpensTheToDoBox()
+        {
+            m_User.NetConnect = true;   // 登录时 CheckNetConnect 得到服务器应答；这里服务器随即不可用
+            using (DialogDriver driver = new DialogDriver())
+            using (FormMain main = new FormMain())
+            {
+                main.Show();
+                for (int i = 0; i < 100 && driver.ClosedProgress.Count == 0; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                Assert.Contains("OptionForm", driver.Seen);
+                Assert.Single(driver.ClosedProgress);
+                Assert.Contains("服务器正忙，请稍后重试", driver.Messages);
+
+                RALVAZA.Windows.Event.CommonEventCenter.SendEventToToolBar(this, new RALVAZA.Windows.Event.CommonEventArgs(null));
+                Assert.Equal("TaskImport", main.ActiveMdiChild.GetType().Name);
+            }
+        }
+
+        [Fact]
         public void TaskListWindowListsTheTasksToFillIn()
         {
             using (FormMain main = new FormMain())

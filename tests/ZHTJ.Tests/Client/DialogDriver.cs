@@ -6,12 +6,14 @@ using System.Windows.Forms;
 
 namespace ZHTJ.Tests.Client
 {
-    /// <summary>在模态窗体的消息循环里应答对话框：记下并关掉消息框，进度窗体的关闭按钮出现时按下它</summary>
+    /// <summary>在模态窗体的消息循环里应答对话框：记下并关掉消息框，更新提示选“获取更新”，进度窗体的关闭按钮出现时按下它</summary>
     public sealed class DialogDriver : IDisposable
     {
         private readonly Timer m_Timer = new Timer { Interval = 200 };
         public readonly List<string> Messages = new List<string>();
         public readonly List<Form> ClosedProgress = new List<Form>();
+        public readonly List<string> Seen = new List<string>();
+        private readonly HashSet<Form> m_Handled = new HashSet<Form>();
 
         public DialogDriver()
         {
@@ -19,19 +21,23 @@ namespace ZHTJ.Tests.Client
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                 {
+                    if (!Seen.Contains(f.GetType().Name)) Seen.Add(f.GetType().Name);
                     if (f.GetType().Name == "MessageBoxForm")
                     {
                         FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                        Messages.Add(fi != null ? (string)fi.GetValue(f) : f.Text);
+                        string text = fi != null ? (string)fi.GetValue(f) : f.Text;
+                        if (m_Handled.Add(f)) Messages.Add(text);
                         f.DialogResult = DialogResult.No;
                         f.Close();
                     }
+                    else if (f.GetType().Name == "OptionForm")
+                        ((Button)f.Controls.Find("button2", true)[0]).PerformClick();
                     else if (f.GetType().Name == "FormDataUpdate")
                     {
                         Button close = (Button)f.Controls.Find("btnClose", true).FirstOrDefault();
                         if (close != null && close.Visible)
                         {
-                            ClosedProgress.Add(f);
+                            if (m_Handled.Add(f)) ClosedProgress.Add(f);
                             close.PerformClick();
                         }
                     }
