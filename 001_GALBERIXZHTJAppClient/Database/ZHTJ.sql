@@ -500,3 +500,7 @@ INSERT INTO Sys_TableFieldDef VALUES (1001, 1001, 'TaskInfoID', 'I', 0, 0, 1, NU
   (1203, 1022, 'PreTaskInfoID', 'I', 0, 0, 0, NULL, 0, 1, NULL),
   (1204, 1022, 'ManageOrganID', 'I', 0, 0, 0, NULL, 0, 1, NULL),
   (1205, 1022, 'UserID', 'I', 0, 0, 0, NULL, 0, 1, NULL);
+
+-- 权限管理可对机构授权（005 FormPermManage）：对象类型 7 为组织机构分类树，权限为可用、只读
+INSERT INTO Sys_ObjTypeDef VALUES (7, '组织机构', 'Sys_OrganClass', 'OrganClassID', 'ClassName', '');
+INSERT INTO Sys_TypePermRelation VALUES (7, 1), (7, 3);

@@ -1,0 +1,48 @@
+using System.Data;
+using RALVAZA.Base.Entity.Business;
+using RALVAZA.Windows.FormDesign.Controller;
+using RALVAZA.Windows.Manager.Business;
+using Xunit;
+
+namespace ZHTJ.Tests.Windows
+{
+    public class MetadataTests : WindowsTest
+    {
+        public MetadataTests()
+        {
+            using (RALVAZA.Base.DataAccess.Database db = Db.Open())
+            {
+                db.ExecuteNonQuery("insert into Sys_TableDef(TABLE_ID,TABLE_NAME,TABLE_DESC) values (900,'Sys_OrganClass','机构表')");
+                db.ExecuteNonQuery("insert into Sys_TableFieldDef(FIELD_ID,TABLE_ID,FIELD_NAME,FIELD_TYPE) values (901,900,'ClassName','C')");
+                db.ExecuteNonQuery("insert into Sys_BizViewDef(BizView_ID,BizView_NAME,BizView_ShowName,SelectSQL,BizViewClassID,AliasName) values (90,'OrganView','机构','select * from Sys_OrganClass',1,'O')");
+                db.ExecuteNonQuery("insert into Sys_BizViewTableDef(BizTable_ID,VIEW_ID,TABLE_ID,BizView_AliasName,UPDATEROLE) values (91,90,900,'O',1)");
+                db.ExecuteNonQuery("insert into Sys_BizViewFieldDef(BizField_ID,BizTable_ID,FIELD_ID,AliasName,ShowName,DataType,isBizKey,isLookup,isVisible,isRequired,SortNum) values (92,91,901,'ORGANNAME','机构名称','C',0,0,1,1,1)");
+            }
+        }
+
+        [Fact]
+        public void BizViewManager_BuildsViewWithTablesAndFields()
+        {
+            string err;
+            BizView view = (BizView)new BizViewManager().getEntityByKey(90, out err);
+            Assert.True(err == "", err);
+            Assert.Equal("OrganView", view.BizViewName);
+            BizViewTable table = Assert.IsType<BizViewTable>(Assert.Single(view.Record.Values));
+            Assert.Equal("Sys_OrganClass", table.TableName);
+            Assert.Equal(new object[] { "ORGANNAME" }, view.FieldNames.ToArray());
+            BizViewField field = (BizViewField)view.FieldAttr["ORGANNAME"];
+            Assert.Equal("CLASSNAME", field.Name);
+            Assert.Equal("SYS_ORGANCLASS", field.TableName);
+            Assert.Equal(1, field.IsRequired);
+        }
+
+        [Fact]
+        public void OperationLogic_ReadsViewAndItsFields()
+        {
+            Assert.Equal("OrganView", OperationLogic.GetBizViewInfo("90").Rows[0]["BizView_NAME"].ToString());
+            string err;
+            DataTable fields = OperationLogic.GetBizViewFieldDetails("90", out err);
+            Assert.Equal("机构名称", fields.Rows[0]["ATTR_SHOWNAME"].ToString());
+        }
+    }
+}
