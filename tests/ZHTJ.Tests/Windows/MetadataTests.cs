@@ -14,7 +14,7 @@ namespace ZHTJ.Tests.Windows
             {
                 db.ExecuteNonQuery("insert into Sys_TableDef(TABLE_ID,TABLE_NAME,TABLE_DESC) values (900,'Sys_OrganClass','机构表')");
                 db.ExecuteNonQuery("insert into Sys_TableFieldDef(FIELD_ID,TABLE_ID,FIELD_NAME,FIELD_TYPE) values (901,900,'ClassName','C')");
-                db.ExecuteNonQuery("insert into Sys_BizViewDef(BizView_ID,BizView_NAME,BizView_ShowName,SelectSQL,BizViewClassID,AliasName) values (90,'OrganView','机构','select * from Sys_OrganClass',1,'O')");
+                db.ExecuteNonQuery("insert into Sys_BizViewDef(BizView_ID,BizView_NAME,SelectSQL,BizViewClassID,AliasName) values (90,'OrganView','select * from Sys_OrganClass',1,'O')");
                 db.ExecuteNonQuery("insert into Sys_BizViewTableDef(BizTable_ID,VIEW_ID,TABLE_ID,BizView_AliasName,UPDATEROLE) values (91,90,900,'O',1)");
                 db.ExecuteNonQuery("insert into Sys_BizViewFieldDef(BizField_ID,BizTable_ID,FIELD_ID,AliasName,ShowName,DataType,isBizKey,isLookup,isVisible,isRequired,SortNum) values (92,91,901,'ORGANNAME','机构名称','C',0,0,1,1,1)");
             }
