@@ -9,13 +9,10 @@ using Xunit;
 
 namespace ZHTJ.Tests.Windows
 {
-    [CollectionDefinition("Windows", DisableParallelization = true)]
-    public class WindowsCollection { }
-
     /// <summary>
-    /// 005 界面测试的公共部分：由 ZHTJ.sql 建库并以种子用户登录；弹出的提示框自动按 Answer 关闭并记下内容
+    /// 005 界面测试的公共部分(与其他设置 LoginUser 的测试同一集合，不并行)：由 ZHTJ.sql 建库并以种子用户登录；弹出的提示框自动按 Answer 关闭并记下内容
     /// </summary>
-    [Collection("Windows")]
+    [Collection("LoginUser")]
     public abstract class WindowsTest : IDisposable
     {
         protected readonly SeededDatabase Db = new SeededDatabase();
