@@ -255,10 +255,10 @@ INSERT INTO Sys_BizViewFieldDef (BizField_ID, BizTable_ID, FIELD_ID, AliasName, 
 INSERT INTO Sys_FormClass (FormClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (1, '填报表单', 1, 1, 1);
 INSERT INTO Sys_FormDef (FORM_ID, FORM_NAME, BizView_ID, FormClassID, Form_XML) VALUES (1, '土地调查表', 1, 1,
   '<root><Form><Text>土地调查表</Text><Width>480</Width><Height>200</Height>'
-  || '<Item Name="Label"><Left>20</Left><Top>20</Top><Width>90</Width><Text>耕地面积</Text></Item><Item Name="TextBox" ID="AreaA"><Left>120</Left><Top>18</Top><Width>120</Width></Item>'
-  || '<Item Name="Label"><Left>20</Left><Top>50</Top><Width>90</Width><Text>林地面积</Text></Item><Item Name="TextBox" ID="AreaB"><Left>120</Left><Top>48</Top><Width>120</Width></Item>'
-  || '<Item Name="Label"><Left>20</Left><Top>80</Top><Width>90</Width><Text>合计面积</Text></Item><Item Name="TextBox" ID="AreaTotal"><Left>120</Left><Top>78</Top><Width>120</Width></Item>'
-  || '<Item Name="Label"><Left>20</Left><Top>110</Top><Width>90</Width><Text>备注</Text></Item><Item Name="TextBox" ID="Memo"><Left>120</Left><Top>108</Top><Width>300</Width></Item>'
+  || '<Item Name="Label"><Left>20</Left><Top>20</Top><Width>90</Width><Text>耕地面积</Text></Item><Item Name="TextBox" ID="AreaA"><DataField>AreaA</DataField><Left>120</Left><Top>18</Top><Width>120</Width></Item>'
+  || '<Item Name="Label"><Left>20</Left><Top>50</Top><Width>90</Width><Text>林地面积</Text></Item><Item Name="TextBox" ID="AreaB"><DataField>AreaB</DataField><Left>120</Left><Top>48</Top><Width>120</Width></Item>'
+  || '<Item Name="Label"><Left>20</Left><Top>80</Top><Width>90</Width><Text>合计面积</Text></Item><Item Name="TextBox" ID="AreaTotal"><DataField>AreaTotal</DataField><Left>120</Left><Top>78</Top><Width>120</Width></Item>'
+  || '<Item Name="Label"><Left>20</Left><Top>110</Top><Width>90</Width><Text>备注</Text></Item><Item Name="TextBox" ID="Memo"><DataField>Memo</DataField><Left>120</Left><Top>108</Top><Width>300</Width></Item>'
   || '</Form></root>');
 -- 系统字典表的表结构元数据(数据交换与“导出空库”按 Sys_TableDef/Sys_TableFieldDef 建表)
 INSERT INTO Sys_TableClass (TableClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (2, '系统字典表', 1, 2, 2);

@@ -237,6 +237,8 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             {
                 db.Dispose();
             }
+            // 保存时新关系的临时编号换成了正式编号，重新读出实体，删除才能按正式编号找到行
+            UserDefRelation_Load(this, EventArgs.Empty);
         }
 
         private void dgvFormFieldRelation_CellDoubleClick(object sender, DataGridViewCellEventArgs e)

@@ -1,0 +1,68 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using GALBERIX.ZHTJ.Lib.Module.Tasks;
+using Xunit;
+
+namespace ZHTJ.Tests.Screens
+{
+    /// <summary>用户自定义勾稽关系：经表达式生成器新增、修改，打勾删除，每步存入 tbCustom… 表</summary>
+    public class UserDefRelationTests : ScreenTest
+    {
+        string m_Name, m_Expression;
+
+        public UserDefRelationTests()
+        {
+            AddTask(801, "2026年土地调查");
+            // 表达式生成器：填名称与表达式(为空时在所列指标中双击第一个)后确定
+            OnDialog = f =>
+            {
+                if (!(f is CheckConditionForm)) return false;
+                Field<TextBox>(f, "txtName").Text = m_Name;
+                if (m_Expression != null) Field<TextBox>(f, "txtExpression").Text = m_Expression;
+                Field<Button>(f, "btnOK").PerformClick();
+                return true;
+            };
+        }
+
+        void Add(UserDefRelation win, string button, string name, string expression)
+        {
+            m_Name = name; m_Expression = expression;
+            Button btn = Field<Button>(win, button);
+            Control page = btn;
+            while (!(page is TabPage)) page = page.Parent;
+            Field<TabControl>(win, "tabControl1").SelectedTab = (TabPage)page;   // 按钮在所属页显示时才可按
+            btn.PerformClick();
+        }
+
+        [Fact]
+        public void RulesAreAddedEditedDeletedAndSaved()
+        {
+            UserDefRelation win = new UserDefRelation("1", "801");
+            win.Show();
+            Add(win, "btnAddConditon", "合计", "CUR.TBLANDSURVEY.AREATOTAL=CUR.TBLANDSURVEY.AREAA+CUR.TBLANDSURVEY.AREAB");
+            Add(win, "btnAddTablFieldCondition", "耕地", "CUR.TBLANDSURVEY.AREAA>=0");
+            Add(win, "btnAddTablFieldCondition", "林地", "CUR.TBLANDSURVEY.AREAB>=0");
+            Add(win, "btnAddRecordFieldRelation", "不减", "CUR.TBLANDSURVEY.AREATOTAL>=OLD.TBLANDSURVEY.AREATOTAL");
+            Assert.Equal("1 801 合计", Scalar("select TaskFormID || ' ' || TaskInfoID || ' ' || RelationName from tbCustomFormFieldRelation where RelationNum > 0"));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("select count(*) from tbCustomTableFieldRelation where RelationNum > 0 and TaskInfoID = 801")));
+            Assert.Equal("不减", Scalar("select RelationName from tbCustomRecordFieldRelation where RelationNum > 0"));
+
+            // 双击改名
+            Field<TabControl>(win, "tabControl1").SelectedTab = Field<TabPage>(win, "tabPage3");
+            DataGridView grid = Field<DataGridView>(win, "dgvFormFieldRelation");
+            grid.CurrentCell = grid.Rows[0].Cells[1];
+            m_Name = "合计等于分项之和"; m_Expression = null;
+            Call(win, "dgvFormFieldRelation_CellDoubleClick", grid, new DataGridViewCellEventArgs(1, 0));
+            Assert.Equal("合计等于分项之和", Scalar("select RelationName from tbCustomFormFieldRelation"));
+            Shot("UserDefRelation");
+
+            // 打勾删除
+            grid.Rows[0].Cells[0].Value = true;
+            Field<Button>(win, "btnDelFieldRelation").PerformClick();
+            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from tbCustomFormFieldRelation")));
+            Assert.Equal(new[] { "确认要删除记录吗？" }, Boxes.ToArray());
+            win.Dispose();
+        }
+    }
+}
