@@ -66,7 +66,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.ExportSysAccess
         {
             string connStr = "";
             SaveFileDialog dlg = new SaveFileDialog();
-            dlg.Filter = "Access数据库文件(*.mdb)|*mdb";
+            dlg.Filter = "Access数据库文件(*.mdb)|*.mdb";
             dlg.AddExtension = true;
             dlg.DefaultExt = ".mdb";
             if (dlg.ShowDialog() == DialogResult.OK)
