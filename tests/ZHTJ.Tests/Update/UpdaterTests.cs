@@ -63,7 +63,7 @@ namespace ZHTJ.Tests.Update
         public void Dispose()
         {
             StopServer();
-            if (Environment.GetEnvironmentVariable("KEEP_UPD") == null) Directory.Delete(root, true);
+            Directory.Delete(root, true);
         }
 
         /// <summary>在空闲端口上启动 python3 http.server，update.xml 指向它</summary>
