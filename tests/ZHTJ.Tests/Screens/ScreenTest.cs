@@ -23,6 +23,7 @@ namespace ZHTJ.Tests.Screens
         protected readonly WinUser User = LoginUser.CreateInstance();
         protected readonly List<string> Boxes = new List<string>();
         protected DialogResult Answer = DialogResult.Yes;
+        protected readonly List<string> Unexpected = new List<string>();
         /// <summary>处理一个新出现的非消息框模态窗体，处理了返回 true</summary>
         protected Func<Form, bool> OnDialog = f => false;
         protected FormMain Main;
@@ -47,7 +48,11 @@ namespace ZHTJ.Tests.Screens
                         Boxes.Add(fi != null ? (string)fi.GetValue(f) : f.Text);
                         f.DialogResult = Answer;
                     }
-                    else OnDialog(f);
+                    else if (!OnDialog(f))
+                    {
+                        Unexpected.Add(f.GetType().Name + ":" + f.Text);   // 测试没料到的对话框：记下并取消，免得卡住
+                        f.DialogResult = DialogResult.Cancel;
+                    }
                 }
             };
             m_Timer.Start();
