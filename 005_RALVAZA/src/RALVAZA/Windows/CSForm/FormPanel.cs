@@ -179,9 +179,23 @@ namespace RALVAZA.Windows.CSForm
 
         #region 取值与保存
         /// <summary>
-        /// 取各绑定字段的值(按字段类型转换)；必填字段为空或值不合类型时提示并返回 null
+        /// 取各绑定字段的值(按字段类型转换)，键为勾稽关系中的指标名 CUR.业务视图名.字段名(大写)；必填字段为空或值不合类型时提示并返回 null
         /// </summary>
         public Hashtable GetTableFieldValue()
+        {
+            Hashtable values = ReadFieldValues();
+            if (values == null)
+                return null;
+            Hashtable keyed = new Hashtable();
+            foreach (DictionaryEntry de in values)
+                keyed["CUR." + bizView.BizViewName.ToUpper() + "." + de.Key.ToString().ToUpper()] = de.Value;
+            return keyed;
+        }
+
+        /// <summary>
+        /// 读出表单上各绑定字段的值(键为字段名)，必填为空或格式不对时提示并返回 null
+        /// </summary>
+        private Hashtable ReadFieldValues()
         {
             Hashtable values = new Hashtable();
             foreach (FieldControl fc in m_FieldControls.Values)
@@ -234,7 +248,7 @@ namespace RALVAZA.Windows.CSForm
         public void SubmitBtn_Click(object sender, EventArgs e)
         {
             m_SavedResult = false;
-            Hashtable values = GetTableFieldValue();
+            Hashtable values = ReadFieldValues();
             if (values == null)
                 return;
             foreach (DictionaryEntry de in m_SetValues)

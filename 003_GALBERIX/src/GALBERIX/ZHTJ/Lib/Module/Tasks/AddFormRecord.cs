@@ -317,9 +317,8 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                     }
                     else
                     {
-                        // The checker's result is only acted on when the rules pass; failure shows
-                        // Memo and aborts the save.
-                        fieldRelationCheck.CheckResult();
+                        // 警告与错误在勾稽检查窗口中列出；有错误(类型 2)的关系不成立时不保存
+                        if (!fieldRelationCheck.CheckResult()) return;
                         panel.SetFieldValue("FieldFKID", m_TaskFormDef.TaskFormStorePKID);
                         panel.SubmitBtn_Click(sender, e);
                         if (panel.SavedResult)
