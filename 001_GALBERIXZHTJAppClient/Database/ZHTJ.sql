@@ -237,7 +237,7 @@ INSERT INTO Sys_ReportDef (REPORT_ID, REPORT_NAME, Report_XML, ReportClassID) VA
   || '<Cell Left="450" Top="0" Width="150" Height="25" Text="[Count(OrganClassID)]" CellAlign="32" ForceColor="-16777216" BackColor="-1" IsPrint="1" LeftTextBorderStyle="1" TopTextBorderStyle="1" RightTextBorderStyle="1" BottomTextBorderStyle="1" PrintLeftTextBorder="1" PrintTopTextBorder="1" PrintRightTextBorder="1" PrintBottomTextBorder="1"><Font>宋体,10</Font></Cell>'
   || '</Section></Sections></Report>', 1);
 
------------------------------------------------------------- 示例业务：一张填报表(业务数据表、业务视图、表单)，供任务向导、填报、查询使用
+------------------------------------------------------------ 示例业务：一张填报表(业务数据表、业务视图、表单)，供任务向导、填报、查询使用；视图的查询连上任务单位报表、任务与表单(查询按它们筛选)
 CREATE TABLE tbLandSurvey (FieldPKID INT PRIMARY KEY, FieldFKID INT, AreaA REAL, AreaB REAL, AreaTotal REAL, Memo TEXT);
 INSERT INTO Sys_TableClass (TableClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (1, '业务数据表', 1, 1, 1);
 INSERT INTO Sys_TableDef (TABLE_ID, TABLE_NAME, TABLE_DESC, TableClassID) VALUES (1, 'tbLandSurvey', '土地调查表', 1);
@@ -247,7 +247,9 @@ INSERT INTO Sys_TableFieldDef (FIELD_ID, TABLE_ID, FIELD_NAME, FIELD_TYPE, FIELD
   (5, 1, 'AreaTotal', 'F', 8, 2, 0, 1, '合计面积'), (6, 1, 'Memo', 'A', 200, 0, 0, 1, '备注');
 INSERT INTO Sys_BizViewClass (BizViewClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (1, '业务视图', 1, 1, 1);
 INSERT INTO Sys_BizViewDef (BizView_ID, BizView_NAME, AliasName, SelectSQL, BizViewClassID) VALUES
-  (1, 'tbLandSurvey', '土地调查', 'select * from tbLandSurvey', 1);
+  (1, 'tbLandSurvey', '土地调查', 'select * from ((((tbLandSurvey INNER JOIN tbTaskOrganFormInfo ON tbLandSurvey.FieldFKID = tbTaskOrganFormInfo.TaskFormStorePKID)'
+  || ' INNER JOIN tbTaskOrganInfo ON tbTaskOrganFormInfo.TaskOrganID = tbTaskOrganInfo.TaskOrganID) INNER JOIN tbTaskInfo ON tbTaskOrganInfo.TaskInfoID = tbTaskInfo.TaskInfoID)'
+  || ' INNER JOIN tbTaskFormInfo ON tbTaskOrganFormInfo.TaskFormInfoID = tbTaskFormInfo.TaskFormInfoID) INNER JOIN Sys_FormDef ON tbTaskFormInfo.TaskFormID = Sys_FormDef.FORM_ID', 1);
 INSERT INTO Sys_BizViewTableDef (BizTable_ID, VIEW_ID, TABLE_ID, BizView_AliasName, BizView_ShowName, UPDATEROLE) VALUES (1, 1, 1, 'tbLandSurvey', '土地调查表', 1);
 INSERT INTO Sys_BizViewFieldDef (BizField_ID, BizTable_ID, FIELD_ID, AliasName, ShowName, DataType, isBizKey, isLookup, isVisible, isUpdate, isRequired, SortNum) VALUES
   (1, 1, 1, 'FieldPKID', '主键', 'I', 1, 0, 0, 0, 0, 1), (2, 1, 2, 'FieldFKID', '任务单位报表', 'I', 0, 0, 0, 0, 0, 2), (3, 1, 3, 'AreaA', '耕地面积', 'F', 0, 0, 1, 1, 0, 3),

@@ -74,10 +74,11 @@ namespace JetStandIn
 
         #region SQL 改写
         private static readonly Regex s_DateDiffUnit = new Regex(@"\G\s*\(\s*([A-Za-z]+)\s*,");
+        private static readonly Regex s_Call = new Regex(@"\G\s*\(");
 
         /// <summary>
         /// 改写本项目语句用到的 Jet 写法（字符串内不动）：#日期# 文字，"…" 字符串，[表.列]，
-        /// OLE DB 的 ? 与 @名字 参数（依位置），DateDiff(d, …) 的不带引号的间隔，MSysObjects 系统表。
+        /// OLE DB 的 ? 与 @名字 参数（依位置），DateDiff(d, …) 的不带引号的间隔，Left(…)，MSysObjects 系统表。
         /// Date()、int()、DateDiff() 以函数注册（BindFunctions），IIf 是 SQLite 自带的 iif。
         /// </summary>
         public static string Rewrite(string sql)
@@ -131,6 +132,8 @@ namespace JetStandIn
                     i = j;
                     if (word.Equals("MSysObjects", StringComparison.OrdinalIgnoreCase))
                         sb.Append("(SELECT name COLLATE NOCASE AS Name, type AS Type FROM sqlite_master)");
+                    else if (word.Equals("Left", StringComparison.OrdinalIgnoreCase) && s_Call.IsMatch(sql, i))
+                        sb.Append("JetLeft");   // SQLite 的 LEFT 是关键字，Jet 的 Left(文字, n) 以函数注册
                     else if (word.Equals("DateDiff", StringComparison.OrdinalIgnoreCase) && s_DateDiffUnit.IsMatch(sql, i))
                     {
                         Match m = s_DateDiffUnit.Match(sql, i);
@@ -309,10 +312,12 @@ namespace JetStandIn
             return v is DateTime ? (DateTime)v : DateTime.Parse(Convert.ToString(v), CultureInfo.InvariantCulture);
         }
 
-        /// <summary>注册 Jet 的 Date()（本地当日）、Int()（向下取整）与 DateDiff(间隔, 日期1, 日期2)</summary>
+        /// <summary>注册 Jet 的 Date()（本地当日）、Left(文字, n)、Int()（向下取整）与 DateDiff(间隔, 日期1, 日期2)</summary>
         internal static void BindFunctions(SQLiteConnection conn)
         {
             Bind(conn, "date", 0, a => DateTime.Today);
+            Bind(conn, "JetLeft", 2, a => a[0] == null || a[0] is DBNull ? (object)DBNull.Value
+                : Convert.ToString(a[0], CultureInfo.InvariantCulture).Substring(0, Math.Min(Convert.ToInt32(a[1]), Convert.ToString(a[0], CultureInfo.InvariantCulture).Length)));
             Bind(conn, "int", 1, a => a[0] == null || a[0] is DBNull ? (object)DBNull.Value : Math.Floor(Convert.ToDouble(a[0], CultureInfo.InvariantCulture)));
             Bind(conn, "datediff", 3, a =>
             {

@@ -1,0 +1,65 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using GALBERIX.ZHTJ.Lib.Module.TaskQuery;
+using RALVAZA.Lib.QueryDesigner;
+using RALVAZA.Windows.DataTree;
+using Xunit;
+
+namespace ZHTJ.Tests.Screens
+{
+    /// <summary>查询：查询目录(导航 301)“设计查询”新建并保存一个查询；查询结果窗体运行它(用户条件、透视、布局保存、导出 .xls)</summary>
+    public class QueryTests : ScreenTest
+    {
+        [Fact]
+        public void QueryIsDesignedSavedAndRun()
+        {
+            AddTask(951, "2026年土地调查");
+            Exec("insert into tbLandSurvey (FieldPKID, FieldFKID, AreaA, AreaB, AreaTotal, Memo) values (1, 9512, 10, 5, 15, '省'), (2, 9513, 20, 1, 21, '市')");
+            frmQueryDir dir = Open<frmQueryDir>("301");
+            Click(dir, "DesignQry");
+            frmQueryDesigner designer = Main.MdiChildren.OfType<frmQueryDesigner>().Single();
+            Field<TextBox>(designer, "txtName").Text = "土地调查汇总";
+            QryCondInfo cond = new QryCondInfo();
+            cond.Field = designer.queryCtrl.Fields.Values.First(f => f.Code.ToUpper() == "AREAA").Code;
+            cond.OPSymbol = ">=";
+            cond.Condition = "0";
+            cond.IsDisplayField = true;
+            designer.queryCtrl.Info.UserConds.Add(cond);   // 用户条件表格绑定的就是这个列表
+            Shot("frmQueryDesigner");
+            Field<Button>(designer, "btnSave").PerformClick();
+            Assert.Equal(new[] { "查询已保存！" }, Boxes.ToArray());
+            int queryID = Convert.ToInt32(Scalar("select Query_ID from Sys_QueryDef where Query_NAME = '土地调查汇总'"));
+
+            // 查询树的节点：导航 302 的配置，编号为查询的编号
+            DataClassTree tree = (DataClassTree)Main.Controls.Find("tvNav", true)[0];
+            GTCommDataTreeCtrl ctrl = new GTCommDataTreeCtrl();
+            ctrl.info = ((DataClassTreeNode)tree.Nodes.Find("302", true)[0]).TagObj.info.Clone();
+            ctrl.info.ID = queryID;
+            frmQueryResult result = new frmQueryResult();
+            result.OwnerDataCtrl = ctrl;
+            result.MdiParent = Main;
+            result.Show();
+            Application.DoEvents();
+            Boxes.Clear();
+            Click(result, "ExcQuery");
+            var pivot = Field<DevExpress.XtraPivotGrid.PivotGridControl>(result, "grdResult");
+            Assert.True(pivot.Fields.Count > 0, string.Join(";", Boxes.Concat(Unexpected)));
+            Shot("frmQueryResult");
+
+            // 保存布局：程序目录 QueryLayout\编号_名称.xml
+            string layout = Path.Combine(Application.StartupPath, "QueryLayout", queryID + "_土地调查汇总.xml");
+            File.Delete(layout);
+            result.FunControlsParent.Items.OfType<ToolStripButton>().Single(b => b.Text == "保存当前查询的布局").PerformClick();
+            Assert.True(File.Exists(layout));
+            Assert.Contains("保存成功!", Boxes);
+
+            string xls = Path.Combine(Seed.Folder, "结果.xls");
+            OnDialog = f => ChooseFile(f, xls);
+            Click(result, "ExportResult");
+            Assert.True(File.Exists(xls), string.Join(";", Boxes.Concat(Unexpected)));
+        }
+    }
+}
