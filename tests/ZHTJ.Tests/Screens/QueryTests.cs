@@ -27,7 +27,12 @@ namespace ZHTJ.Tests.Screens
             cond.OPSymbol = ">=";
             cond.Condition = "0";
             cond.IsDisplayField = true;
-            designer.queryCtrl.Info.UserConds.Add(cond);   // 用户条件表格绑定的就是这个列表
+            designer.queryCtrl.Info.UserConds.Add(cond);   // 条件表格绑定的就是这两个列表
+            QryCondInfo show = new QryCondInfo();
+            show.Field = cond.Field;
+            show.IsDisplayField = true;
+            show.DisPlayName = "耕地面积";
+            designer.queryCtrl.Info.InnerConds.Add(show);
             Shot("frmQueryDesigner");
             Field<Button>(designer, "btnSave").PerformClick();
             Assert.Equal(new[] { "查询已保存！" }, Boxes.ToArray());
@@ -46,7 +51,10 @@ namespace ZHTJ.Tests.Screens
             Boxes.Clear();
             Click(result, "ExcQuery");
             var pivot = Field<DevExpress.XtraPivotGrid.PivotGridControl>(result, "grdResult");
-            Assert.True(pivot.Fields.Count > 0, string.Join(";", Boxes.Concat(Unexpected)));
+            var area = Enumerable.Range(0, pivot.Fields.Count).Select(i => pivot.Fields[i]).Where(f => f.Area == DevExpress.XtraPivotGrid.PivotArea.DataArea).ToArray();
+            Assert.True(area.Length == 1 && area[0].Caption == "耕地面积", string.Join(";", Boxes.Concat(Unexpected)));
+            Assert.Equal(new[] { "110000 10", "110100 20" }, ((System.Data.DataView)pivot.DataSource).Cast<System.Data.DataRowView>()
+                .Select(r => r["县级行政"] + " " + r["耕地面积"]).OrderBy(x => x).ToArray());   // 按行政区划的耕地面积
             Shot("frmQueryResult");
 
             // 保存布局：程序目录 QueryLayout\编号_名称.xml

@@ -123,8 +123,8 @@ namespace ZHTJ.Tests.Screens
                 db.ExecuteNonQuery(string.Format("insert into tbVersion (VersionNum, TableName, PKValue, VerNumber) values ({0}, 'TBTASKINFO', {0}, 1)", id));
                 for (int organ = 1; organ <= 3; organ++)
                 {
-                    db.ExecuteNonQuery(string.Format("insert into tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, AcceptOrganID, NextAcceptOrganID, AcceptStatusNum, OrganName, IsPublic) " +
-                        "select {0}, {1}, OrganClassID, 1, OrganClassID, 2, ClassName, 1 from Sys_OrganClass where OrganClassID = {2}", id * 10 + organ, id, organ));
+                    db.ExecuteNonQuery(string.Format("insert into tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, AcceptOrganID, NextAcceptOrganID, AcceptStatusNum, OrganName, AdminAreaNum, IsPublic) " +
+                        "select {0}, {1}, OrganClassID, 1, OrganClassID, 2, ClassName, (select AdminAreaNum from tbAdminAreaClass where AdminAreaClassID = IntTarget), 1 from Sys_OrganClass where OrganClassID = {2}", id * 10 + organ, id, organ));
                     db.ExecuteNonQuery(string.Format("insert into tbTaskOrganFormInfo (TaskOrganFormID, TaskOrganID, TaskFormInfoID, TaskFormStorePKID) values ({0}, {0}, {1}, {0})", id * 10 + organ, id));
                 }
             }
