@@ -174,6 +174,8 @@ public class GridView : BaseView
                 g.Columns.Add(col);
             }
             gc.Source.DataSource = view ?? ds;
+            // 列重建后重新绑定，Mono 的 DataGridView 只在绑定时按 DataPropertyName 对应字段
+            g.DataSource = null; g.DataSource = gc.Source;
             gc.FilterRow.Controls.Clear();
             foreach (DataGridViewColumn col in g.Columns)
             {

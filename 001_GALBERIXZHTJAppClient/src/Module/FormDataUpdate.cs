@@ -1006,7 +1006,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module
         /// </summary>
         private void BeforeUpDate(object sender, EventArgs e)
         {
-            if (statusStrip1.InvokeRequired)
+            if (this.InvokeRequired)
             {//如果在非控件UI线程中,使用委托方式调用.
                 EventHandler bd = new EventHandler(BeforeUpDate);
                 this.Invoke(bd, new object[] { sender, e });
@@ -1024,7 +1024,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module
         }
         private void OnUpdate(object sender, EventArgs e)
         {
-            if (statusStrip1.InvokeRequired)
+            if (this.InvokeRequired)
             {//如果在非控件UI线程中,使用委托方式调用.
                 EventHandler bd = new EventHandler(OnUpdate);
                 this.Invoke(bd, new object[] { sender, e });
@@ -1047,7 +1047,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module
         }
         private void AfterUpdate(object sender, EventArgs e)
         {
-            if (statusStrip1.InvokeRequired)
+            if (this.InvokeRequired)
             {//如果在非控件UI线程中,使用委托方式调用.
                 EventHandler bd = new EventHandler(AfterUpdate);
                 this.Invoke(bd, new object[] { sender, e });

@@ -174,7 +174,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 
             // These handlers are raised from the import thread, so they re-enter through Invoke
             // onto the UI thread before touching controls.
-            if (statusStrip1.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 EventHandler fun = new EventHandler(BeforeUpDate);
                 this.Invoke(fun, new object[] { sender, e });
@@ -196,7 +196,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
         private void OnUpdate(object sender, EventArgs e)
         {
 
-            if (statusStrip1.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 EventHandler fun = new EventHandler(OnUpdate);
                 this.Invoke(fun, new object[] { sender, e });
@@ -222,7 +222,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
         private void AfterUpdate(object sender, EventArgs e)
         {
 
-            if (statusStrip1.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 EventHandler fun = new EventHandler(AfterUpdate);
                 this.Invoke(fun, new object[] { sender, e });

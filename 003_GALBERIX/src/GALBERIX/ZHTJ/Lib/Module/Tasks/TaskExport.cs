@@ -1234,7 +1234,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
         {
             // Export events can be raised off the UI thread. Invoke re-enters the handler on the
             // UI thread before any control is touched.
-            if (this.statusStrip1.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 EventHandler eh = new EventHandler(this.BeforeUpDate);
                 this.Invoke(eh, new object[] { sender, e });
@@ -1261,7 +1261,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
         /// </summary>
         protected void OnUpdate(object sender, System.EventArgs e)
         {
-            if (this.statusStrip1.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 EventHandler eh = new EventHandler(this.OnUpdate);
                 this.Invoke(eh, new object[] { sender, e });
@@ -1288,7 +1288,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
         /// </summary>
         protected void AfterExport(object sender, System.EventArgs e)
         {
-            if (this.statusStrip1.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 EventHandler eh = new EventHandler(this.AfterExport);
                 this.Invoke(eh, new object[] { sender, e });
