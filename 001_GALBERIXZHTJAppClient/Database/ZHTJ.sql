@@ -108,10 +108,12 @@ INSERT INTO Sys_OrganClass VALUES (1, '国土资源部', 1, 1, NULL, NULL, NULL,
   (3, '示例市国土资源局', 3, 1, 2, 3, NULL, NULL, NULL, 3, '3', 3);
 INSERT INTO Sys_RoleClass VALUES (1, '系统管理员', 1, 1, NULL, NULL, NULL, NULL, NULL, 1);
 -- 用户：登录名 UserSerialNum = 机构等级 + 用户编号(6 位)，与用户信息界面相同；口令 123456 存为 Utility.MD5Encrypt 的结果；
--- KeySerialNum 为 UserKeyManage.CreateKeySerialNum(db, "100001") 对这些行算出的值（测试核对两者相等）
-INSERT INTO Sys_UserDef VALUES (100001, '1100001', '系统管理员', '4QrcOUm6Wau+VuBX8g+IPg==', '4QrcOUm6Wau+VuBX8g+IPg==', 1, 'YWYYYWYNYYY');
-INSERT INTO Sys_UserRoleRelation VALUES (1, 100001, 1);
-INSERT INTO Sys_UserOrganRelation VALUES (1, 100001, 1);
+-- KeySerialNum 为 UserKeyManage.CreateKeySerialNum(db, 用户编号) 对这些行算出的值（测试核对两者相等）
+-- 第二个用户属示例省国土资源厅(机构 2)：上级(机构 1)发布的任务到它的待办箱，可用两个应用端做上下级交换
+INSERT INTO Sys_UserDef VALUES (100001, '1100001', '系统管理员', '4QrcOUm6Wau+VuBX8g+IPg==', '4QrcOUm6Wau+VuBX8g+IPg==', 1, 'YWYYYWYNYYY'),
+  (100002, '2100002', '示例省填报员', '4QrcOUm6Wau+VuBX8g+IPg==', '4QrcOUm6Wau+VuBX8g+IPg==', 2, 'YWYYYPYNYYY');
+INSERT INTO Sys_UserRoleRelation VALUES (1, 100001, 1), (2, 100002, 1);
+INSERT INTO Sys_UserOrganRelation VALUES (1, 100001, 1), (2, 100002, 2);
 INSERT INTO Sys_UserTypeDef VALUES (1, '用户'), (2, '组织机构'), (3, '角色');
 
 -- 对象类型（编号即 EPermissionGroup）与权限类型（PermissionModule 等以 2 为“不可用”）

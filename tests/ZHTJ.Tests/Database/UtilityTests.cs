@@ -21,13 +21,13 @@ namespace ZHTJ.Tests.Database
         {
             using (var db = seed.Open())
             {
-                Assert.Equal("100002", Utility.getMaxPKVlaue(db, "Sys_UserDef", "UserID", 1));
                 Assert.Equal("100003", Utility.getMaxPKVlaue(db, "Sys_UserDef", "UserID", 1));
-                Assert.Equal(100003, db.ExecuteScalar("select MaxKey from Sys_MaxKey where TableName = 'SYS_USERDEF' and KeyName = 'USERID'"));
+                Assert.Equal("100004", Utility.getMaxPKVlaue(db, "Sys_UserDef", "UserID", 1));
+                Assert.Equal(100004, db.ExecuteScalar("select MaxKey from Sys_MaxKey where TableName = 'SYS_USERDEF' and KeyName = 'USERID'"));
                 Assert.Equal("200001", Utility.GetAccessMaxKey(db, "tbTaskMsgDetailInfo", "TaskMsgDetailNum", 2));
                 Utility.DelMaxKey(db, "Sys_UserDef", 1);
                 Assert.Equal(1, db.ExecuteScalar("select count(*) from Sys_MaxKey"));
-                Assert.Equal("100002", Utility.getMaxPKVlaue(db, "Sys_UserDef", "UserID", 1));
+                Assert.Equal("100003", Utility.getMaxPKVlaue(db, "Sys_UserDef", "UserID", 1));
                 Assert.Null(Utility.GetAccessMaxKey(db, "NoSuchTable", "ID", 1));
             }
         }

@@ -55,7 +55,7 @@ namespace ZHTJ.Tests.Windows
         public void RoleManage_AddsSelectedUsersAndRefusesDuplicateName()
         {
             using (RALVAZA.Base.DataAccess.Database db = Db.Open())
-                db.ExecuteNonQuery("insert into Sys_UserDef(UserID,UserSerialNum,UserName,SortNum) values (100002,'1100002','录入员',2)");
+                db.ExecuteNonQuery("insert into Sys_UserDef(UserID,UserSerialNum,UserName,SortNum) values (100003,'1100003','录入员',2)");
             FormRoleManage role = new FormRoleManage();
             role.OwnerDataCtrl = RoleCtrl();
             Open(role);
@@ -63,12 +63,12 @@ namespace ZHTJ.Tests.Windows
             FormUserSelect select = Open(new FormUserSelect());
             select.SendMessage += al => Call(role, "AddUser", al);
             DataGridView users = Field<DataGridView>(select, "dgvUser");
-            Assert.Equal(2, users.Rows.Count);
-            users.Rows[1].Cells["colCheck"].Value = true;
+            Assert.Equal(3, users.Rows.Count);
+            users.Rows[2].Cells["colCheck"].Value = true;
             Call(select, "btnOK_Click", select, EventArgs.Empty);
             Shot(role, "rolemanage");
 
-            Assert.Single(Query("select * from Sys_UserRoleRelation where UserID=100002 and RoleClassID=1").Rows);
+            Assert.Single(Query("select * from Sys_UserRoleRelation where UserID=100003 and RoleClassID=1").Rows);
             Assert.False((bool)Call(role, "CheckRepeat", "Sys_RoleClass", "ClassName", "系统管理员"));
             Assert.Contains("该角色名称已经存在！", Messages);
             Assert.True((bool)Call(role, "CheckRepeat", "Sys_RoleClass", "ClassName", "审核员"));
@@ -118,7 +118,7 @@ namespace ZHTJ.Tests.Windows
             Call(add, "btnOK_Click", add, EventArgs.Empty);
             Assert.Equal(DialogResult.OK, add.DialogResult);
 
-            DataRow user = Query("select * from Sys_UserDef where UserID<>100001").Rows[0];
+            DataRow user = Query("select * from Sys_UserDef where UserID>100002").Rows[0];
             string id = user["UserID"].ToString();
             using (RALVAZA.Base.DataAccess.Database db = Db.Open())
                 Assert.Equal(RALVAZA.Base.Utility.UserKeyManage.CreateKeySerialNum(db, id, "1", "2"), user["KeySerialNum"].ToString());
