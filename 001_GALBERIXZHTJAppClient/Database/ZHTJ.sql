@@ -57,9 +57,12 @@ CREATE TABLE Sys_FormClass (FormClassID INT PRIMARY KEY, ClassName TEXT COLLATE 
   Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
 CREATE TABLE Sys_FormDef (FORM_ID INT PRIMARY KEY, FORM_NAME TEXT COLLATE NOCASE, Form_Code TEXT COLLATE NOCASE, Form_Type INT,
   BizView_ID INT, FormClassID INT, Form_XML TEXT, FORM_DESC TEXT, FORM_VERNO INT, FORM_CREATORID INT, FORM_CREATEDATE DATETIME);
-CREATE TABLE Sys_QueryClass (QueryClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
-  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
+-- Sys_QueryClass 的列序：frmQueryDir.CheckRepeat 按列号读分组行(第 0 列编号、第 8 列层次)
+CREATE TABLE Sys_QueryClass (QueryClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, ClassDeep INT, SortNum INT);
 CREATE TABLE Sys_QueryDef (Query_ID INT PRIMARY KEY, Query_NAME TEXT COLLATE NOCASE, BizView_ID INT, Query_XML TEXT, QueryClassID INT);
+CREATE TABLE Sys_ReportClass (ReportClassID INT PRIMARY KEY, ClassName TEXT COLLATE NOCASE, ClassDeep INT,
+  Class1ID INT, Class2ID INT, Class3ID INT, Class4ID INT, Class5ID INT, Class6ID INT, SortNum INT);
 CREATE TABLE Sys_ReportDef (REPORT_ID INT PRIMARY KEY, REPORT_NAME TEXT COLLATE NOCASE, Report_XML TEXT, ReportClassID INT);
 
 ------------------------------------------------------------ 任务
@@ -141,7 +144,8 @@ INSERT INTO Sys_ExceptionDic VALUES
   ('Navigation', '00001', '导航读取失败', '导航表 Sys_BizNavigation 无法读取', '检查数据库连接'),
   ('Permission', '00001', '没有权限', '当前用户没有使用该功能的权限', '请系统管理员在权限管理中授权');
 
--- 导航：一级为分组，二级为窗体（001、003、005 的全部数据窗体）
+-- 导航：一级为分组，二级为窗体（001、003、005 的全部数据窗体）。查询结果、任务统计的下级为由表填充的节点（ChildInfo 中
+-- TypeID 为 DataRecord 的子结点：每个查询、每张报表一个节点，打开其窗体）；窗体自带工具栏上已有的按钮不在此重复配置
 INSERT INTO Sys_BizNavigation VALUES
  (1, -1, '1', '任务管理', NULL, 0, 0, 1, NULL, '<DataClassTreeNodeInfo><Lable>任务管理</Lable></DataClassTreeNodeInfo>'),
  (2, -1, '2', '数据交换', NULL, 0, 0, 2, NULL, '<DataClassTreeNodeInfo><Lable>数据交换</Lable></DataClassTreeNodeInfo>'),
@@ -161,18 +165,12 @@ INSERT INTO Sys_BizNavigation VALUES
   || '<ControlInfo><Lable>未读消息</Lable><LableName>ViewUnreadMsg</LableName><OrderNr>1</OrderNr></ControlInfo>'
   || '<ControlInfo><Lable>全部消息</Lable><LableName>ViewAllMsg</LableName><OrderNr>2</OrderNr></ControlInfo>'
   || '<ControlInfo><Lable>接收消息</Lable><LableName>GetLatestMsg</LableName><OrderNr>3</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>4</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (201, 2, '201', '任务导入', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine', 0, 0, 1, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine',
-  '<DataClassTreeNodeInfo><Lable>任务导入</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>导入</Lable><LableName>Import</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>2</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
-  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+  '<DataClassTreeNodeInfo><Lable>任务导入</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine</DataWinName></DataClassTreeNodeInfo>'),
  (202, 2, '202', '任务导出', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport', 0, 0, 2, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport',
   '<DataClassTreeNodeInfo><Lable>任务导出</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>确定</Lable><LableName>Conform</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>上传消息</Lable><LableName>btnUploadMsg</LableName><Message>上传您发送的任务催办消息至网络服务器</Message><OrderNr>2</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>3</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
+  || '<ControlInfo><Lable>上传消息</Lable><LableName>btnUploadMsg</LableName><Message>上传您发送的任务催办消息至网络服务器</Message><OrderNr>1</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (203, 2, '203', '任务导出（数据交换库）', 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport', 0, 0, 3, 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport',
   '<DataClassTreeNodeInfo><Lable>任务导出（数据交换库）</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport</DataWinName></DataClassTreeNodeInfo>'),
@@ -182,39 +180,43 @@ INSERT INTO Sys_BizNavigation VALUES
   || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>2</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (301, 3, '301', '查询目录', 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir', 0, 0, 1, 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir',
-  '<DataClassTreeNodeInfo><Lable>查询目录</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir</DataWinName><DataInfo><Controls>'
+  '<DataClassTreeNodeInfo><Lable>查询目录</Lable><TableName>Sys_QueryClass</TableName><PrimaryKey>QueryClassID</PrimaryKey><ForeignKey>QueryClassID</ForeignKey>'
+  || '<LableNameField>ClassName</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir</DataWinName><DataInfo><TableName>Sys_QueryDef</TableName><Controls>'
   || '<ControlInfo><Lable>设计查询</Lable><LableName>DesignQry</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
- (302, 3, '302', '查询结果', 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult', 0, 0, 2, 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult',
-  '<DataClassTreeNodeInfo><Lable>查询结果</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult</DataWinName><DataInfo><Controls>'
+  || '</Controls></DataInfo><SynchronizationNavID><int>302</int></SynchronizationNavID></DataClassTreeNodeInfo>'),
+ (302, 3, '302', '查询结果', NULL, 0, 0, 2, NULL,
+  '<DataClassTreeNodeInfo><Lable>查询结果</Lable><ChildInfo><DataClassTreeNodeInfo><TypeID>DataRecord</TypeID><TableName>Sys_QueryDef</TableName><PrimaryKey>Query_ID</PrimaryKey>'
+  || '<LableNameField>Query_NAME</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult</DataWinName><DataInfo><Controls>'
   || '<ControlInfo><Lable>执行查询</Lable><LableName>ExcQuery</LableName><OrderNr>1</OrderNr></ControlInfo>'
   || '<ControlInfo><Lable>导出结果</Lable><LableName>ExportResult</LableName><OrderNr>2</OrderNr></ControlInfo>'
   || '<ControlInfo><Lable>设计查询</Lable><LableName>DesignQry</LableName><OrderNr>3</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>删除查询</Lable><LableName>DelQuery</LableName><Message>确定删除此查询吗？</Message><OrderNr>4</OrderNr></ControlInfo>'
-  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
- (303, 3, '303', '任务统计', 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalForm', 0, 0, 3, 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalForm',
-  '<DataClassTreeNodeInfo><Lable>任务统计</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalForm</DataWinName><DataInfo><Controls>'
+  || '<ControlInfo><Lable>删除查询</Lable><LableName>DelQuery</LableName><OrderNr>4</OrderNr></ControlInfo>'
+  || '</Controls></DataInfo></DataClassTreeNodeInfo></ChildInfo></DataClassTreeNodeInfo>'),
+ (303, 3, '303', '任务统计', NULL, 0, 0, 3, NULL,
+  '<DataClassTreeNodeInfo><Lable>任务统计</Lable><ChildInfo><DataClassTreeNodeInfo><TypeID>DataRecord</TypeID><TableName>Sys_ReportDef</TableName><PrimaryKey>REPORT_ID</PrimaryKey>'
+  || '<LableNameField>REPORT_NAME</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalForm</DataWinName><DataInfo><Controls>'
   || '<ControlInfo><Lable>重新统计</Lable><LableName>BtnReGet</LableName><OrderNr>1</OrderNr></ControlInfo>'
   || '<ControlInfo><Lable>上一步</Lable><LableName>BtnBefore</LableName><OrderNr>2</OrderNr></ControlInfo>'
   || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>3</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
-  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+  || '</Controls></DataInfo></DataClassTreeNodeInfo></ChildInfo></DataClassTreeNodeInfo>'),
  (304, 3, '304', '统计报表管理', 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm', 0, 0, 4, 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm',
-  '<DataClassTreeNodeInfo><Lable>统计报表管理</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm</DataWinName><DataInfo><Controls>'
+  '<DataClassTreeNodeInfo><Lable>统计报表管理</Lable><TableName>Sys_ReportClass</TableName><PrimaryKey>ReportClassID</PrimaryKey><ForeignKey>ReportClassID</ForeignKey>'
+  || '<LableNameField>ClassName</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm</DataWinName><DataInfo><TableName>Sys_ReportDef</TableName><Controls>'
   || '<ControlInfo><Lable>新建报表</Lable><LableName>AddReport</LableName><OrderNr>1</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (401, 4, '401', '角色管理', 'RALVAZA.Windows.Module.SysManage.FormRoleManage', 0, 0, 1, 'RALVAZA.Windows.Module.SysManage.FormRoleManage',
-  '<DataClassTreeNodeInfo><Lable>角色管理</Lable><DataWinName>RALVAZA.Windows.Module.SysManage.FormRoleManage</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>添加用户</Lable><LableName>AddFile</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>移除用户</Lable><LableName>DeleteFile</LableName><OrderNr>2</OrderNr></ControlInfo>'
-  || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
+  '<DataClassTreeNodeInfo><Lable>角色管理</Lable><TableName>Sys_RoleClass</TableName><PrimaryKey>RoleClassID</PrimaryKey><ForeignKey>RoleClassID</ForeignKey>'
+  || '<LableNameField>ClassName</LableNameField><DataWinName>RALVAZA.Windows.Module.SysManage.FormRoleManage</DataWinName><DataInfo><TableName>Sys_UserRoleRelation</TableName></DataInfo></DataClassTreeNodeInfo>'),
  (402, 4, '402', '权限管理', 'RALVAZA.Windows.Module.SysManage.FormPermManage', 0, 0, 2, 'RALVAZA.Windows.Module.SysManage.FormPermManage',
-  '<DataClassTreeNodeInfo><Lable>权限管理</Lable><DataWinName>RALVAZA.Windows.Module.SysManage.FormPermManage</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '</Controls></DataInfo></DataClassTreeNodeInfo>');
+  '<DataClassTreeNodeInfo><Lable>权限管理</Lable><DataWinName>RALVAZA.Windows.Module.SysManage.FormPermManage</DataWinName></DataClassTreeNodeInfo>');
 
 -- 角色“系统管理员”可用全部导航（ObjTypeID 1 = 导航模块，UserTypeID 3 = 角色，PermTypeID 1 = 可用）
 INSERT INTO Sys_ObjPerm (OnlyID, ObjectID, ObjTypeID, PermTypeID, PermValue, UserTypeID, UserRoleID)
   SELECT BizNavID, BizNav_GUID, 1, 1, 1, 3, 1 FROM Sys_BizNavigation;
+
+-- 查询与统计报表的分组(查询目录 301、统计报表管理 304 的分组树)
+INSERT INTO Sys_QueryClass (QueryClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (1, '全部查询', 1, 1, 1);
+INSERT INTO Sys_ReportClass (ReportClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (1, '统计报表', 1, 1, 1);
 
 -- 统计报表：组织机构名录（Report.ReportMainForm 按 Report_XML 运行；单位 1/100 英寸）。参数“最大级次”(数值)筛选
 -- Sys_OrganClass 的级次，不填时列出全部；参数“制表人”(字符串)印在表头；表头“单位”横跨两列、“编号”竖跨两行

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
+using RALVAZA.Base.Constant;
 using RALVAZA.Base.DataAccess;
 using RALVAZA.Base.Utility;
 using RALVAZA.Windows.Controller;
@@ -75,16 +76,17 @@ namespace GALBERIX.ZHTJ.AppClient
         }
 
         /// <summary>
-        /// 加入一个浏览项及其下级(只加入启用的浏览项)
+        /// 加入一个浏览项及其下级(只加入启用的、用户可用的浏览项；如 OutLookBarNav，没有权限记录即不可用)，
+        /// 下级先是由数据表填充的节点(如查询、报表)，再是下级浏览项
         /// </summary>
         private void AddNavNode(TreeNodeCollection nodes, DataClassTreeNodeInfo info)
         {
             DataRow[] rows = m_NavTable.Select("BizNavID=" + info.ID.ToString());
-            if (rows.Length == 0)
+            if (rows.Length == 0 || !PermissionUtility.getModulePermission(LoginUser.CreateInstance(), rows[0]["BizNav_GUID"].ToString(), EPermissionType.USEABLE))
                 return;
             DataClassTreeNode node = new DataClassTreeNode(info);
             node.Tag = new TreeNodeInfo(rows[0], info.ID.ToString());
-            nodes.Add(node);
+            tvNav.AddNode(nodes, node);
             foreach (DataClassTreeNodeInfo child in info.ChildInfo)
                 AddNavNode(node.Nodes, child);
         }

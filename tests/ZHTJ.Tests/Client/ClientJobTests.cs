@@ -30,7 +30,7 @@ namespace ZHTJ.Tests.Client
             Assert.True(FormLogin.Login(m_User, "1100001", "123456", out msg), msg);
             var cache = (System.Collections.Generic.Dictionary<string, Type>)typeof(RALVAZA.Base.AssemblyTool)
                 .GetField("typeCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            foreach (Type t in typeof(FormMain).Assembly.GetTypes().Where(t => typeof(AbstractDataWindow).IsAssignableFrom(t)))
+            foreach (Type t in new[] { typeof(FormMain), typeof(GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult), typeof(AbstractDataWindow) }.SelectMany(t => t.Assembly.GetTypes()).Where(t => typeof(AbstractDataWindow).IsAssignableFrom(t)))
                 cache[t.FullName] = t;
             // 交换引擎是进程里的单例(连同表结构缓存)，每个测试像新启动的客户端一样从头建
             typeof(GALBERIX.ZHTJ.Lib.Controller.DataUpdate.DataUpdateModule).GetField("singleMoudle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -110,19 +110,24 @@ namespace ZHTJ.Tests.Client
                 Assert.Equal(0, grid.Rows.Count);
                 Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM tbTaskMsgInfo WHERE IsLooked = 1")));
 
-                Click(win, "Close");
+                win.FindButtonByName("btnClose").PerformClick();
                 Assert.True(win.IsDisposed || !win.Visible);
             }
         }
 
         [Fact]
-        public void EveryDataExchangeScreenOpensFromItsEntryWithItsButtons()
+        public void ScreensOpenFromTheirEntriesWithEachToolbarButtonOnce()
         {
             using (FormMain main = new FormMain())
             {
                 main.Show();
-                Assert.NotNull(Open(main, "201").FindButtonByName("Import"));     // TaskImOnLine
-                Assert.NotNull(Open(main, "202").FindButtonByName("Conform"));    // TaskExport
+                Assert.NotNull(Open(main, "201").FindButtonByName("btnImport"));  // TaskImOnLine
+                Assert.NotNull(Open(main, "202").FindButtonByName("btnConfirm")); // TaskExport
+                foreach (string nav in new[] { "102", "201", "202", "402" })
+                {
+                    string[] texts = Open(main, nav).FunControlsParent.Items.OfType<ToolStripButton>().Select(b => b.Text.Replace(" ", "")).ToArray();
+                    Assert.True(texts.Distinct().Count() == texts.Length, nav + ": " + string.Join(",", texts));
+                }
             }
         }
 

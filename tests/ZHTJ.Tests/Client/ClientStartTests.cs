@@ -24,6 +24,12 @@ namespace ZHTJ.Tests.Client
             m_User.ServerIP = "127.0.0.1:1";   // 没有服务器在听
             m_User.ServerProxy = "";
             m_User.UserPermission = new System.Collections.Hashtable();   // 同一进程里的单例用户再次登录
+            // AssemblyTool 按入口程序集(客户端 exe)的引用找窗体类型；测试宿主没有入口程序集，这里把 exe 会找到的类型交给它
+            var cache = (System.Collections.Generic.Dictionary<string, Type>)typeof(RALVAZA.Base.AssemblyTool)
+                .GetField("typeCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            foreach (Type t in new[] { typeof(FormMain), typeof(GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult), typeof(AbstractDataWindow) }.SelectMany(t => t.Assembly.GetTypes()).Where(t => typeof(AbstractDataWindow).IsAssignableFrom(t)))
+                cache[t.FullName] = t;
+            cache["No.Such.Window"] = null;
         }
 
         public void Dispose() { m_Db.Dispose(); }
@@ -53,15 +59,13 @@ namespace ZHTJ.Tests.Client
         [Fact]
         public void MainWindowBuildsTheNavigationAndOpensAJoinedScreenWithItsButtons()
         {
+            using (RALVAZA.Base.DataAccess.Database db = m_Db.Open())
+            {
+                db.ExecuteNonQuery("INSERT INTO Sys_BizNavigation (BizNavID, PBizNavID, BizNav_GUID, NavName, Implement, SortNum, DataWinName, NavXML) VALUES (999, 4, '999', '未加入的窗体', 0, 99, 'No.Such.Window', NULL)");
+                db.ExecuteNonQuery("INSERT INTO Sys_ObjPerm VALUES (999, '999', 1, 1, 1, 3, 1)");
+            }
             string msg;
             Assert.True(FormLogin.Login(m_User, "1100001", "123456", out msg), msg);
-            using (RALVAZA.Base.DataAccess.Database db = m_Db.Open())
-                db.ExecuteNonQuery("INSERT INTO Sys_BizNavigation (BizNavID, PBizNavID, NavName, Implement, SortNum, DataWinName, NavXML) VALUES (999, 4, '未加入的窗体', 0, 99, 'No.Such.Window', NULL)");
-            // AssemblyTool 按入口程序集(客户端 exe)的引用找窗体类型；测试宿主没有入口程序集，这里把 exe 会找到的类型交给它
-            var cache = (System.Collections.Generic.Dictionary<string, Type>)typeof(RALVAZA.Base.AssemblyTool)
-                .GetField("typeCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            cache["RALVAZA.Windows.Module.SysManage.FormPermManage"] = typeof(RALVAZA.Windows.Module.SysManage.FormPermManage);
-            cache["No.Such.Window"] = null;
             using (FormMain main = new FormMain())
             {
                 main.Show();
@@ -75,10 +79,31 @@ namespace ZHTJ.Tests.Client
                 Assert.Same(perm, win.m_TreeNode);
                 Assert.Same(perm.TagObj, win.OwnerDataCtrl);
                 Assert.True(win.MdiParent == main && win.Visible);
-                Assert.NotNull(win.FindButtonByName("Close"));
+                Assert.NotNull(win.FindButtonByName("tsbtnClose"));
                 Assert.Same(win, main.OpenDataWindow(perm));
 
                 Assert.Null(main.OpenDataWindow((DataClassTreeNode)tree.Nodes.Find("999", true)[0]));
+            }
+        }
+
+        [Fact]
+        public void AnEntryTheUserMayNotUseIsNotShown()
+        {
+            // 角色 1 对 301 另有“不可用”(PermTypeID 2)；402 没有权限记录(导航没有记录即不可用)；组 2 不可用则其下级一并不显示
+            using (RALVAZA.Base.DataAccess.Database db = m_Db.Open())
+            {
+                db.ExecuteNonQuery("INSERT INTO Sys_ObjPerm VALUES (901, '301', 1, 2, 1, 3, 1), (902, '2', 1, 2, 1, 1, 100001)");
+                db.ExecuteNonQuery("DELETE FROM Sys_ObjPerm WHERE ObjectID = '402'");
+            }
+            string msg;
+            Assert.True(FormLogin.Login(m_User, "1100001", "123456", out msg), msg);
+            using (FormMain main = new FormMain())
+            {
+                main.Show();
+                DataClassTree tree = (DataClassTree)main.Controls.Find("tvNav", true)[0];
+                Assert.Equal(new[] { "任务管理", "查询统计", "系统管理" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+                Assert.Equal(new[] { "查询结果", "任务统计", "统计报表管理" }, tree.Nodes[1].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+                Assert.Equal(new[] { "角色管理" }, tree.Nodes[2].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
             }
         }
     }

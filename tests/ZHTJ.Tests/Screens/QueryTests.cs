@@ -19,6 +19,7 @@ namespace ZHTJ.Tests.Screens
             AddTask(951, "2026年土地调查");
             Exec("insert into tbLandSurvey (FieldPKID, FieldFKID, AreaA, AreaB, AreaTotal, Memo) values (1, 9512, 10, 5, 15, '省'), (2, 9513, 20, 1, 21, '市')");
             frmQueryDir dir = Open<frmQueryDir>("301");
+            Assert.Equal("全部查询", Field<TreeView>(dir, "tvClass").SelectedNode.Text);   // 查询分组树
             Click(dir, "DesignQry");
             frmQueryDesigner designer = Main.MdiChildren.OfType<frmQueryDesigner>().Single();
             Field<TextBox>(designer, "txtName").Text = "土地调查汇总";
@@ -36,17 +37,15 @@ namespace ZHTJ.Tests.Screens
             Shot("frmQueryDesigner");
             Field<Button>(designer, "btnSave").PerformClick();
             Assert.Equal(new[] { "查询已保存！" }, Boxes.ToArray());
-            int queryID = Convert.ToInt32(Scalar("select Query_ID from Sys_QueryDef where Query_NAME = '土地调查汇总'"));
+            int queryID = Convert.ToInt32(Scalar("select Query_ID from Sys_QueryDef where Query_NAME = '土地调查汇总' and QueryClassID = 1"));
 
-            // 查询树的节点：导航 302 的配置，编号为查询的编号
+            // 导航“查询结果”(302)的下级是每个查询的节点(保存后随查询目录重新加载)，它打开查询结果窗体；302 本身不打开窗体
             DataClassTree tree = (DataClassTree)Main.Controls.Find("tvNav", true)[0];
-            GTCommDataTreeCtrl ctrl = new GTCommDataTreeCtrl();
-            ctrl.info = ((DataClassTreeNode)tree.Nodes.Find("302", true)[0]).TagObj.info.Clone();
-            ctrl.info.ID = queryID;
-            frmQueryResult result = new frmQueryResult();
-            result.OwnerDataCtrl = ctrl;
-            result.MdiParent = Main;
-            result.Show();
+            DataClassTreeNode nav = (DataClassTreeNode)tree.Nodes.Find("302", true)[0];
+            Assert.Null(Main.OpenDataWindow(nav));
+            DataClassTreeNode node = (DataClassTreeNode)Assert.Single(nav.Nodes);
+            Assert.Equal("土地调查汇总", node.Text);
+            frmQueryResult result = (frmQueryResult)Main.OpenDataWindow(node);
             Application.DoEvents();
             Boxes.Clear();
             Click(result, "ExcQuery");
@@ -68,6 +67,12 @@ namespace ZHTJ.Tests.Screens
             OnDialog = f => ChooseFile(f, xls);
             Click(result, "ExportResult");
             Assert.True(File.Exists(xls), string.Join(";", Boxes.Concat(Unexpected)));
+
+            // 删除查询：删去查询与它的节点，“查询结果”留在导航中
+            Click(result, "DelQuery");
+            Assert.Empty(nav.Nodes);
+            Assert.Same(nav, tree.Nodes.Find("302", true)[0]);
+            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from Sys_QueryDef")));
         }
     }
 }

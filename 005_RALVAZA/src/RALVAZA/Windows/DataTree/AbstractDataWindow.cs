@@ -127,7 +127,7 @@ namespace RALVAZA.Windows.DataTree
 
         #region 树
         /// <summary>
-        /// 重新加载导航树中编号为 iBizNavID 的节点的下级
+        /// 重新加载导航树中编号为 iBizNavID 的节点(及与它同步的导航)的下级
         /// </summary>
         public virtual void RefreshTree(int iBizNavID)
         {
@@ -151,6 +151,9 @@ namespace RALVAZA.Windows.DataTree
                     dn.AfterClickFillTree();
                 if (!expanded)
                     dn.Collapse();
+                // 与本导航同步的导航一并重新加载
+                foreach (int id in dn.TagObj.info.SynchronizationNavID)
+                    RefreshTree(id);
             }
         }
         #endregion

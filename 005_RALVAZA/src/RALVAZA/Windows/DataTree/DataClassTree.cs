@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using RALVAZA.Base;
+using RALVAZA.Windows.Module.ClassTree.Functions;
 
 namespace RALVAZA.Windows.DataTree
 {
@@ -15,24 +16,26 @@ namespace RALVAZA.Windows.DataTree
 
         #region 方法
         /// <summary>
-        /// 加入根节点并按配置加载它的下级
+        /// 把节点加入 nodes，并按配置加载它的下级
         /// </summary>
-        public DataClassTreeNode AddRootNode(DataClassTreeNodeInfo info)
+        public void AddNode(TreeNodeCollection nodes, DataClassTreeNode node)
         {
-            DataClassTreeNode node = new DataClassTreeNode(info);
-            FillNodeTag(node);
-            Nodes.Add(node);
+            nodes.Add(node);
             node.OnLoadFillTree();
-            return node;
         }
 
         /// <summary>
-        /// 给节点的控制对象挂上它的数据窗体(按 DataWinName 创建，未能创建时为 null)
+        /// 给由数据表填充的节点挂上 Tag，给节点的控制对象挂上它的数据窗体(按 DataWinName 创建，未能创建时为 null)
         /// </summary>
         public void FillNodeTag(DataClassTreeNode node)
         {
             AbstractDataTreeCtrl ctrl = node.TagObj;
-            if (ctrl == null || ctrl.DataWin != null || string.IsNullOrEmpty(ctrl.info.DataWinName))
+            if (ctrl == null)
+                return;
+            // 由数据表填充的节点：Tag 为它的数据行与所属导航
+            if (node.Tag == null && ctrl.info.ClassInfo != null && ctrl.info.ClassInfo.NodeRow != null)
+                node.Tag = new TreeNodeInfo(ctrl.info.ClassInfo.NodeRow, ctrl.info.BizNavID.ToString());
+            if (ctrl.DataWin != null || string.IsNullOrEmpty(ctrl.info.DataWinName))
                 return;
             Type type = AssemblyTool.AssemblyType(ctrl.info.DataWinName);
             if (type == null || !typeof(AbstractDataWindow).IsAssignableFrom(type))

@@ -10,7 +10,8 @@ namespace RALVAZA.Windows.DataTree
     /// <summary>
     /// 通用导航树节点控制类：节点配置来自导航表 Sys_BizNavigation。
     /// 一行导航的 NavXML 列可存整段节点配置(DataClassTreeNodeInfo 的 XML，含下级与按钮)，
-    /// 没有时按行的 BizNavName/DataWinName 生成，下级为 PBizNavID 等于本行的导航行
+    /// 没有时按行的 NavName/DataWinName 生成，下级为 PBizNavID 等于本行的导航行；
+    /// 配置中节点类别为数据记录(TreeNodeType.DataRecord)的子结点由它的表填充，每一行一个节点
     /// </summary>
     public class GTCommDataTreeCtrl : AbstractDataTreeCtrl
     {
@@ -55,10 +56,11 @@ namespace RALVAZA.Windows.DataTree
             if (nodeInfo == null)
             {
                 nodeInfo = new DataClassTreeNodeInfo();
-                nodeInfo.Lable = GetString(row, "BizNavName");
+                nodeInfo.Lable = GetString(row, "NavName");
                 nodeInfo.DataWinName = GetString(row, "DataWinName");
             }
             nodeInfo.ID = Convert.ToInt32(row["BizNavID"]);
+            nodeInfo.BizNavID = nodeInfo.ID;
             if (nodeInfo.PermID == 0)
                 nodeInfo.PermID = nodeInfo.ID;
             if (string.IsNullOrEmpty(nodeInfo.TagObjectName))
@@ -81,16 +83,35 @@ namespace RALVAZA.Windows.DataTree
         }
 
         /// <summary>
-        /// 下一级节点为配置中的子结点
+        /// 下一级中由数据表填充的节点：配置中每个数据记录类别的子结点，按主键顺序为它的表的每一行生成一个节点
+        /// (编号为主键值，名称为 LableNameField 列的值，行在 ClassInfo.NodeRow)。导航的下级由主窗体按导航行加入
         /// </summary>
         public override List<DataClassTreeNodeInfo> FillNextNode()
         {
             List<DataClassTreeNodeInfo> list = new List<DataClassTreeNodeInfo>();
-            if (info != null && info.ChildInfo != null)
+            if (info == null || info.ChildInfo == null)
+                return list;
+            foreach (DataClassTreeNodeInfo child in info.ChildInfo)
             {
-                foreach (DataClassTreeNodeInfo child in info.ChildInfo)
+                if (child.TypeID != TreeNodeType.DataRecord)
+                    continue;
+                DataTable dt;
+                Database db = WinConnectionPool.getInstance();
+                try
+                {
+                    dt = db.ExecuteDataset("select * from " + child.TableName + " order by " + child.PrimaryKey).Tables[0];
+                }
+                finally
+                {
+                    db.Dispose();
+                }
+                foreach (DataRow row in dt.Rows)
                 {
                     DataClassTreeNodeInfo c = child.Clone();
+                    c.ID = Convert.ToInt32(row[child.PrimaryKey]);
+                    c.Lable = row[child.LableNameField].ToString();
+                    c.BizNavID = info.BizNavID;
+                    c.ClassInfo.NodeRow = row;
                     if (string.IsNullOrEmpty(c.TagObjectName))
                         c.TagObjectName = typeof(GTCommDataTreeCtrl).FullName;
                     list.Add(c);

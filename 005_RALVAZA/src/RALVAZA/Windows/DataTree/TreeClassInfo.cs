@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 
 namespace RALVAZA.Windows.DataTree
 {
@@ -11,5 +12,11 @@ namespace RALVAZA.Windows.DataTree
         public TreeClassInfo()
         {
         }
+
+        /// <summary>
+        /// 由数据表填充的节点所对应的数据行(不随节点配置保存)
+        /// </summary>
+        [NonSerialized, System.Xml.Serialization.XmlIgnore]
+        public DataRow NodeRow;
     }
 }

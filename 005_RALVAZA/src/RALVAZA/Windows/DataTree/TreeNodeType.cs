@@ -13,11 +13,7 @@ namespace RALVAZA.Windows.DataTree
         /// </summary>
         Navigation = 0,
         /// <summary>
-        /// 分类表节点(由数据库分类表填充)
-        /// </summary>
-        ClassTable = 1,
-        /// <summary>
-        /// 数据记录节点
+        /// 数据记录节点：配置中这样的子结点由它的表(TableName)填充，每一行一个节点
         /// </summary>
         DataRecord = 2
     }

@@ -67,6 +67,8 @@ namespace RALVAZA.Windows.Module.ClassTree
             // splitContainer1
             // 
             this.splitContainer1.Dock = DockStyle.Fill;
+            this.splitContainer1.Size = new Size(600, 336);
+            this.splitContainer1.FixedPanel = FixedPanel.Panel1;
             this.splitContainer1.SplitterDistance = 200;
             this.splitContainer1.Panel1.Controls.Add(this.tvClass);
             this.splitContainer1.Panel2.Controls.Add(this.dgvFile);

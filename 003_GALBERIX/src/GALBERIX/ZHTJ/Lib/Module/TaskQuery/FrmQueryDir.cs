@@ -65,7 +65,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.TaskQuery
         {
 
             //报表窗口对象
-            frmQueryDesigner frmqry = new frmQueryDesigner(base.OwnerDataCtrl.info.ID);
+            frmQueryDesigner frmqry = new frmQueryDesigner(int.Parse(((TreeNodeInfo)m_TreeNode.Tag).NodeRow[0].ToString()));
             // The designer opens as a sibling MDI child; this form stays open, unlike the task
             // screen.
             frmqry.MdiParent = this.MdiParent;

@@ -176,8 +176,9 @@ namespace GALBERIX.ZHTJ.Lib.Module.TaskQuery
             if (queryCtrl.Save() == 0)
             {
                 MessageBox.Show("查询已保存！", "提示", MessageBoxButtons.OK);
-                if (OwnerDataCtrl != null && m_TreeNode != null && m_TreeNode.Tag is RALVAZA.Windows.Module.ClassTree.Functions.TreeNodeInfo)
-                    RefreshTree(int.Parse(((RALVAZA.Windows.Module.ClassTree.Functions.TreeNodeInfo)m_TreeNode.Tag).BizNavClassID));
+                // 导航中列出查询的节点重新加载(查询目录与查询结果同步)
+                if (OwnerDataCtrl != null)
+                    RefreshTree(OwnerDataCtrl.info.BizNavID);
             }
             else
                 MessageBox.Show("保存查询失败！", "提示", MessageBoxButtons.OK);

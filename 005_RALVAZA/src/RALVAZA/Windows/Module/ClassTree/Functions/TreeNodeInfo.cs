@@ -11,10 +11,6 @@ namespace RALVAZA.Windows.Module.ClassTree.Functions
         private DataRow m_NodeRow = null;
         private string m_BizNavClassID = "-1";
 
-        public TreeNodeInfo()
-        {
-        }
-
         public TreeNodeInfo(DataRow nodeRow, string bizNavClassID)
         {
             m_NodeRow = nodeRow;
@@ -27,7 +23,6 @@ namespace RALVAZA.Windows.Module.ClassTree.Functions
         public DataRow NodeRow
         {
             get { return m_NodeRow; }
-            set { m_NodeRow = value; }
         }
 
         /// <summary>
@@ -36,7 +31,6 @@ namespace RALVAZA.Windows.Module.ClassTree.Functions
         public string BizNavClassID
         {
             get { return m_BizNavClassID; }
-            set { m_BizNavClassID = value; }
         }
     }
 }
