@@ -49,8 +49,13 @@ namespace ZHTJ.Tests.Windows
             Find(tv, "示例市国土资源局").Checked = true;
             Find(tv, "另一厅").Checked = true;
             Shot(form, "selecttree");
-            Call(form, "toolStripButton1_Click", form, EventArgs.Empty);
+            object sent = null;
+            RALVAZA.Windows.Event.CommonEventHandler listener = (s, e) => sent = e.EventParam;
+            RALVAZA.Windows.Event.CommonEventCenter.OnEventToSelectTreeForm += listener;
+            try { Call(form, "toolStripButton1_Click", form, EventArgs.Empty); }
+            finally { RALVAZA.Windows.Event.CommonEventCenter.OnEventToSelectTreeForm -= listener; }
             Assert.Equal(new[] { "3", "5" }, new System.Collections.Generic.List<string>(form.DicData.Keys).ToArray());
+            Assert.Same(form.DicData, sent);
         }
 
         [Fact]
@@ -83,6 +88,13 @@ namespace ZHTJ.Tests.Windows
             Call(again, "uiButton2_Click", again, EventArgs.Empty);
             Assert.Single(list);
             Assert.Contains("名称为：年份 的参数字段已经存在！", Messages);
+
+            ParamterFieldForm edit = Open(new ParamterFieldForm(list, 0));
+            Assert.Equal(1, Field<ComboBox>(edit, "uiComboBox1").SelectedIndex);
+            Field<TextBox>(edit, "editBox2").Text = "2025";
+            Call(edit, "uiButton2_Click", edit, EventArgs.Empty);
+            Assert.Same(field, Assert.Single(list));
+            Assert.Equal("2025", field.DefaultValue);
         }
 
         [Fact]
@@ -101,6 +113,17 @@ namespace ZHTJ.Tests.Windows
                 Assert.True(CustomFormEntityManager.creatCustomFormEntity(db, entity.FormID, out loaded, out err), err);
             Assert.Equal("机构信息表", loaded.FormName);
             Assert.Equal(entity.FormXML, loaded.FormXML);
+        }
+
+        [Fact]
+        public void ComboBoxTreeView_DropDownShowsTreeFromTop()
+        {
+            RALVAZA.Windows.Module.SysManage.FormUserInfo form = Open(new RALVAZA.Windows.Module.SysManage.FormUserInfo());
+            RALVAZA.Windows.Controls.ComboBoxTreeView role = Field<RALVAZA.Windows.Controls.ComboBoxTreeView>(form, "cmbTVRole");
+            role.DroppedDown = true;
+            Application.DoEvents();
+            Assert.Equal(0, role.TreeView.Top); // 树若居中于旧尺寸的宿主，上面的节点落在下拉框之外
+            form.Close();
         }
 
         [Fact]

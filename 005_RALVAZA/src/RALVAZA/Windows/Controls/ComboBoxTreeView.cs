@@ -25,6 +25,7 @@ namespace RALVAZA.Windows.Controls
             m_TreeHost = new ToolStripControlHost(m_TreeView);
             m_TreeHost.AutoSize = false;
             m_TreeHost.Margin = Padding.Empty;
+            m_TreeHost.ControlAlign = ContentAlignment.TopLeft; // 下拉时才定尺寸：居中会按旧尺寸把树上移出下拉框(Mono)
             m_TreeHost.Padding = Padding.Empty;
             m_DropDown.Padding = Padding.Empty;
             m_DropDown.Items.Add(m_TreeHost);
