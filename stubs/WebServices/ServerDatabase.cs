@@ -48,12 +48,12 @@ namespace ZHTJ.WebServices
         }
 
         /// <summary>
-        /// 服务端初始数据：应用端用户（表结构文件所带的用户）的序列号由 UserKeyManage 重新生成；
-        /// 上级单位（应用端单位的上一级，最高一级时为其本身）向应用端单位发布一个任务，并发出一条催办消息
+        /// 服务端初始数据：应用端用户（表结构文件所带的用户中单位级次最低的一个）的序列号由 UserKeyManage 重新生成；
+        /// 上级单位（应用端单位的上一级，最高一级时为其本身）向应用端单位发布一个任务（其下级单位由应用端单位接收，进其待办箱），并发出一条催办消息
         /// </summary>
         private static void Seed(Database db)
         {
-            DataRow user = db.ExecuteDataset("SELECT Sys_UserDef.UserID, Sys_UserOrganRelation.OrganClassID FROM Sys_UserDef INNER JOIN Sys_UserOrganRelation ON Sys_UserDef.UserID = Sys_UserOrganRelation.UserID ORDER BY Sys_UserDef.UserID").Tables[0].Rows[0];
+            DataRow user = db.ExecuteDataset("SELECT Sys_UserDef.UserID, Sys_UserOrganRelation.OrganClassID FROM (Sys_UserDef INNER JOIN Sys_UserOrganRelation ON Sys_UserDef.UserID = Sys_UserOrganRelation.UserID) INNER JOIN Sys_OrganClass ON Sys_UserOrganRelation.OrganClassID = Sys_OrganClass.OrganClassID ORDER BY Sys_OrganClass.ClassDeep DESC, Sys_UserDef.UserID").Tables[0].Rows[0];
             string userID = user["UserID"].ToString();
             int clientOrg = Convert.ToInt32(user["OrganClassID"]);
             db.ExecuteNonQuery("UPDATE Sys_UserDef SET KeySerialNum = ? WHERE UserID = ?",
@@ -72,6 +72,10 @@ namespace ZHTJ.WebServices
             int taskOrganID = int.Parse(Utility.GetAccessMaxKey(db, "tbTaskOrganInfo", "TaskOrganID", upperOrg));
             db.ExecuteNonQuery("INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, OrganName, IsPublic, HasErr) VALUES (?, ?, ?, ?, 0, 0)",
                 new IDataParameter[] { Int(db, taskOrganID), Int(db, taskID), Int(db, clientOrg), Text(db, org["ClassName"].ToString()) });
+            //下级单位：由应用端单位接收（已发布）
+            foreach (DataRow lower in db.ExecuteDataset("SELECT OrganClassID, ClassName FROM Sys_OrganClass WHERE Class" + deep + "ID = ? AND OrganClassID <> ?", new IDataParameter[] { Int(db, clientOrg), Int(db, clientOrg) }).Tables[0].Rows)
+                db.ExecuteNonQuery("INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, AcceptOrganID, NextAcceptOrganID, AcceptStatusNum, OrganName, IsPublic, HasErr) VALUES (?, ?, ?, ?, ?, 2, ?, 0, 0)",
+                    new IDataParameter[] { Int(db, int.Parse(Utility.GetAccessMaxKey(db, "tbTaskOrganInfo", "TaskOrganID", upperOrg))), Int(db, taskID), Int(db, lower["OrganClassID"]), Int(db, clientOrg), Int(db, lower["OrganClassID"]), Text(db, lower["ClassName"].ToString()) });
             object ver = db.ExecuteScalar("SELECT MAX(VersionNum) FROM tbVersion");
             db.ExecuteNonQuery("INSERT INTO tbVersion (VersionNum, TableName, PKValue, VerNumber, LastPublishDate) VALUES (?, 'TBTASKINFO', ?, 1, ?)",
                 new IDataParameter[] { Int(db, ver == null || ver == DBNull.Value ? 1 : Convert.ToInt32(ver) + 1), Int(db, taskID), Date(db, now) });

@@ -26,7 +26,7 @@ namespace ZHTJ.Tests.Web
                 Assert.Contains("导入成功", log);
                 using (var db = online.Client.Open())
                 {
-                    DataRow r = db.ExecuteDataset("select * from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 1").Tables[0].Rows[0];
+                    DataRow r = db.ExecuteDataset("select * from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 2").Tables[0].Rows[0];
                     Assert.Equal("请于截止日期前完成本年度统计任务的填报并上报。", r["TaskMsgInfo"]);
                     Assert.Equal(100001, Convert.ToInt32(r["UrgentMsgNum"]));
                 }
@@ -45,16 +45,16 @@ namespace ZHTJ.Tests.Web
                 using (var db = online.Client.Open())
                 {
                     string detail = "";
-                    Assert.True(TaskDataManage.SaveTaskMsgDetailInfo(db, "请尽快上报示例省的数据。", ref detail));
-                    Assert.True(TaskDataManage.SaveTaskMsgInfo(db, "100001", detail, "1", "2"));
+                    Assert.True(TaskDataManage.SaveTaskMsgDetailInfo(db, "请尽快上报示例市的数据。", ref detail));
+                    Assert.True(TaskDataManage.SaveTaskMsgInfo(db, "100002", detail, "2", "3"));
                 }
                 List<string> seen = new List<string>();
                 Dialogs.Run(EDataOperaType.OnLineMSGUpLoad, null, seen);
                 Assert.Contains(seen, s => s.Contains("操作完成"));
                 using (var db = online.OpenServer())
-                    Assert.Equal("请尽快上报示例省的数据。", db.ExecuteScalar("select TaskMsgInfo from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 2"));
+                    Assert.Equal("请尽快上报示例市的数据。", db.ExecuteScalar("select TaskMsgInfo from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 3"));
                 // 上传过的消息在本地标记为已上传（LookedUser = -1），不再上传
-                Assert.Equal(-1, Count(online.Client.Open(), "select LookedUser from tbTaskMsgInfo where ReceiveManageOrganID = 2"));
+                Assert.Equal(-1, Count(online.Client.Open(), "select LookedUser from tbTaskMsgInfo where ReceiveManageOrganID = 3"));
             }
         }
 

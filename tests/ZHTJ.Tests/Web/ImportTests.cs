@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using GALBERIX.ZHTJ.AppClient;
 using GALBERIX.ZHTJ.Lib.Constant;
+using GALBERIX.ZHTJ.Lib.Manager.Tasks;
 using GALBERIX.ZHTJ.Lib.Module.Tasks;
 using Xunit;
 
@@ -28,6 +29,10 @@ namespace ZHTJ.Tests.Web
                 string log = Dialogs.Run(EDataOperaType.WebDataImportAuto, null, null);
                 Assert.Contains("更新完毕", log);
                 Assert.Equal(1, Tasks(online));
+                // 上级(机构 1)发布给示例省的任务进了它的待办箱（需要我填报的任务，导航 37）
+                int todo;
+                using (var db = online.Client.Open()) TaskListManage.GetDataCount(db, online.User, "37", "", "", out todo);
+                Assert.Equal(1, todo);
             }
         }
 
@@ -44,7 +49,7 @@ namespace ZHTJ.Tests.Web
                 Dialogs.Run(prompt.m_OPType, null, null);
                 Assert.Equal(1, Tasks(online));
                 using (var db = online.Client.Open())
-                    Assert.Equal(1, Convert.ToInt32(db.ExecuteScalar("select count(*) from tbTaskMsgInfo where ReceiveManageOrganID = 1")));
+                    Assert.Equal(1, Convert.ToInt32(db.ExecuteScalar("select count(*) from tbTaskMsgInfo where ReceiveManageOrganID = 2")));
             }
         }
 
@@ -70,7 +75,7 @@ namespace ZHTJ.Tests.Web
                 foreach (EDataOperaType op in new[] { EDataOperaType.FileExportTask, EDataOperaType.FileExportTaskData })
                 {
                     List<string> seen = new List<string>();
-                    string log = Dialogs.Run(op, f => f._ExportData = new ArrayList { new TaskPack { TaskOrgID = "1", TaskInfoID = "100001" } }, seen);
+                    string log = Dialogs.Run(op, f => f._ExportData = new ArrayList { new TaskPack { TaskOrgID = "2", TaskInfoID = "100001" } }, seen);
                     Assert.DoesNotContain("异常", log);
                     Assert.DoesNotContain("失败", log);
                     Assert.Contains(seen, s => s.Contains("操作完成"));

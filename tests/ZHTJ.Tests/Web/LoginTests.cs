@@ -16,8 +16,8 @@ namespace ZHTJ.Tests.Web
                 Assert.True(online.Login(Online.Password, out err), err);
                 Assert.True(online.User.NetConnect);
                 Assert.Equal(online.Client.ConnString, online.User.DbConnString);
-                Assert.Equal(100001, online.User.UserID);
-                Assert.Equal(1, online.User.OrganID);
+                Assert.Equal(100002, online.User.UserID);
+                Assert.Equal(2, online.User.OrganID);
             }
         }
 

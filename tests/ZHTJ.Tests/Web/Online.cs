@@ -18,7 +18,7 @@ namespace ZHTJ.Tests.Web
     /// </summary>
     public sealed class Online : IDisposable
     {
-        public const string UserName = "1100001";
+        public const string UserName = "2100002";
         public const string Password = "123456";
         public readonly SeededDatabase Client = new SeededDatabase();
         public readonly string ServerDb;
@@ -31,6 +31,8 @@ namespace ZHTJ.Tests.Web
             Server = new WebServer("ServerDb=" + ServerDb, "ClientConnString=" + Client.ConnString);
             User.ServerIP = Server.ServerIP;
             User.ServerProxy = "";
+            // 交换模块是进程内的单例：像新启动的应用端一样重建
+            ZHTJ.Tests.Lib.ExchangeSeed.Reset();
         }
 
         /// <summary>启动服务器并以种子用户登录；登录不成时停下服务器</summary>
