@@ -25,7 +25,8 @@ namespace GALBERIX.ZHTJ.AppClient
 
         #region 登录
         /// <summary>
-        /// 用户登录：服务器可以连通时先远程验证（取回数据库连接串），再在数据库上验证用户并填充登录用户
+        /// 用户登录：服务器可以连通时先远程验证（取回数据库连接串），服务器拒绝时以其原因不登录；
+        /// 再在数据库上验证用户并填充登录用户（问不到服务器时用本地数据库）
         /// </summary>
         /// <param name="user">登录用户</param>
         /// <param name="strUserName">用户名</param>
@@ -41,8 +42,12 @@ namespace GALBERIX.ZHTJ.AppClient
             if (user.NetConnect)
             {
                 string strLocalConn = user.DbConnString;
-                if (Utility.UserTelnet(ref user, out strErrMsg) != 1 || string.IsNullOrEmpty(user.DbConnString))
+                int iTelnet = Utility.UserTelnet(ref user, out strErrMsg);
+                if (iTelnet != 1 || string.IsNullOrEmpty(user.DbConnString))
                     user.DbConnString = strLocalConn;
+                //服务器拒绝（返回0与原因）
+                if (iTelnet == 0)
+                    return false;
             }
             return Utility.UserLogin(ref user, out strErrMsg) == 1;
         }

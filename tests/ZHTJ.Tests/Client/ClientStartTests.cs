@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using GALBERIX.ZHTJ.AppClient;
+using GALBERIX.ZHTJ.Lib;
+using RALVAZA.Base.Utility;
 using RALVAZA.Windows.Controller;
 using RALVAZA.Windows.DataTree;
 using RALVAZA.Windows.Entity;
@@ -11,7 +13,7 @@ using Xunit;
 
 namespace ZHTJ.Tests.Client
 {
-    /// <summary>客户端的启动：登录(无服务器时用本地库)与主窗体的导航</summary>
+    /// <summary>客户端的启动：没有用户时注册、登录(无服务器时用本地库)与主窗体的导航</summary>
     [Collection("LoginUser")]
     public class ClientStartTests : IDisposable
     {
@@ -48,6 +50,38 @@ namespace ZHTJ.Tests.Client
             Assert.Equal("用户名称或者密码输入有误。", msg);
             Assert.False(FormLogin.Login(m_User, "nobody", "123456", out msg));
             Assert.Equal("数据库中无此登录用户。", msg);
+        }
+
+        [Fact]
+        public void StartWithNoUserRegistersFromAKeyAndLogsInAsTheRegisteredUser()
+        {
+            string key;
+            using (RALVAZA.Base.DataAccess.Database db = m_Db.Open())
+            {
+                db.ExecuteNonQuery("delete from Sys_UserDef");
+                key = UserKeyManage.CreateKeySerialNum(db, "100002", "1", "2");   // 服务器一方给 2100002(角色 1，机构 2)的序列号
+            }
+            using (DialogDriver driver = new DialogDriver())
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    Form form = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f is FormUserRegister || f is FormLogin);
+                    if (form == null) return;
+                    timer.Stop();
+                    if (form is FormLogin) { form.Close(); return; }   // 没有注册窗体
+                    form.Controls.Find("txtUserSerialNum", true)[0].Text = "2100002";
+                    form.Controls.Find("txtUserKey", true)[0].Text = key;
+                    ((Button)form.Controls.Find("btnCheck", true)[0]).PerformClick();
+                    form.Controls.Find("txtPWD", true)[0].Text = form.Controls.Find("txtPWD2", true)[0].Text = "654321";
+                    ((Button)form.Controls.Find("btnRegister", true)[0]).PerformClick();
+                };
+                timer.Start();
+                Assert.True(Program.Login(m_User));
+                Assert.Equal(new[] { "注册成功！" }, driver.Messages);
+            }
+            Assert.Equal(100002, m_User.UserID);
+            Assert.Equal(2, m_User.OrganID);
         }
 
         [Fact]

@@ -22,19 +22,17 @@ namespace ZHTJ.Tests.Web
         }
 
         [Fact]
-        public void WrongPassword_IsRefusedByTheServerAndTheClient()
+        public void PasswordTheServerRefuses_IsRefusedThoughTheLocalDatabaseWouldTakeIt()
         {
             using (Online online = new Online())
             {
+                // 服务器上的口令已改，本地库里仍是 123456：服务器拒绝，不再用本地库登录
+                using (var db = online.OpenServer())
+                    db.ExecuteNonQuery("update Sys_UserDef set PassWD = '" + Utility.MD5Encrypt("654321") + "' where UserSerialNum = '" + Online.UserName + "'");
                 string err;
-                Assert.False(online.Login("654321", out err));
+                Assert.False(online.Login(Online.Password, out err));
                 Assert.Equal("用户名称或者密码输入有误。", err);
-                // 服务器在自己的库上拒绝，给出 007 登录的原因，不交出连接串
-                RALVAZA.Windows.Entity.WinUser user = online.User;
-                user.DbConnString = "";
-                Assert.Equal(0, Utility.UserTelnet(ref user, out err));
-                Assert.Equal("用户名称或者密码输入有误。", err);
-                Assert.Equal("", user.DbConnString);
+                Assert.Equal("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + online.Client.File, online.User.DbConnString);
             }
         }
     }
