@@ -117,11 +117,26 @@ INSERT INTO Sys_UserOrganRelation VALUES (1, 100001, 1), (2, 100002, 2);
 INSERT INTO Sys_UserTypeDef VALUES (1, '用户'), (2, '组织机构'), (3, '角色');
 
 -- 对象类型（编号即 EPermissionGroup）与权限类型（PermissionModule 等以 2 为“不可用”）
-INSERT INTO Sys_ObjTypeDef VALUES (1, '导航模块', 'Sys_BizNavigation', 'BizNavID', 'NavName', ''),
-  (3, '业务类型', 'Sys_BizViewClass', 'BizViewClassID', 'ClassName', ''),
-  (4, '报表', 'Sys_QueryDef', 'Query_ID', 'Query_NAME', ''),
-  (5, '表单', 'Sys_FormDef', 'FORM_ID', 'FORM_NAME', ''),
-  (6, '业务视图', 'Sys_BizViewDef', 'BizView_ID', 'BizView_NAME', '');
+-- 权限管理(005 FormPermManage.MakeTree)由类表建对象树：ClassDeep 为级次，下级行的 Class{上级级次}ID 为上级编号，按 SortNum 排序。
+-- 导航模块(1)：导航分组与其下窗体，编号为主窗体查权限所用的 BizNav_GUID；业务树节点(3)：同一棵树，编号为导航编号 BizNavID，
+-- 选中窗体时由导航配置(NavXML)展开其下级节点与按钮；报表、表单、业务视图：各自的对象，编号为其主键
+CREATE VIEW Sys_BizNavModuleClass AS
+  SELECT CAST(BizNav_GUID AS INT) AS BizNav_GUID, NavName, 1 AS ClassDeep, CAST(BizNav_GUID AS INT) AS Class1ID, NULL AS Class2ID, SortNum
+  FROM Sys_BizNavigation WHERE PBizNavID = -1
+  UNION ALL SELECT CAST(c.BizNav_GUID AS INT), c.NavName, 2, CAST(p.BizNav_GUID AS INT), CAST(c.BizNav_GUID AS INT), c.SortNum
+  FROM Sys_BizNavigation c INNER JOIN Sys_BizNavigation p ON c.PBizNavID = p.BizNavID;
+CREATE VIEW Sys_BizNavClass AS
+  SELECT BizNavID, NavName, 1 AS ClassDeep, BizNavID AS Class1ID, NULL AS Class2ID, SortNum FROM Sys_BizNavigation WHERE PBizNavID = -1
+  UNION ALL SELECT c.BizNavID, c.NavName, 2, c.PBizNavID, c.BizNavID, c.SortNum
+  FROM Sys_BizNavigation c INNER JOIN Sys_BizNavigation p ON c.PBizNavID = p.BizNavID;
+CREATE VIEW Sys_ReportObjClass AS SELECT REPORT_ID, REPORT_NAME, 1 AS ClassDeep, REPORT_ID AS Class1ID, REPORT_ID AS SortNum FROM Sys_ReportDef;
+CREATE VIEW Sys_FormObjClass AS SELECT FORM_ID, FORM_NAME, 1 AS ClassDeep, FORM_ID AS Class1ID, FORM_ID AS SortNum FROM Sys_FormDef;
+CREATE VIEW Sys_BizViewObjClass AS SELECT BizView_ID, BizView_NAME, 1 AS ClassDeep, BizView_ID AS Class1ID, BizView_ID AS SortNum FROM Sys_BizViewDef;
+INSERT INTO Sys_ObjTypeDef VALUES (1, '导航模块', 'Sys_BizNavModuleClass', 'BizNav_GUID', 'NavName', ''),
+  (3, '业务树节点', 'Sys_BizNavClass', 'BizNavID', 'NavName', ''),
+  (4, '报表', 'Sys_ReportObjClass', 'REPORT_ID', 'REPORT_NAME', ''),
+  (5, '表单', 'Sys_FormObjClass', 'FORM_ID', 'FORM_NAME', ''),
+  (6, '业务视图', 'Sys_BizViewObjClass', 'BizView_ID', 'BizView_NAME', '');
 INSERT INTO Sys_PermTypeDef VALUES (1, '可用'), (2, '不可用'), (3, '只读'), (4, '增加'), (5, '修改'), (6, '删除');
 INSERT INTO Sys_TypePermRelation VALUES (1, 1), (1, 2), (3, 1), (3, 2), (4, 1), (4, 2), (5, 1), (5, 2), (5, 3),
   (6, 1), (6, 3), (6, 4), (6, 5), (6, 6);

@@ -17,6 +17,7 @@ namespace GALBERIX.ZHTJ.AppClient
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Application.ThreadException += OnThreadException;
 
             ReadSettings(LoginUser.CreateInstance());
 
@@ -28,6 +29,19 @@ namespace GALBERIX.ZHTJ.AppClient
             Database.DefaultConnString = LoginUser.CreateInstance().DbConnString;
 
             Application.Run(new FormMain());
+        }
+
+        /// <summary>
+        /// 窗体事件中未处理的异常：如 Windows 上的 .NET Framework 那样显示在 ThreadExceptionDialog 中，
+        /// 选“Abort”时退出，否则程序继续(Mono 没有这一处理时异常会结束程序)
+        /// </summary>
+        static void OnThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+        {
+            using (ThreadExceptionDialog dialog = new ThreadExceptionDialog(e.Exception))
+            {
+                if (dialog.ShowDialog() == DialogResult.Abort)
+                    Application.Exit();
+            }
         }
 
         /// <summary>

@@ -819,6 +819,7 @@ namespace RALVAZA.Windows.Module.SysManage
 			this.colSelected.DataPropertyName = "PermValue";
 			this.colSelected.HeaderText = "";
 			this.colSelected.Name = "colSelected";
+			this.colSelected.ReadOnly = true;
 			this.colPermTypeID.DataPropertyName = "PermTypeID";
 			this.colPermTypeID.HeaderText = "权限类型编号";
 			this.colPermTypeID.Name = "colPermTypeID";
