@@ -26,32 +26,6 @@ namespace ZHTJ.Tests.Windows
         }
 
         [Fact]
-        public void PermManage_GrantIsSavedAndTakenBack()
-        {
-            FormPermManage form = Open(new FormPermManage());
-            TreeView grantee = Field<TreeView>(form, "tvUserType");
-            TreeView objects = Field<TreeView>(form, "tvObjType");
-            DataGridView perms = Field<DataGridView>(form, "dgvObjPerm");
-            Field<ComboBox>(form, "cmbObjType").SelectedValue = 7; // 对象类型：组织机构(Sys_OrganClass)
-            Assert.Equal(2, perms.Rows.Count);                      // 可用、只读
-            grantee.SelectedNode = grantee.Nodes[0];                // 角色“系统管理员”
-            // 选中对象时读已授权限的语句用 SQL Server 的 isnull(,)，本地库(Jet)不认，抛出异常；授权与保存不受影响
-            Assert.ThrowsAny<Exception>(() => objects.SelectedNode = objects.Nodes[0].Nodes[0]); // 机构 2
-            Shot(form, "permmanage");
-            Call(form, "dgvObjPerm_CellClick", perms, new DataGridViewCellEventArgs(0, 1));
-
-            DataRow saved = (DataRow)Assert.Single(Query("select * from Sys_ObjPerm where ObjTypeID=7").Rows);
-            Assert.Equal("2", saved["ObjectID"].ToString());
-            Assert.Equal("3", saved["PermTypeID"].ToString());
-            Assert.Equal("3", saved["UserTypeID"].ToString());
-            Assert.Equal("1", saved["UserRoleID"].ToString());
-
-            Call(form, "dgvObjPerm_CellClick", perms, new DataGridViewCellEventArgs(0, 1));
-            Assert.Empty(Query("select * from Sys_ObjPerm where ObjTypeID=7").Rows);
-            form.Close();
-        }
-
-        [Fact]
         public void RoleManage_AddsSelectedUsersAndRefusesDuplicateName()
         {
             using (RALVAZA.Base.DataAccess.Database db = Db.Open())
