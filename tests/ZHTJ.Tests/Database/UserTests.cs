@@ -111,8 +111,8 @@ namespace ZHTJ.Tests.Database
             using (var db = seed.Open())
             {
                 var t = ObjTypeManage.CreateObjTypeEntity(db, "1", out err);
-                Assert.Equal("Sys_BizNavigation", t.ClassTableName);
-                Assert.Equal("BizNavID", t.IDField);
+                Assert.Equal("Sys_BizNavModuleClass", t.ClassTableName);
+                Assert.Equal("BizNav_GUID", t.IDField);
                 Assert.Equal("NavName", t.NameField);
                 Assert.Null(ObjTypeManage.CreateObjTypeEntity(db, "2", out err));
                 Assert.Equal("", err);
