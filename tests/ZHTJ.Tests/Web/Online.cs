@@ -6,6 +6,9 @@ using RALVAZA.Windows.Entity;
 using Xunit;
 using ZHTJ.Tests.Database;
 
+// Mono 的 WinForms 只有一个 X11 驱动：各测试集合的窗体不在几个线程上同时运行
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ZHTJ.Tests.Web
 {
     /// <summary>登录用户（LoginUser）与数据交换模块是进程内唯一的：用到它们的测试逐个运行</summary>

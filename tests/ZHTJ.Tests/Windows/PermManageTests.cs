@@ -26,10 +26,10 @@ namespace ZHTJ.Tests.Windows
             Assert.Equal("402", objects.Nodes[3].Nodes[1].Tag.ToString());   // 导航模块：编号为 BizNav_GUID
 
             types.SelectedValue = 3;
-            TreeNode entry = objects.Nodes[3].Nodes[1];
+            TreeNode entry = objects.Nodes[2].Nodes[0];                      // 查询目录
             objects.SelectedNode = entry;                                    // 业务树节点：选中窗体时展开为其按钮
             Shot("permmanage-type3");
-            Assert.Equal("关闭", Assert.Single(entry.Nodes.Cast<TreeNode>()).Text);
+            Assert.Equal("设计查询", Assert.Single(entry.Nodes.Cast<TreeNode>()).Text);
             Assert.IsType<ControlInfo>(entry.Nodes[0].Tag);
 
             foreach (var type in new[] { Tuple.Create(4, "组织机构名录"), Tuple.Create(5, "土地调查表"), Tuple.Create(6, "tbLandSurvey"), Tuple.Create(7, "国土资源部") })
