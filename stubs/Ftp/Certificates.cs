@@ -1,10 +1,10 @@
 // 替身：008 的 Ftp/ 与 Net/ 片段所用的厂商证书类型（Certificate、CertificateChain、CertificateStore、
-// DistinguishedName、ValidationResult 及其枚举）；由框架的 X509Certificate2、X509Chain、X509Store 完成。
+// DistinguishedName、ValidationResult 及其枚举），只含调用者用到的成员；由框架的 X509Certificate2、X509Chain、X509Store 完成。
 using System;
 using System.Collections.Generic;
+using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using RALVAZA.Tools.Ftp.Security.Cryptography.Pkcs;
 
 namespace RALVAZA.Tools.Ftp.Security.Certificates
 {
@@ -22,87 +22,64 @@ namespace RALVAZA.Tools.Ftp.Security.Certificates
 
     public class ValidationResult
     {
-        public ValidationResult(ValidationStatus status) { Status = status; }
-        public ValidationStatus Status { get; private set; }
+        public ValidationStatus Status { get; internal set; }
         public bool Valid { get { return Status == 0; } }
     }
 
     /// <summary>X.500 名称（DER 编码）</summary>
     public class DistinguishedName
     {
-        private readonly byte[] _data;
-        public DistinguishedName(byte[] data) { _data = (byte[])data.Clone(); }
-        public byte[] ToArray() { return (byte[])_data.Clone(); }
+        private readonly X500DistinguishedName _name;
+        public DistinguishedName(byte[] data) { _name = new X500DistinguishedName(data); }
+        public byte[] ToArray() { return _name.RawData; }
         public static bool operator ==(DistinguishedName a, DistinguishedName b)
         {
-            if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return ReferenceEquals(a, b);
-            return Convert.ToBase64String(a._data) == Convert.ToBase64String(b._data);
+            return ReferenceEquals(a, b) || !ReferenceEquals(a, null) && !ReferenceEquals(b, null) && a._name.Name == b._name.Name;
         }
         public static bool operator !=(DistinguishedName a, DistinguishedName b) { return !(a == b); }
-        public override bool Equals(object obj) { return this == obj as DistinguishedName; }
-        public override int GetHashCode() { return Convert.ToBase64String(_data).GetHashCode(); }
     }
 
     public class Certificate
     {
         internal readonly X509Certificate2 X509;
-        public Certificate(X509Certificate2 certificate) { X509 = certificate; }
+        internal Certificate(X509Certificate2 certificate) { X509 = certificate; }
 
         /// <summary>以证书私钥解密（PKCS#1 v1.5）</summary>
-        public byte[] Decrypt(byte[] data, bool silent)
-        {
-            return ((RSACryptoServiceProvider)X509.PrivateKey).Decrypt(data, false);
-        }
+        public byte[] Decrypt(byte[] data, bool silent) { return ((RSACryptoServiceProvider)X509.PrivateKey).Decrypt(data, false); }
 
         public DistinguishedName GetIssuer() { return new DistinguishedName(X509.IssuerName.RawData); }
 
         /// <summary>序列号（高位在前）</summary>
-        public byte[] GetSerialNumber()
-        {
-            byte[] serial = X509.GetSerialNumber();
-            Array.Reverse(serial);
-            return serial;
-        }
+        public byte[] GetSerialNumber() { return SoapHexBinary.Parse(X509.SerialNumber).Value; }
 
         public byte[] GetSubjectKeyIdentifier()
         {
-            foreach (X509Extension extension in X509.Extensions)
-            {
-                X509SubjectKeyIdentifierExtension ski = extension as X509SubjectKeyIdentifierExtension;
-                if (ski != null) return HexToBytes(ski.SubjectKeyIdentifier);
-            }
-            return null;
-        }
-
-        internal static byte[] HexToBytes(string hex)
-        {
-            byte[] result = new byte[hex.Length / 2];
-            for (int i = 0; i < result.Length; i++) result[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
-            return result;
+            X509SubjectKeyIdentifierExtension ski = X509.Extensions["2.5.29.14"] as X509SubjectKeyIdentifierExtension;
+            return ski == null ? null : SoapHexBinary.Parse(ski.SubjectKeyIdentifier).Value;
         }
     }
 
     /// <summary>证书链：第一个为末端证书</summary>
     public class CertificateChain
     {
+        private static readonly X509ChainStatusFlags[] Mapped = { X509ChainStatusFlags.NotTimeValid, X509ChainStatusFlags.Revoked, X509ChainStatusFlags.PartialChain, X509ChainStatusFlags.UntrustedRoot };
         private readonly List<Certificate> _certificates = new List<Certificate>();
-        public CertificateChain(params Certificate[] certificates) { _certificates.AddRange(certificates); }
         public int Count { get { return _certificates.Count; } }
         public Certificate this[int index] { get { return _certificates[index]; } }
 
-        private static X509Chain CreateChain(IEnumerable<X509Certificate2> extra)
+        private static X509Chain Chain(X509Certificate2Collection extra)
         {
             X509Chain chain = new X509Chain();
-            chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
-            foreach (X509Certificate2 certificate in extra) chain.ChainPolicy.ExtraStore.Add(certificate);
+            chain.ChainPolicy.ExtraStore.AddRange(extra);
             return chain;
         }
 
         public static CertificateChain BuildFrom(Certificate certificate, CertificateStore additional)
         {
-            X509Chain chain = CreateChain(additional == null ? new X509Certificate2[0] : additional.All());
+            X509Chain chain = Chain(additional == null ? new X509Certificate2Collection() : additional.Certificates);
             chain.Build(certificate.X509);
-            CertificateChain result = new CertificateChain(certificate);
+            CertificateChain result = new CertificateChain();
+            result._certificates.Add(certificate);
             for (int i = 1; i < chain.ChainElements.Count; i++) result._certificates.Add(new Certificate(chain.ChainElements[i].Certificate));
             return result;
         }
@@ -110,26 +87,18 @@ namespace RALVAZA.Tools.Ftp.Security.Certificates
         /// <summary>验证证书链；commonName 不为空时还检查末端证书的通用名</summary>
         public ValidationResult Validate(string commonName, ValidationOptions options)
         {
-            List<X509Certificate2> extra = new List<X509Certificate2>();
-            for (int i = 1; i < Count; i++) extra.Add(this[i].X509);
-            X509Chain chain = CreateChain(extra);
-            ValidationStatus status = 0;
-            if (!chain.Build(this[0].X509))
-            {
+            X509Certificate2 leaf = this[0].X509;
+            X509Chain chain = Chain(new X509Certificate2Collection(_certificates.ConvertAll(c => c.X509).ToArray()));
+            ValidationResult result = new ValidationResult();
+            if (!chain.Build(leaf))
                 foreach (X509ChainStatus s in chain.ChainStatus)
                 {
-                    X509ChainStatusFlags f = s.Status;
-                    if ((f & X509ChainStatusFlags.NotTimeValid) != 0) status |= ValidationStatus.TimeNotValid;
-                    else if ((f & X509ChainStatusFlags.Revoked) != 0) status |= ValidationStatus.Revoked;
-                    else if ((f & X509ChainStatusFlags.PartialChain) != 0) status |= ValidationStatus.IncompleteChain;
-                    else if ((f & X509ChainStatusFlags.UntrustedRoot) != 0) status |= ValidationStatus.RootNotTrusted;
-                    else if ((f & (X509ChainStatusFlags.NotSignatureValid | X509ChainStatusFlags.InvalidExtension | X509ChainStatusFlags.InvalidBasicConstraints)) != 0) status |= ValidationStatus.Malformed;
-                    else if (f != X509ChainStatusFlags.NoError) status |= ValidationStatus.UnknownError;
+                    int i = Array.IndexOf(Mapped, s.Status);
+                    result.Status |= i < 0 ? ValidationStatus.UnknownError : (ValidationStatus)(1 << i);
                 }
-            }
-            if (commonName != null && string.Compare(commonName, this[0].X509.GetNameInfo(X509NameType.SimpleName, false), StringComparison.OrdinalIgnoreCase) != 0)
-                status |= ValidationStatus.CnNotMatch;
-            return new ValidationResult(status);
+            if (commonName != null && string.Compare(commonName, leaf.GetNameInfo(X509NameType.SimpleName, false), StringComparison.OrdinalIgnoreCase) != 0)
+                result.Status |= ValidationStatus.CnNotMatch;
+            return result;
         }
     }
 
@@ -140,46 +109,36 @@ namespace RALVAZA.Tools.Ftp.Security.Certificates
 
         public CertificateStore(CertificateStoreName name)
         {
-            _store = new X509Store((StoreName)Enum.Parse(typeof(StoreName), name.ToString()), StoreLocation.CurrentUser);
+            _store = new X509Store(name.ToString(), StoreLocation.CurrentUser);
             _store.Open(OpenFlags.ReadOnly);
         }
 
         public static bool Exists(CertificateStoreName name)
         {
-            X509Store store = new X509Store((StoreName)Enum.Parse(typeof(StoreName), name.ToString()), StoreLocation.CurrentUser);
+            X509Store store = new X509Store(name.ToString(), StoreLocation.CurrentUser);
             try { store.Open(OpenFlags.ReadOnly | OpenFlags.OpenExistingOnly); return true; }
             catch (CryptographicException) { return false; }
             finally { store.Close(); }
         }
 
-        internal X509Certificate2[] All()
+        internal X509Certificate2Collection Certificates { get { return _store.Certificates; } }
+
+        private static Certificate[] Wrap(X509Certificate2Collection found)
         {
-            X509Certificate2[] all = new X509Certificate2[_store.Certificates.Count];
-            _store.Certificates.CopyTo(all, 0);
-            return all;
+            List<Certificate> result = new List<Certificate>();
+            foreach (X509Certificate2 x509 in found) result.Add(new Certificate(x509));
+            return result.ToArray();
         }
 
         public Certificate[] FindCertificates(DistinguishedName issuer, byte[] serialNumber, CertificateFindOptions options)
         {
-            List<Certificate> found = new List<Certificate>();
-            foreach (X509Certificate2 x509 in All())
-            {
-                Certificate certificate = new Certificate(x509);
-                if (certificate.GetIssuer() == issuer && IntegerNode.Compare(certificate.GetSerialNumber(), serialNumber)) found.Add(certificate);
-            }
-            return found.ToArray();
+            return Wrap(Certificates.Find(X509FindType.FindByIssuerDistinguishedName, new X500DistinguishedName(issuer.ToArray()).Name, false)
+                .Find(X509FindType.FindBySerialNumber, new SoapHexBinary(serialNumber).ToString(), false));
         }
 
         public Certificate[] FindCertificates(CertificateFindType type, byte[] value, CertificateFindOptions options)
         {
-            List<Certificate> found = new List<Certificate>();
-            foreach (X509Certificate2 x509 in All())
-            {
-                Certificate certificate = new Certificate(x509);
-                byte[] id = certificate.GetSubjectKeyIdentifier();
-                if (id != null && Convert.ToBase64String(id) == Convert.ToBase64String(value)) found.Add(certificate);
-            }
-            return found.ToArray();
+            return Wrap(Certificates.Find(X509FindType.FindBySubjectKeyIdentifier, new SoapHexBinary(value).ToString(), false));
         }
 
         public void Dispose() { _store.Close(); }

@@ -17,16 +17,14 @@ namespace RALVAZA.Tools.Net
 
     public class FtpResponse
     {
-        public FtpResponse(int code, string raw) { Code = code; Raw = raw; }
-        public int Code { get; private set; }
-        public string Raw { get; private set; }
+        public int Code { get; }
+        public string Raw { get; }
     }
 
     [Serializable]
     public class FtpException : Exception
     {
-        public FtpException(string message, FtpExceptionStatus status) : base(message) { Status = status; }
-        public FtpExceptionStatus Status { get; private set; }
+        public FtpException(string message, FtpExceptionStatus status) : base(message) { }
     }
 
     public static class ProxySocket
@@ -97,10 +95,9 @@ namespace RALVAZA.Tools.Net
     [Serializable]
     public class TlsException : Exception
     {
-        public TlsException(AlertDescription alert) : this(alert, alert.ToString()) { }
-        public TlsException(AlertDescription alert, string message) : base(message) { Alert = alert; }
-        public TlsException(AlertDescription alert, Exception inner) : base(alert.ToString(), inner) { Alert = alert; }
-        public AlertDescription Alert { get; private set; }
+        public TlsException(AlertDescription alert) : base(alert.ToString()) { }
+        public TlsException(AlertDescription alert, string message) : base(message) { }
+        public TlsException(AlertDescription alert, Exception inner) : base(alert.ToString(), inner) { }
     }
 
     /// <summary>握手报文：4 字节报头（类型 + 24 位长度）后接报文体</summary>
