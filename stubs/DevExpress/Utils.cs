@@ -10,7 +10,7 @@ namespace DevExpress.Utils
     {
         private static readonly OptionsLayoutBase fullLayout = new OptionsLayoutBase();
 
-        /// <summary>完整布局：字段的区域、顺序、可见性、筛选值及视图/数据选项。</summary>
+        /// <summary>完整布局：字段的区域、顺序、可见性及视图/数据选项。</summary>
         public static OptionsLayoutBase FullLayout { get { return fullLayout; } }
     }
 }

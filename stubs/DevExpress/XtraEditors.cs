@@ -1,4 +1,4 @@
-// 代替第三方界面库 XtraEditors 部分中调用方用到的类型：消息框、记录导航条、编辑器仓库项。
+// 代替第三方界面库 XtraEditors 部分中调用方用到的类型：消息框、记录导航条（移动当前记录）、编辑器仓库项。
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -26,73 +26,56 @@ namespace DevExpress.XtraEditors
     public class NavigatorButton
     {
         internal readonly ToolStripButton Item;
-        private bool visible = true;
 
-        internal NavigatorButton(string text, string tip, EventHandler click)
-        {
-            Item = new ToolStripButton(text, null, click);
-            Item.ToolTipText = tip;
-        }
+        internal NavigatorButton(string text, EventHandler click) { Item = new ToolStripButton(text, null, click); }
 
         public bool Visible
         {
-            get { return visible; }
-            set { visible = value; Item.Available = value; }
+            get { return Item.Available; }
+            set { Item.Available = value; }
         }
     }
 
     /// <summary>
-    /// 导航条的按钮组：首条、上一条、下一条、末条、新增、删除、编辑、确认编辑、取消编辑。
+    /// 导航条的按钮组：首条、上一条、下一条、末条移动当前记录；新增、删除、编辑、确认编辑、取消编辑
+    /// 调用方只把它们隐藏，不在导航条上。
     /// </summary>
     public class NavigatorButtons
     {
-        internal readonly NavigatorButton[] All;
-
         internal NavigatorButtons(ControlNavigator n)
         {
-            All = new[]
-            {
-                First = new NavigatorButton("|<", "首条", delegate { n.Act(0); }),
-                Prev = new NavigatorButton("<", "上一条", delegate { n.Act(1); }),
-                Next = new NavigatorButton(">", "下一条", delegate { n.Act(2); }),
-                Last = new NavigatorButton(">|", "末条", delegate { n.Act(3); }),
-                Append = new NavigatorButton("+", "新增", delegate { n.Act(4); }),
-                Remove = new NavigatorButton("-", "删除", delegate { n.Act(5); }),
-                Edit = new NavigatorButton("编辑", "编辑", delegate { n.Act(6); }),
-                EndEdit = new NavigatorButton("确定", "确认编辑", delegate { n.Act(7); }),
-                CancelEdit = new NavigatorButton("取消", "取消编辑", delegate { n.Act(8); }),
-            };
+            First = new NavigatorButton("|<", delegate { n.Source?.MoveFirst(); });
+            Prev = new NavigatorButton("<", delegate { n.Source?.MovePrevious(); });
+            Next = new NavigatorButton(">", delegate { n.Source?.MoveNext(); });
+            Last = new NavigatorButton(">|", delegate { n.Source?.MoveLast(); });
         }
 
-        public NavigatorButton First { get; private set; }
-        public NavigatorButton Prev { get; private set; }
-        public NavigatorButton Next { get; private set; }
-        public NavigatorButton Last { get; private set; }
-        public NavigatorButton Append { get; private set; }
-        public NavigatorButton Remove { get; private set; }
-        public NavigatorButton Edit { get; private set; }
-        public NavigatorButton EndEdit { get; private set; }
-        public NavigatorButton CancelEdit { get; private set; }
+        public NavigatorButton First { get; }
+        public NavigatorButton Prev { get; }
+        public NavigatorButton Next { get; }
+        public NavigatorButton Last { get; }
+        public NavigatorButton Append { get; } = new NavigatorButton("+", null);
+        public NavigatorButton Remove { get; } = new NavigatorButton("-", null);
+        public NavigatorButton Edit { get; } = new NavigatorButton("编辑", null);
+        public NavigatorButton EndEdit { get; } = new NavigatorButton("确定", null);
+        public NavigatorButton CancelEdit { get; } = new NavigatorButton("取消", null);
     }
 
     /// <summary>
-    /// 记录导航条：在绑定的数据源上移动当前记录、增删改，并按 TextStringFormat 显示“第几条/共几条”。
+    /// 记录导航条：在绑定的数据源上移动当前记录，并按 TextStringFormat 显示“第几条/共几条”。
     /// </summary>
     public class ControlNavigator : ToolStrip
     {
         private readonly ToolStripLabel label = new ToolStripLabel();
         private string textStringFormat = "{0} / {1}";
-        private BindingSource source;
-        private DataGridView grid;
+        internal BindingSource Source;
 
         public ControlNavigator()
         {
             GripStyle = ToolStripGripStyle.Hidden;
             Dock = DockStyle.Bottom;
             Buttons = new NavigatorButtons(this);
-            foreach (NavigatorButton b in Buttons.All)
-                Items.Add(b.Item);
-            Items.Add(label);
+            Items.AddRange(new ToolStripItem[] { Buttons.First.Item, Buttons.Prev.Item, Buttons.Next.Item, Buttons.Last.Item, label });
         }
 
         public NavigatorButtons Buttons { get; private set; }
@@ -104,40 +87,19 @@ namespace DevExpress.XtraEditors
             set { textStringFormat = value; ShowPosition(); }
         }
 
-        /// <summary>绑定到表格控件的数据源与显示它的表格。</summary>
-        internal void Bind(BindingSource src, DataGridView g)
+        /// <summary>绑定到表格控件的数据源。</summary>
+        internal void Bind(BindingSource src)
         {
-            source = src;
-            grid = g;
+            Source = src;
             src.PositionChanged += delegate { ShowPosition(); };
             src.ListChanged += delegate { ShowPosition(); };
             ShowPosition();
         }
 
-        internal void Act(int action)
-        {
-            if (source == null) return;
-            switch (action)
-            {
-                case 0: source.MoveFirst(); break;
-                case 1: source.MovePrevious(); break;
-                case 2: source.MoveNext(); break;
-                case 3: source.MoveLast(); break;
-                case 4: source.AddNew(); break;
-                case 5:
-                    if (source.Current != null && MessageBox.Show("删除当前记录？", "确认", MessageBoxButtons.YesNo) == DialogResult.Yes)
-                        source.RemoveCurrent();
-                    break;
-                case 6: if (grid != null && grid.CurrentCell != null) grid.BeginEdit(true); break;
-                case 7: if (grid != null) grid.EndEdit(); source.EndEdit(); break;
-                case 8: if (grid != null) grid.CancelEdit(); source.CancelEdit(); break;
-            }
-        }
-
         private void ShowPosition()
         {
-            label.Text = source == null ? "" :
-                string.Format(textStringFormat, source.Count == 0 ? 0 : source.Position + 1, source.Count);
+            label.Text = Source == null ? "" :
+                string.Format(textStringFormat, Source.Count == 0 ? 0 : Source.Position + 1, Source.Count);
         }
     }
     #endregion
@@ -162,10 +124,8 @@ namespace DevExpress.XtraEditors.Repository
     /// </summary>
     public class RepositoryItemCheckEdit : RepositoryItem
     {
-        private bool autoHeight = true;
-
         /// <summary>编辑器高度是否随字体自动计算。</summary>
-        public bool AutoHeight { get { return autoHeight; } set { autoHeight = value; } }
+        public bool AutoHeight { get; set; } = true;
     }
 
     /// <summary>

@@ -28,7 +28,7 @@ namespace DevExpress.XtraGrid
             Grid.BindingContext = new BindingContext();
             Grid.DataSource = Source;
             Grid.DoubleClick += (s, e) => OnDoubleClick(e);
-            navigator.Bind(Source, Grid);
+            navigator.Bind(Source);
             Controls.Add(Grid);
             Controls.Add(FilterRow);
             Controls.Add(navigator);
