@@ -177,11 +177,6 @@ namespace Microsoft.Data.ConnectionUI
         /// <summary>以模式对话框显示</summary>
         public static DialogResult Show(DataConnectionDialog dialog)
         {
-            return Show(dialog, null);
-        }
-
-        public static DialogResult Show(DataConnectionDialog dialog, IWin32Window owner)
-        {
             dialog.m_cboSource.Items.Clear();
             foreach (DataSource ds in dialog.m_DataSources)
                 dialog.m_cboSource.Items.Add(ds);
@@ -189,7 +184,7 @@ namespace Microsoft.Data.ConnectionUI
                 dialog.SelectedDataSource = dialog.m_DataSources[0];
             else
                 dialog.m_cboSource.SelectedItem = dialog.m_SelectedDataSource;
-            return dialog.ShowDialog(owner);
+            return dialog.ShowDialog();
         }
 
         /// <summary>记下当前数据源已填写的属性值</summary>

@@ -478,6 +478,13 @@ namespace RALVAZA.Base.DataAccess
         {
             return (IDataParameter)MakeParam(ParamName, DbType, Size, ParameterDirection.Input, Value);
         }
+        /// <summary>
+        /// 按连接的种类生成输入参数：SqlClient 连接为 SqlParameter，OLE DB 连接为 OleDbParameter
+        /// </summary>
+        public static IDataParameter MakeInParam(bool blnIsSqlClient, string ParamName, Object Value)
+        {
+            return blnIsSqlClient ? (IDataParameter)new SqlParameter(ParamName, Value) : new OleDbParameter(ParamName, Value);
+        }
         public IDataParameter MakeOutParam(string ParamName, OleDbType DbType, Int32 Size)
         {
             return (IDataParameter)MakeParam(ParamName, DbType, Size, ParameterDirection.Output, null);

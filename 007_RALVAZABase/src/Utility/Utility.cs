@@ -637,6 +637,14 @@ namespace RALVAZA.Base.Utility
         }
 
         /// <summary>
+        /// 数据库字段值转为整数，空值(DBNull 或空串)为 0
+        /// </summary>
+        public static int ToInt(object value)
+        {
+            return value == DBNull.Value || value.ToString() == "" ? 0 : Convert.ToInt32(value);
+        }
+
+        /// <summary>
         /// 序列化对象成二进制代码
         /// </summary>
         /// <param name="ob"></param>

@@ -28,7 +28,6 @@ namespace ZHTJ.Tests.ReportEngine
             string err;
             using (RALVAZA.Base.DataAccess.Database d = db.Open())
                 Assert.True(ReportManager.creatReportEntity(d, "1", ref entity, out err), err);
-            Assert.Equal("组织机构名录", entity.REPORT_NAME);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(entity.Report_XML);
             doc.DocumentElement["DataSource"]["ConnectionString"].SetAttribute("IsSQLServer", "0");

@@ -1,5 +1,4 @@
 using System.Data;
-using System.Data.SqlClient;
 using RALVAZA.Base.DataAccess;
 using RALVAZA.Windows.DataAccess;
 
@@ -18,19 +17,9 @@ namespace RALVAZA.SystemFrame
         /// <param name="dbType">数据库类型</param>
         public static IDataParameter[] GetSqlParameterArray(object[] values, string[] names, EDataBaseType dbType)
         {
-            IDataParameter[] result;
-            if (dbType == EDataBaseType.SQL_SERVER)
-                result = new SqlParameter[values.Length];
-            else
-                result = new OleDbParameter[values.Length];
+            IDataParameter[] result = new IDataParameter[values.Length];
             for (int i = 0; i < values.Length; i++)
-            {
-                string name = names[i].StartsWith("@") ? names[i] : "@" + names[i];
-                if (dbType == EDataBaseType.SQL_SERVER)
-                    result[i] = new SqlParameter(name, values[i]);
-                else
-                    result[i] = new OleDbParameter(name, values[i]);
-            }
+                result[i] = Database.MakeInParam(dbType == EDataBaseType.SQL_SERVER, names[i].StartsWith("@") ? names[i] : "@" + names[i], values[i]);
             return result;
         }
     }
@@ -41,15 +30,19 @@ namespace RALVAZA.SystemFrame
     public class DB
     {
         /// <summary>
-        /// 当前连接的参数种类：SqlClient 连接为 SQL_SERVER，OleDb 连接为 ACCESS
+        /// 当前连接的参数种类
         /// </summary>
         public static EDataBaseType DbType
         {
-            get
-            {
-                Database db = WinConnectionPool.getInstance();
-                return db.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
-            }
+            get { return Kind(WinConnectionPool.getInstance()); }
+        }
+
+        /// <summary>
+        /// 连接的参数种类：SqlClient 连接为 SQL_SERVER，OleDb 连接为 ACCESS
+        /// </summary>
+        public static EDataBaseType Kind(Database db)
+        {
+            return db.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Data;
-using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using RALVAZA.Base.DataAccess;
@@ -268,10 +267,7 @@ namespace RALVAZA.Windows.CSForm
                     strFields += (i > 0 ? "," : "") + de.Key;
                     strParams += (i > 0 ? "," : "") + strName;
                     strSets += (i > 0 ? "," : "") + de.Key + "=" + strName;
-                    if (db.DataBaseType == 1)
-                        paras[i] = new SqlParameter(strName, de.Value ?? DBNull.Value);
-                    else
-                        paras[i] = new OleDbParameter(strName, de.Value ?? DBNull.Value);
+                    paras[i] = Database.MakeInParam(db.lnIsSqlClient, strName, de.Value ?? DBNull.Value);
                     i++;
                 }
                 if (m_Record != null)

@@ -15,10 +15,7 @@ namespace RALVAZA.Windows.Module
         /// </summary>
         public static List<PersonalDef> GetPersonalConfig()
         {
-            string strFile = Path.Combine(Application.StartupPath, "PersonalConfig.xml");
-            if (!File.Exists(strFile))
-                return null;
-            return new SerializableClassTools<List<PersonalDef>>().ReadFromXMLFile(strFile);
+            return new SerializableClassTools<List<PersonalDef>>().ReadFromXMLFile(Path.Combine(Application.StartupPath, "PersonalConfig.xml"));
         }
     }
 }

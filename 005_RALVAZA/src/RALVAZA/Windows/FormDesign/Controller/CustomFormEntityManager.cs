@@ -229,15 +229,13 @@ namespace RALVAZA.Windows.FormDesign.Controller
        
 
         /// <summary>
-        /// 参数按连接的数据库类型交给命令：SQL Server 用 SqlParameter，OLE DB(Access)换成同名同值的 OleDbParameter
+        /// 参数按连接的数据库类型交给命令：同名同值的参数由 Database.MakeInParam 按连接种类生成
         /// </summary>
         private static IDataParameter[] DbParams(RALVAZA.Base.DataAccess.Database db, SqlParameter[] sqlParas)
         {
-            if (db.lnIsSqlClient)
-                return sqlParas;
             IDataParameter[] paras = new IDataParameter[sqlParas.Length];
             for (int i = 0; i < sqlParas.Length; i++)
-                paras[i] = new OleDbParameter(sqlParas[i].ParameterName, sqlParas[i].Value);
+                paras[i] = RALVAZA.Base.DataAccess.Database.MakeInParam(db.lnIsSqlClient, sqlParas[i].ParameterName, sqlParas[i].Value);
             return paras;
         }
     }

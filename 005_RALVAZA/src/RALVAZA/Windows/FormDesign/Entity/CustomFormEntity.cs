@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using static RALVAZA.Base.Utility.Utility;
 
 namespace RALVAZA.Windows.FormDesign.Entity
 {
@@ -87,11 +88,6 @@ namespace RALVAZA.Windows.FormDesign.Entity
             m_BizViewID = ToInt(dr["BizView_ID"]);
             m_FormCode = dr["Form_Code"].ToString();
             m_FormXML = dr["Form_XML"].ToString();
-        }
-
-        private static int ToInt(object value)
-        {
-            return value == DBNull.Value ? 0 : Convert.ToInt32(value);
         }
         #endregion
     }

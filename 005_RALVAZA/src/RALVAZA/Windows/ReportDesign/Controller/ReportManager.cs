@@ -6,7 +6,7 @@ using RALVAZA.Windows.ReportDesign.Entity;
 namespace RALVAZA.Windows.ReportDesign.Controller
 {
     /// <summary>
-    /// 报表定义的读取(表 Sys_ReportDef：REPORT_ID, REPORT_NAME, Report_XML)
+    /// 报表定义的读取(表 Sys_ReportDef：REPORT_ID, Report_XML)
     /// </summary>
     public class ReportManager
     {
@@ -31,7 +31,6 @@ namespace RALVAZA.Windows.ReportDesign.Controller
                     if (Convert.ToInt32(dr["REPORT_ID"]) != nReportID)
                         continue;
                     rEntity.REPORT_ID = nReportID;
-                    rEntity.REPORT_NAME = dr["REPORT_NAME"].ToString();
                     rEntity.Report_XML = dr["Report_XML"].ToString();
                     break;
                 }

@@ -6,7 +6,6 @@ namespace RALVAZA.Windows.ReportDesign.Entity
     public class ReportEntity
     {
         private int m_ReportID = -1;
-        private string m_ReportName = "";
         private string m_ReportXML = "";
 
         /// <summary>
@@ -16,14 +15,6 @@ namespace RALVAZA.Windows.ReportDesign.Entity
         {
             get { return m_ReportID; }
             set { m_ReportID = value; }
-        }
-        /// <summary>
-        /// 报表名称
-        /// </summary>
-        public string REPORT_NAME
-        {
-            get { return m_ReportName; }
-            set { m_ReportName = value; }
         }
         /// <summary>
         /// 报表设计 XML

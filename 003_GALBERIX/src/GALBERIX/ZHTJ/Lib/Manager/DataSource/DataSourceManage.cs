@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using GALBERIX.ZHTJ.Lib.Entity.DataSource;
 using RALVAZA.Base.DataAccess;
+using static RALVAZA.Base.Utility.Utility;
 
 namespace GALBERIX.ZHTJ.Lib.Manager.DataSource
 {
@@ -63,11 +64,6 @@ namespace GALBERIX.ZHTJ.Lib.Manager.DataSource
                 info.LKValueField_Name = dr["LKValueField_Name"].ToString();
                 fieldList.Add(info);
             }
-        }
-
-        private static int ToInt(object value)
-        {
-            return value == DBNull.Value || value.ToString() == "" ? 0 : Convert.ToInt32(value);
         }
     }
 }

@@ -108,7 +108,7 @@ namespace GALBERIX.ZHTJ.Lib.Manager.Tasks
             strDetailNum = RALVAZA.Base.Utility.Utility.getMaxPKVlaue(db, "tbTaskMsgDetailInfo", "TaskMsgDetailNum", 0);
             return db.ExecuteNonQuery("INSERT INTO tbTaskMsgDetailInfo (TaskMsgDetailNum, TaskMsgInfo) VALUES (@TaskMsgDetailNum, @TaskMsgInfo)",
                 ReflectionHelper.GetSqlParameterArray(new object[] { int.Parse(strDetailNum), strMsg },
-                    new string[] { "TaskMsgDetailNum", "TaskMsgInfo" }, Kind(db))) == 1;
+                    new string[] { "TaskMsgDetailNum", "TaskMsgInfo" }, DB.Kind(db))) == 1;
         }
 
         /// <summary>
@@ -119,22 +119,17 @@ namespace GALBERIX.ZHTJ.Lib.Manager.Tasks
             string num = RALVAZA.Base.Utility.Utility.getMaxPKVlaue(db, "tbTaskMsgInfo", "UrgentMsgNum", 0);
             return db.ExecuteNonQuery("INSERT INTO tbTaskMsgInfo (UrgentMsgNum, TaskOrganID, TaskMsgDetailNum, SendManageOrganID, ReceiveManageOrganID) VALUES (@UrgentMsgNum, @TaskOrganID, @TaskMsgDetailNum, @SendManageOrganID, @ReceiveManageOrganID)",
                 ReflectionHelper.GetSqlParameterArray(new object[] { int.Parse(num), int.Parse(strTaskOrganID), int.Parse(strDetailNum), int.Parse(strSendOrganID), int.Parse(strReceiveOrganID) },
-                    new string[] { "UrgentMsgNum", "TaskOrganID", "TaskMsgDetailNum", "SendManageOrganID", "ReceiveManageOrganID" }, Kind(db))) == 1;
+                    new string[] { "UrgentMsgNum", "TaskOrganID", "TaskMsgDetailNum", "SendManageOrganID", "ReceiveManageOrganID" }, DB.Kind(db))) == 1;
         }
         #endregion
 
         #region 私有方法
-        private static EDataBaseType Kind(Database db)
-        {
-            return db.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
-        }
-
         private static bool Fill(Database db, string sql, object[] values, string[] names, out DataSet ds, out string strErrMsg)
         {
             strErrMsg = "";
             try
             {
-                ds = db.ExecuteDataset(sql, ReflectionHelper.GetSqlParameterArray(values, names, Kind(db)));
+                ds = db.ExecuteDataset(sql, ReflectionHelper.GetSqlParameterArray(values, names, DB.Kind(db)));
                 return true;
             }
             catch (Exception ex)
