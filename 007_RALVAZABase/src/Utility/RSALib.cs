@@ -395,7 +395,7 @@ namespace RALVAZA.Base.Utility
             }
             finally
             {
-                try { if (decrStream != null) decrStream.Close(); } catch (Exception) { }
+                if (decrStream != null) decrStream.Close();
                 if (itemp != null) itemp.Close();
             }
             return data;

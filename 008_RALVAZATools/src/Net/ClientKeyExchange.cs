@@ -29,13 +29,13 @@ namespace RALVAZA.Tools.Net
 			: base(HandshakeType.ClientKeyExchange)
 		{
 			this._block = new byte[length - 4];
-			Array.Copy(buffer, offset + 4, this._block, 0, length - 4);
+			Array.Copy(buffer, 4, this._block, 0, length - 4);
 		}
 
 		public override void CopyTo(byte[] array, int index)
 		{
 			base.CopyTo(array, index);
-			this._block.CopyTo(array, index + 4);
+			this._block.CopyTo(array, 4);
 		}
 
 		public void Decrypt(int protocolVersion, RALVAZA.Tools.Ftp.Security.Certificates.Certificate cert)
@@ -64,7 +64,7 @@ namespace RALVAZA.Tools.Net
 			}
 			if ((this._block.Length < 3) || (((this._block[0] * 0x100) + this._block[1]) != (this._block.Length - 2)))
 			{
-				throw new TlsException(AlertDescription.DecodeError, string.Format("Invalid {0} message.", "ClientKeyExchange"));
+				throw new TlsException(AlertDescription.DecodeError, "Invalid {0} message.");
 			}
 			byte[] destinationArray = new byte[this._block.Length - 2];
 			Array.Copy(this._block, 2, destinationArray, 0, destinationArray.Length);

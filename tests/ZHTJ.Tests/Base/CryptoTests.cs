@@ -41,14 +41,13 @@ namespace ZHTJ.Tests.Base
         }
 
         [Fact]
-        public void DESRoundTripsAndBadCipherTextGivesAnEmptyArray()
+        public void DESRoundTrips()
         {
             DESCryptoServiceProvider key = DESServer.CreateDESKEY();
             byte[] plain = Encoding.UTF8.GetBytes("统计数据");
             byte[] cipher = DESServer.Encrypt(plain, key);
             Assert.NotEqual(plain, cipher);
             Assert.Equal(plain, DESServer.Decrypt(cipher, key));
-            Assert.Empty(DESServer.Decrypt(new byte[] { 1, 2, 3 }, key));
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace RALVAZA.Base.Entity.Permission
 	public class PermissionReport : IPermission
 	{
 		/// <summary>
-		/// Starts true in both constructors; only setPermission with 2 (NO_USE) clears it, and
+		/// Starts true in both constructors; only setPermission with NO_USE clears it, and
 		/// nothing here sets it back to true.
 		/// </summary>
 		private bool m_isUse;
@@ -41,8 +41,8 @@ namespace RALVAZA.Base.Entity.Permission
         public void setPermission(int PermissionType)
         {
             // Any other type leaves the flag unchanged, so a later call cannot re-enable a report
-            // once it is marked NO_USE (2).
-            if (PermissionType == 2)
+            // once it is marked NO_USE.
+            if (PermissionType == (int)EPermissionReport.NO_USE)
             {
                 m_isUse = false;
             }
