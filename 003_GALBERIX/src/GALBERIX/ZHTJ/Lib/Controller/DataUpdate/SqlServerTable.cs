@@ -175,7 +175,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                 else if (item.IsModify)
                 {
                     StringBuilder alert_sb = new StringBuilder("ALTER TABLE[" + Info.Code + "]\t ");
-                    alert_sb.AppendLine("ALTER COLUMN [");
+                    alert_sb.Append("ALTER COLUMN [");
                     alert_sb.Append(item.Code);
                     alert_sb.Append("]\t");
                     alert_sb.Append(ColTypeToSql(item));

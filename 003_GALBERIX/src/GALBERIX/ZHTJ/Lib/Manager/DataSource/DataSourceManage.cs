@@ -17,9 +17,8 @@ namespace GALBERIX.ZHTJ.Lib.Manager.DataSource
         /// </summary>
         public static void LoadTalbe(Database db, string strTableID, ref Sys_TableDefInfo tableInfo)
         {
-            string sql = string.Format(@"SELECT T.*, V.BizTable_ID, V.VIEW_ID FROM Sys_TableDef T
-                LEFT JOIN Sys_BizViewTableDef V ON T.TABLE_ID = V.TABLE_ID WHERE T.TABLE_ID = {0}", long.Parse(strTableID));
-            DataSet ds = db.ExecuteDataset(sql);
+            DataSet ds = db.ExecuteDataset(@"SELECT T.*, V.BizTable_ID, V.VIEW_ID FROM Sys_TableDef T
+                LEFT JOIN Sys_BizViewTableDef V ON T.TABLE_ID = V.TABLE_ID WHERE T.TABLE_ID = @TABLE_ID", TableID(db, strTableID));
             if (ds.Tables[0].Rows.Count == 0) return;
             DataRow dr = ds.Tables[0].Rows[0];
             if (tableInfo == null) tableInfo = new Sys_TableDefInfo();
@@ -39,11 +38,10 @@ namespace GALBERIX.ZHTJ.Lib.Manager.DataSource
         /// </summary>
         public static void LoadField(Database db, string strTableID, ref List<Sys_BizViewFieldDefInfo> fieldList)
         {
-            string sql = string.Format(@"SELECT B.*, F.FIELD_LEN, F.FIELD_PRE, F.FIELD_PK, F.FIELD_ISNULL
+            DataSet ds = db.ExecuteDataset(@"SELECT B.*, F.FIELD_LEN, F.FIELD_PRE, F.FIELD_PK, F.FIELD_ISNULL
                 FROM (Sys_BizViewFieldDef B INNER JOIN Sys_BizViewTableDef V ON B.BizTable_ID = V.BizTable_ID)
                 LEFT JOIN Sys_TableFieldDef F ON F.TABLE_ID = V.TABLE_ID AND F.FIELD_NAME = B.AliasName
-                WHERE V.TABLE_ID = {0}", long.Parse(strTableID));
-            DataSet ds = db.ExecuteDataset(sql);
+                WHERE V.TABLE_ID = @TABLE_ID", TableID(db, strTableID));
             if (fieldList == null) fieldList = new List<Sys_BizViewFieldDefInfo>();
             fieldList.Clear();
             foreach (DataRow dr in ds.Tables[0].Rows)
@@ -64,6 +62,11 @@ namespace GALBERIX.ZHTJ.Lib.Manager.DataSource
                 info.LKValueField_Name = dr["LKValueField_Name"].ToString();
                 fieldList.Add(info);
             }
+        }
+
+        private static IDataParameter[] TableID(Database db, string strTableID)
+        {
+            return new IDataParameter[] { Database.MakeInParam(db.lnIsSqlClient, "@TABLE_ID", long.Parse(strTableID)) };
         }
     }
 }
