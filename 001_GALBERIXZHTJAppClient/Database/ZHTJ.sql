@@ -151,6 +151,7 @@ INSERT INTO Sys_BizNavigation VALUES
   '<DataClassTreeNodeInfo><Lable>任务定义</Lable><TableName>tbTaskClass</TableName><PrimaryKey>TaskClassID</PrimaryKey><ForeignKey>TaskClassID</ForeignKey>'
   || '<LableNameField>ClassName</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage</DataWinName><DataInfo><TableName>tbTaskInfo</TableName><Controls>'
   || '<ControlInfo><Lable>新建任务</Lable><LableName>AddTask</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><Lable>自定义勾稽关系</Lable><LableName>UserDefRelation</LableName><OrderNr>2</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (37, 1, '37', '需要我填报的任务', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport', 0, 0, 2, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport',
   '<DataClassTreeNodeInfo><Lable>需要我填报的任务</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport</DataWinName><DataInfo><Controls>'
@@ -264,6 +265,9 @@ INSERT INTO Sys_FormDef (FORM_ID, FORM_NAME, BizView_ID, FormClassID, Form_XML) 
   || '<Item Name="Label"><Left>20</Left><Top>80</Top><Width>90</Width><Text>合计面积</Text></Item><Item Name="TextBox" ID="AreaTotal"><DataField>AreaTotal</DataField><Left>120</Left><Top>78</Top><Width>120</Width></Item>'
   || '<Item Name="Label"><Left>20</Left><Top>110</Top><Width>90</Width><Text>备注</Text></Item><Item Name="TextBox" ID="Memo"><DataField>Memo</DataField><Left>120</Left><Top>108</Top><Width>300</Width></Item>'
   || '</Form></root>');
+-- 表单的自动计算关系(IsAutoCalculate=1)：填报时合计面积由耕地面积与林地面积算出
+INSERT INTO tbFormFieldRelation (RelationNum, RelationName, Message, Expression, ChiExpression, RelationTypeNum, TaskFormID, IsAutoCalculate) VALUES
+  (1, '合计面积', '', 'CUR.TBLANDSURVEY.AREATOTAL=CUR.TBLANDSURVEY.AREAA+CUR.TBLANDSURVEY.AREAB', '合计面积=耕地面积+林地面积', 2, 1, 1);
 -- 系统字典表的表结构元数据(数据交换与“导出空库”按 Sys_TableDef/Sys_TableFieldDef 建表)
 INSERT INTO Sys_TableClass (TableClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (2, '系统字典表', 1, 2, 2);
 INSERT INTO Sys_TableDef (TABLE_ID, TABLE_NAME, TABLE_DESC, TableClassID) VALUES (2, 'tbStatLevelDic', '机构等级', 2),

@@ -1070,6 +1070,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module.TaskManage
                 foreach (object td in ExportData)
                 {
                     TaskPack aTask = td as TaskPack;
+                    CreateSysMessage(aTask.TaskInfoID, aTask.TaskTitle, db);
                 }
             }
             catch (Exception)

@@ -276,6 +276,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                         panel.SubmitBtn_Click(sender, e);
                         if (panel.SavedResult)
                         {
+                            SetWaitStatus();
                             // Forced saves skip WriteLogInfo, so they leave no edit log entry.
                             if (m_FieldPKID == "-1")
                             {
@@ -323,6 +324,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                         panel.SubmitBtn_Click(sender, e);
                         if (panel.SavedResult)
                         {
+                            SetWaitStatus();
                             WriteLogInfo();
                             if (m_FieldPKID == "-1")
                             {
@@ -382,6 +384,26 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             if (e.KeyCode == Keys.ShiftKey)
             {
                 bShift = false;
+            }
+        }
+
+        /// <summary>
+        /// 本单位接收的任务保存了数据：申报单位的任务状态由已发布改为待上报，已退回的改为重新上报
+        /// </summary>
+        private void SetWaitStatus()
+        {
+            Database database = WinConnectionPool.getInstance();
+            try
+            {
+                EDataBaseType kind = database.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
+                foreach (int[] status in new int[][] { new int[] { 2, 4 }, new int[] { 5, 6 } })
+                    database.ExecuteNonQuery("UPDATE tbTaskOrganInfo SET AcceptStatusNum = @NewStatus WHERE TaskOrganID = @TaskOrganID AND AcceptOrganID = @AcceptOrganID AND AcceptStatusNum = @OldStatus",
+                        RALVAZA.SystemFrame.ReflectionHelper.GetSqlParameterArray(new object[] { status[1], long.Parse(m_TaskOrganID), user.OrganID, status[0] },
+                            new string[] { "NewStatus", "TaskOrganID", "AcceptOrganID", "OldStatus" }, kind));
+            }
+            finally
+            {
+                database.Dispose();
             }
         }
 

@@ -65,22 +65,22 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            AddLabel("报表", 10, 12);
+            TaskGuidForm.AddLabel(this, "报表", 10, 12);
             cbxForm.SetBounds(70, 10, 200, 20);
             cbxForm.DropDownStyle = ComboBoxStyle.DropDownList;
             cbxForm.SelectedIndexChanged += new EventHandler(cbxForm_SelectedIndexChanged);
             lstField.SetBounds(10, 40, 260, 310);
             lstField.DoubleClick += new EventHandler(lstField_DoubleClick);
-            AddLabel("名称", 285, 12);
+            TaskGuidForm.AddLabel(this, "名称", 285, 12);
             txtName.SetBounds(345, 10, 200, 20);
-            AddLabel("提示信息", 285, 42);
+            TaskGuidForm.AddLabel(this, "提示信息", 285, 42);
             txtMessage.SetBounds(345, 40, 200, 20);
-            AddLabel("类型", 285, 72);
+            TaskGuidForm.AddLabel(this, "类型", 285, 72);
             cbxType.SetBounds(345, 70, 200, 20);
             cbxType.DropDownStyle = ComboBoxStyle.DropDownList;
             cbxType.Items.AddRange(new object[] { "1 警告", "2 错误" });
             cbxType.SelectedIndex = 1;
-            AddLabel("表达式(双击左侧指标插入)", 285, 102);
+            TaskGuidForm.AddLabel(this, "表达式(双击左侧指标插入)", 285, 102);
             txtExpression.SetBounds(285, 122, 260, 228);
             txtExpression.Multiline = true;
             btnOK.Text = "确定";
@@ -95,15 +95,6 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             this.Load += new EventHandler(CheckConditionForm_Load);
         }
 
-        private void AddLabel(string text, int x, int y)
-        {
-            Label lbl = new Label();
-            lbl.Text = text;
-            lbl.AutoSize = true;
-            lbl.Location = new Point(x, y + 3);
-            this.Controls.Add(lbl);
-        }
-
         private void CheckConditionForm_Load(object sender, EventArgs e)
         {
             if (m_Forms != null)
@@ -111,7 +102,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                 foreach (DictionaryEntry de in m_Forms)
                 {
                     DataRow dr = de.Value as DataRow;
-                    cbxForm.Items.Add(new FormItem(de.Key.ToString(), dr));
+                    cbxForm.Items.Add(new Item(de.Key.ToString(), dr != null && dr.Table.Columns.Contains("FORM_NAME") ? dr["FORM_NAME"].ToString() : de.Key.ToString(), dr));
                 }
             }
             DataRow row = CurrentRow();
@@ -123,8 +114,8 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                 cbxType.SelectedIndex = row["RelationTypeNum"].ToString() == "1" ? 0 : 1;
                 if (row.Table.Columns.Contains("TaskFormID"))
                 {
-                    foreach (FormItem fi in cbxForm.Items)
-                        if (fi.FormID == row["TaskFormID"].ToString()) cbxForm.SelectedItem = fi;
+                    foreach (Item fi in cbxForm.Items)
+                        if (fi.ID == row["TaskFormID"].ToString()) cbxForm.SelectedItem = fi;
                 }
             }
             if (cbxForm.SelectedIndex < 0 && cbxForm.Items.Count > 0)
@@ -137,7 +128,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
         private void cbxForm_SelectedIndexChanged(object sender, EventArgs e)
         {
             lstField.Items.Clear();
-            FormItem fi = cbxForm.SelectedItem as FormItem;
+            Item fi = cbxForm.SelectedItem as Item;
             if (fi == null || fi.Row == null) return;
             string view = fi.Row["BizView_NAME"].ToString().ToUpper();
             XmlDocument doc = new XmlDocument();
@@ -175,9 +166,9 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             SetValue(row, "ChiExpression", txtExpression.Text.Trim());
             SetValue(row, "IsAutoCalculate", 0);
             SetValue(row, "TaskInfoID", m_TaskInfoID);
-            FormItem fi = cbxForm.SelectedItem as FormItem;
+            Item fi = cbxForm.SelectedItem as Item;
             if (fi != null)
-                SetValue(row, "TaskFormID", fi.FormID);
+                SetValue(row, "TaskFormID", fi.ID);
             SetValue(row, "ManageOrganID", LoginUser.CreateInstance().OrganID);
             SetValue(row, "UserID", LoginUser.CreateInstance().UserID);
             this.DialogResult = DialogResult.OK;
@@ -234,16 +225,5 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                 row[column] = value;
         }
         #endregion
-
-        private class FormItem
-        {
-            public string FormID;
-            public DataRow Row;
-            public FormItem(string id, DataRow row) { FormID = id; Row = row; }
-            public override string ToString()
-            {
-                return Row != null && Row.Table.Columns.Contains("FORM_NAME") ? Row["FORM_NAME"].ToString() : FormID;
-            }
-        }
     }
 }

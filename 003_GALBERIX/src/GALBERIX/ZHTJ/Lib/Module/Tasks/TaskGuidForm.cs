@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
@@ -14,7 +15,8 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 {
     /// <summary>
     /// 任务向导：在选中的任务分类下新建并发布一个任务
-    /// 经 Task、TaskFormDef、TaskOrgan 写入任务(tbTaskInfo，状态2 已发布)、任务报表(tbTaskFormInfo)、各申报单位(tbTaskOrganInfo，由本单位接收)和任务版本(tbVersion)
+    /// 经 Task、TaskFormDef、TaskOrgan 写入任务(tbTaskInfo，状态2 已发布)、任务报表(tbTaskFormInfo)、各申报单位(tbTaskOrganInfo，由本单位接收)、
+    /// 各申报单位的任务报表(tbTaskOrganFormInfo，其 TaskFormStorePKID 为报表数据行的 FieldFKID)和任务版本(tbVersion)
     /// </summary>
     public class TaskGuidForm : AbstractDataWindow
     {
@@ -50,7 +52,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             AddRow("统计月份", nudMonth, ref y);
             cbxSendType.DropDownStyle = ComboBoxStyle.DropDownList;
             AddRow("报送方式", cbxSendType, ref y);
-            AddLabel("任务报表", 12, y); AddLabel("申报单位", 330, y);
+            AddLabel(this, "任务报表", 12, y); AddLabel(this, "申报单位", 330, y);
             clbForms.SetBounds(12, y + 20, 300, 250);
             clbOrgans.SetBounds(330, y + 20, 298, 250);
             clbForms.CheckOnClick = clbOrgans.CheckOnClick = true;
@@ -64,39 +66,41 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 
         private void AddRow(string text, Control ctrl, ref int y)
         {
-            AddLabel(text, 12, y);
+            AddLabel(this, text, 12, y);
             ctrl.SetBounds(100, y, 250, 22);
             this.Controls.Add(ctrl);
             y += 30;
         }
 
-        private void AddLabel(string text, int x, int y)
+        internal static void AddLabel(Control parent, string text, int x, int y)
         {
             Label lbl = new Label();
             lbl.Text = text;
             lbl.AutoSize = true;
             lbl.Location = new Point(x, y + 3);
-            this.Controls.Add(lbl);
+            parent.Controls.Add(lbl);
         }
 
         private void TaskGuidForm_Load(object sender, EventArgs e)
         {
             Database db = WinConnectionPool.getInstance();
+            EDataBaseType kind = db.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
             try
             {
                 cbxSendType.DisplayMember = "SendTypeName";
                 cbxSendType.ValueMember = "SendTypeID";
                 cbxSendType.DataSource = db.ExecuteDataset("select SendTypeID, SendTypeName from tbTaskSendTypeDic order by SendTypeID").Tables[0];
                 foreach (DataRow dr in db.ExecuteDataset("select FORM_ID, FORM_NAME from Sys_FormDef order by FORM_ID").Tables[0].Rows)
-                    clbForms.Items.Add(new Item(dr["FORM_ID"].ToString(), dr["FORM_NAME"].ToString()));
+                    clbForms.Items.Add(new Item(dr["FORM_ID"].ToString(), dr["FORM_NAME"].ToString(), null));
                 // 本单位及其下级单位
                 int organID = LoginUser.CreateInstance().OrganID;
-                object deep = db.ExecuteScalar("select ClassDeep from Sys_OrganClass where OrganClassID = " + organID);
-                if (deep != null)
+                DataTable deep = db.ExecuteDataset("select ClassDeep from Sys_OrganClass where OrganClassID = @OrganClassID",
+                    ReflectionHelper.GetSqlParameterArray(new object[] { organID }, new string[] { "OrganClassID" }, kind)).Tables[0];
+                if (deep.Rows.Count > 0)
                 {
-                    string sql = string.Format("select OrganClassID, ClassName from Sys_OrganClass where Class{0}ID = {1} order by OrganClassID", Convert.ToInt32(deep), organID);
-                    foreach (DataRow dr in db.ExecuteDataset(sql).Tables[0].Rows)
-                        clbOrgans.Items.Add(new Item(dr["OrganClassID"].ToString(), dr["ClassName"].ToString()));
+                    string sql = string.Format("select OrganClassID, ClassName from Sys_OrganClass where Class{0}ID = @OrganClassID order by OrganClassID", Convert.ToInt32(deep.Rows[0][0]));
+                    foreach (DataRow dr in db.ExecuteDataset(sql, ReflectionHelper.GetSqlParameterArray(new object[] { organID }, new string[] { "OrganClassID" }, kind)).Tables[0].Rows)
+                        clbOrgans.Items.Add(new Item(dr["OrganClassID"].ToString(), dr["ClassName"].ToString(), null));
                 }
             }
             finally
@@ -148,13 +152,15 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                         int.Parse(task.TaskSendTypeID), int.Parse(task.TaskClassID), int.Parse(task.TaskStatusNum), int.Parse(task.TaskYear), int.Parse(task.TaskMonth) },
                         new string[] { "TaskInfoID", "Title", "CreatDatetime", "EndDate", "Creator", "IsModified", "ManageOrganID", "SendTypeID", "TaskClassID", "TaskStatusNum", "StatYear", "StatMonth" }, kind));
                 // 任务报表
+                ArrayList formInfoIDs = new ArrayList();
                 foreach (Item form in clbForms.CheckedItems)
                 {
                     TaskFormDef formDef = new TaskFormDef();
                     formDef.TaskFormID = form.ID;
                     formDef.FormName = form.Name;
+                    formInfoIDs.Add(NewKey(db, "tbTaskFormInfo", "TaskFormInfoID", organID));
                     db.ExecuteNonQuery("INSERT INTO tbTaskFormInfo (TaskFormInfoID, TaskInfoID, TaskFormID, IsMultied, IsPublic) VALUES (@TaskFormInfoID, @TaskInfoID, @TaskFormID, @IsMultied, 0)",
-                        ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbTaskFormInfo", "TaskFormInfoID", organID), int.Parse(task.TaskInfoID), int.Parse(formDef.TaskFormID), formDef.IsMulited ? 1 : 0 },
+                        ReflectionHelper.GetSqlParameterArray(new object[] { formInfoIDs[formInfoIDs.Count - 1], int.Parse(task.TaskInfoID), int.Parse(formDef.TaskFormID), formDef.IsMulited ? 1 : 0 },
                             new string[] { "TaskFormInfoID", "TaskInfoID", "TaskFormID", "IsMultied" }, kind));
                 }
                 foreach (DataRow dr in taskOrgan.dsBase.Tables[0].Rows)
@@ -163,6 +169,14 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                         ReflectionHelper.GetSqlParameterArray(new object[] { Convert.ToInt32(dr["TaskOrganID"]), Convert.ToInt32(dr["TaskInfoID"]), Convert.ToInt32(dr["DeclareOrganID"]), Convert.ToInt32(dr["AcceptOrganID"]),
                             Convert.ToInt32(dr["NextAcceptOrganID"]), Convert.ToInt32(dr["AcceptStatusNum"]), dr["OrganName"].ToString(), Convert.ToInt32(dr["IsPublic"]) },
                             new string[] { "TaskOrganID", "TaskInfoID", "DeclareOrganID", "AcceptOrganID", "NextAcceptOrganID", "AcceptStatusNum", "OrganName", "IsPublic" }, kind));
+                    // 申报单位的各张任务报表，填报的数据行以 TaskFormStorePKID 为 FieldFKID
+                    foreach (int formInfoID in formInfoIDs)
+                    {
+                        int key = NewKey(db, "tbTaskOrganFormInfo", "TaskOrganFormID", organID);
+                        db.ExecuteNonQuery("INSERT INTO tbTaskOrganFormInfo (TaskOrganFormID, TaskOrganID, TaskFormInfoID, TaskFormStorePKID) VALUES (@TaskOrganFormID, @TaskOrganID, @TaskFormInfoID, @TaskFormStorePKID)",
+                            ReflectionHelper.GetSqlParameterArray(new object[] { key, Convert.ToInt32(dr["TaskOrganID"]), formInfoID, key },
+                                new string[] { "TaskOrganFormID", "TaskOrganID", "TaskFormInfoID", "TaskFormStorePKID" }, kind));
+                    }
                 }
                 db.ExecuteNonQuery("INSERT INTO tbVersion (VersionNum, TableName, PKValue, VerNumber) VALUES (@VersionNum, 'TBTASKINFO', @PKValue, 1)",
                     ReflectionHelper.GetSqlParameterArray(new object[] { NewKey(db, "tbVersion", "VersionNum", organID), int.Parse(task.TaskInfoID) },
@@ -189,12 +203,17 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             return int.Parse(RALVAZA.Base.Utility.Utility.getMaxPKVlaue(db, table, field, organID));
         }
 
-        private class Item
-        {
-            public string ID;
-            public string Name;
-            public Item(string id, string name) { ID = id; Name = name; }
-            public override string ToString() { return Name; }
-        }
+    }
+
+    /// <summary>
+    /// 列表项：编号、显示的名称与所代表的数据行
+    /// </summary>
+    internal class Item
+    {
+        public string ID;
+        public string Name;
+        public DataRow Row;
+        public Item(string id, string name, DataRow row) { ID = id; Name = name; Row = row; }
+        public override string ToString() { return Name; }
     }
 }

@@ -154,6 +154,15 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
                 case "ADDTASK":
                     this.tsbtnAddFile_Click(sender, e);
                     break;
+                // 所选任务的用户自定义勾稽关系
+                case "USERDEFRELATION":
+                    if (dgvFile.CurrentRow != null)
+                    {
+                        DataRow task = ((DataRowView)dgvFile.CurrentRow.DataBoundItem).Row;
+                        using (UserDefRelation frm = new UserDefRelation(task["TaskClassID"].ToString(), task["TaskInfoID"].ToString()))
+                            frm.ShowDialog(this);
+                    }
+                    break;
 
                 default:
                     break;
