@@ -7,7 +7,10 @@ using Xunit;
 
 namespace ZHTJ.Tests.Screens
 {
-    /// <summary>任务导出(导航 203)：选一个单位和已发布的任务，确定后写到用户在保存框里选的 .dat 文件</summary>
+    /// <summary>
+    /// 任务导出(导航 203)：选一个单位和已发布的任务，确定后写到用户在保存框里选的 .dat 文件；
+    /// 任务导出(导航 202)发送到网络服务器时为每个待上报的单位写一条系统消息，随后上传
+    /// </summary>
     public class TaskExportTests : ScreenTest
     {
         [Fact]
@@ -39,6 +42,35 @@ namespace ZHTJ.Tests.Screens
             Assert.True(File.Exists(file) && new FileInfo(file).Length > 0, Field<RichTextBox>(win, "txtLogs").Text);
             Assert.Contains("导出完毕", Field<RichTextBox>(win, "txtLogs").Text);
             Assert.Empty(Boxes);
+        }
+
+        [Fact]
+        public void SendingTaskDataOnlineWritesAndUploadsTheSystemMessageOfEachReportedUnit()
+        {
+            AddTask(502, "2026年土地调查");
+            Exec("update tbTaskOrganInfo set AcceptStatusNum = 4 where TaskOrganID = 5022");   // 示例省的数据已填报，待上报
+            string serverDb = Path.Combine(Seed.Folder, "server.mdb");
+            using (var server = new Web.WebServer("ServerDb=" + serverDb))
+            {
+                var win = Open<GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport>("202");
+                User.ServerIP = server.ServerIP;
+                User.NetConnect = true;
+                // 发送的进度窗体：工作结束(关闭按钮出现)时关掉；“通过网络交互数据…是否继续？”答“是”
+                OnDialog = f =>
+                {
+                    if (f.GetType().Name != "FormDataUpdate") return false;
+                    Button close = Field<Button>(f, "btnClose");
+                    if (close.Visible) close.PerformClick();
+                    return true;
+                };
+                Click(win, "Conform");
+                Lib.ExchangeSeed.Reset();   // 交换引擎是进程里的单例，别的测试从头建
+            }
+            Assert.Equal("5022 1 2", Scalar("select TaskOrganID || ' ' || SendManageOrganID || ' ' || ReceiveManageOrganID from tbTaskMsgInfo"));
+            string text = "向您上报了示例省国土资源厅填报的任务:2026年土地调查 的任务数据";
+            Assert.Contains(text, Scalar("select TaskMsgInfo from tbTaskMsgDetailInfo").ToString());
+            using (var db = new RALVAZA.Base.DataAccess.Database("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + serverDb))
+                Assert.Contains(text, db.ExecuteScalar("select TaskMsgInfo from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where TaskOrganID = 5022").ToString());
         }
     }
 }

@@ -81,6 +81,9 @@ namespace ZHTJ.Tests.Screens
                 var organRows = db.ExecuteDataset("select * from tbTaskOrganInfo where AcceptOrganID = 1 and AcceptStatusNum = 2 and NextAcceptOrganID = DeclareOrganID order by DeclareOrganID").Tables[0];
                 Assert.Equal(new[] { "1", "2", "3" }, organRows.Rows.Cast<System.Data.DataRow>().Select(r => r["DeclareOrganID"].ToString()).ToArray());
                 Assert.Equal(1L, Convert.ToInt64(db.ExecuteScalar("select VerNumber from tbVersion where TableName = 'TBTASKINFO' and PKValue = " + task["TaskInfoID"])));
+                // 每个申报单位一张任务报表，填报数据按 TaskFormStorePKID 存放
+                Assert.Equal(3L, Convert.ToInt64(db.ExecuteScalar("select count(distinct O.TaskFormStorePKID) from tbTaskOrganFormInfo O inner join tbTaskOrganInfo U on O.TaskOrganID = U.TaskOrganID"
+                    + " inner join tbTaskFormInfo F on O.TaskFormInfoID = F.TaskFormInfoID where F.TaskInfoID = " + task["TaskInfoID"] + " and U.TaskInfoID = F.TaskInfoID")));
             }
 
             win = Open<TaskManage>("101");

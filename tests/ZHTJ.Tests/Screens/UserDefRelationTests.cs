@@ -1,12 +1,15 @@
 using System;
+using System.Collections;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
+using GALBERIX.ZHTJ.Lib.Manager.Tasks;
 using GALBERIX.ZHTJ.Lib.Module.Tasks;
 using Xunit;
 
 namespace ZHTJ.Tests.Screens
 {
-    /// <summary>用户自定义勾稽关系：经表达式生成器新增、修改，打勾删除，每步存入 tbCustom… 表</summary>
+    /// <summary>用户自定义勾稽关系：任务定义(导航 101)的按钮为所选任务打开；经表达式生成器新增、修改，打勾删除，每步存入 tbCustom… 表</summary>
     public class UserDefRelationTests : ScreenTest
     {
         string m_Name, m_Expression;
@@ -33,6 +36,40 @@ namespace ZHTJ.Tests.Screens
             while (!(page is TabPage)) page = page.Parent;
             Field<TabControl>(win, "tabControl1").SelectedTab = (TabPage)page;   // 按钮在所属页显示时才可按
             btn.PerformClick();
+        }
+
+        [Fact]
+        public void TaskDefinitionButtonOpensTheEditorOfTheSelectedTaskWhoseRuleTheFormCheckReads()
+        {
+            AddTask(802, "2026年矿产调查");
+            TaskManage win = Open<TaskManage>("101");
+            DataGridView tasks = Field<DataGridView>(win, "dgvFile");
+            tasks.CurrentCell = tasks.Rows.Cast<DataGridViewRow>().Single(r => ((DataRowView)r.DataBoundItem)["TaskInfoID"].ToString() == "802").Cells[0];
+            Func<Form, bool> builder = OnDialog;
+            Form editor = null;
+            // 编辑窗体是模态的：在消息循环里加一条规则后关掉它
+            OnDialog = f =>
+            {
+                if (!(f is UserDefRelation)) return builder(f);
+                if (editor == null)
+                {
+                    editor = f;
+                    f.BeginInvoke((Action)delegate
+                    {
+                        Add((UserDefRelation)f, "btnAddConditon", "耕地上限", "CUR.TBLANDSURVEY.AREAA<=1000");
+                        f.DialogResult = DialogResult.Cancel;
+                    });
+                }
+                return true;
+            };
+            Click(win, "UserDefRelation");
+            Assert.NotNull(editor);
+            Assert.Equal("802 耕地上限", Scalar("select TaskInfoID || ' ' || RelationName from tbCustomFormFieldRelation"));
+            // 填报时的勾稽检查(FieldRelationCheck.CheckTaskRelation)按任务与表单读到这条规则
+            ArrayList rules = new ArrayList();
+            string err;
+            using (var db = Seed.Open()) RelationManage.CreateCustomFormFieldRelationEntitys(db, "802", "1", ref rules, out err);
+            Assert.Equal("CUR.TBLANDSURVEY.AREAA<=1000", ((GALBERIX.ZHTJ.Lib.Entity.Tasks.RelationDef)rules.Cast<object>().Single()).Expression);
         }
 
         [Fact]
