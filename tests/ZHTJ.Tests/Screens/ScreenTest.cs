@@ -64,7 +64,7 @@ namespace ZHTJ.Tests.Screens
             var cache = (Dictionary<string, Type>)typeof(RALVAZA.Base.AssemblyTool)
                 .GetField("typeCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             // 测试宿主没有入口程序集(客户端 exe)，交给 AssemblyTool 它会找到的窗体类型
-            foreach (Type t in new[] { typeof(FormMain), typeof(T), typeof(AbstractDataWindow) }.SelectMany(t => t.Assembly.GetTypes()).Where(t => typeof(AbstractDataWindow).IsAssignableFrom(t)))
+            foreach (Type t in new[] { typeof(FormMain), typeof(GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport), typeof(AbstractDataWindow) }.SelectMany(t => t.Assembly.GetTypes()).Where(t => typeof(AbstractDataWindow).IsAssignableFrom(t)))
                 cache[t.FullName] = t;
             if (Main == null) { Main = new FormMain(); Main.Show(); }
             DataClassTree tree = (DataClassTree)Main.Controls.Find("tvNav", true)[0];

@@ -63,7 +63,7 @@ namespace ZHTJ.Tests.Screens
                     if (close.Visible) close.PerformClick();
                     return true;
                 };
-                Click(win, "Conform");
+                Field<ToolStripButton>(win, "btnConfirm").PerformClick();
                 Lib.ExchangeSeed.Reset();   // 交换引擎是进程里的单例，别的测试从头建
             }
             Assert.Equal("5022 1 2", Scalar("select TaskOrganID || ' ' || SendManageOrganID || ' ' || ReceiveManageOrganID from tbTaskMsgInfo"));
