@@ -22,12 +22,20 @@ namespace ZHTJ.Tests.Screens
             Click(dir, "DesignQry");
             frmQueryDesigner designer = Main.MdiChildren.OfType<frmQueryDesigner>().Single();
             Field<TextBox>(designer, "txtName").Text = "土地调查汇总";
-            QryCondInfo cond = new QryCondInfo();
-            cond.Field = designer.queryCtrl.Fields.Values.First(f => f.Code.ToUpper() == "AREAA").Code;
+            // 用户条件的一行(先放进条件表再绑定：Mono 的表格在新行上添行会出错)，在“字段”下拉中按名称选“耕地面积”，存下的是它的字段名
+            designer.queryCtrl.Info.UserConds.Add(new QryCondInfo());
+            Call(designer, "LoadView", false);
+            DataGridView grid = Field<DataGridView>(designer, "dgvUser");
+            grid.CurrentCell = grid.Rows[0].Cells[0];
+            grid.BeginEdit(true);
+            ComboBox box = (ComboBox)grid.EditingControl;
+            box.SelectedIndex = box.Items.Cast<object>().ToList().FindIndex(i => box.GetItemText(i) == "耕地面积");
+            grid.EndEdit();
+            QryCondInfo cond = designer.queryCtrl.Info.UserConds.Single();
+            Assert.Equal("AreaA", cond.Field, true);
             cond.OPSymbol = ">=";
             cond.Condition = "0";
             cond.IsDisplayField = true;
-            designer.queryCtrl.Info.UserConds.Add(cond);   // 条件表格绑定的就是这两个列表
             QryCondInfo show = new QryCondInfo();
             show.Field = cond.Field;
             show.IsDisplayField = true;

@@ -21,9 +21,9 @@ namespace RALVAZA.Lib.QueryDesigner
         }
 
         /// <summary>字段名</summary>
-        public string Code = "";
+        public string Code { get; set; } = "";
         /// <summary>显示名称</summary>
-        public string Name = "";
+        public string Name { get; set; } = "";
         /// <summary>类型 A:文本 I:整数 F:数值 D:日期</summary>
         public string FieldType = "A";
         /// <summary>字段来源 0:业务视图 1:tbTaskInfo 2:tbTaskOrganInfo 3:Sys_FormDef</summary>

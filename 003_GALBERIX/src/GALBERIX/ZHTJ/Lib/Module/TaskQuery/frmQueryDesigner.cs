@@ -63,6 +63,11 @@ namespace GALBERIX.ZHTJ.Lib.Module.TaskQuery
             dgvInner.SetBounds(12, 65, 736, 200);
             Label l4 = new Label(); l4.Text = "用户条件"; l4.SetBounds(12, 275, 200, 20);
             dgvUser.SetBounds(12, 295, 736, 210);
+            foreach (DataGridView dgv in new DataGridView[] { dgvInner, dgvUser })
+            {
+                dgv.CellFormatting += new DataGridViewCellFormattingEventHandler(dgv_CellFormatting);
+                dgv.CellValueChanged += new DataGridViewCellEventHandler(dgv_CellValueChanged);
+            }
             this.Controls.AddRange(new Control[] { l1, txtName, l2, cbxView, btnSave, l3, dgvInner, l4, dgvUser });
             this.Load += new EventHandler(frmQueryDesigner_Load);
         }
@@ -139,6 +144,35 @@ namespace GALBERIX.ZHTJ.Lib.Module.TaskQuery
             dgv.Columns.Add(ComboColumn("排序", "SortType", new string[] { "", "ASC", "DESC" }));
             list.AllowNew = true;
             dgv.DataSource = list;
+        }
+
+        /// <summary>
+        /// 字段列显示字段的名称(Mono 的下拉单元格不按 DisplayMember 显示它的值)
+        /// </summary>
+        private void dgv_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            FieldInfo field;
+            if (e.ColumnIndex == 0 && e.Value is string && queryCtrl.Fields.TryGetValue((string)e.Value, out field))
+            {
+                e.Value = field.Name;
+                e.FormattingApplied = true;
+            }
+        }
+
+        /// <summary>
+        /// 按名称选中的字段存它的字段名(Mono 的下拉单元格存下的是显示的名称)
+        /// </summary>
+        private void dgv_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            DataGridView dgv = (DataGridView)sender;
+            if (e.ColumnIndex != 0 || e.RowIndex < 0 || !(dgv[0, e.RowIndex].Value is string) || queryCtrl.Fields.ContainsKey((string)dgv[0, e.RowIndex].Value))
+                return;
+            foreach (FieldInfo field in queryCtrl.Fields.Values)
+                if (field.Name == (string)dgv[0, e.RowIndex].Value)
+                {
+                    dgv[0, e.RowIndex].Value = field.Code;
+                    return;
+                }
         }
 
         private static DataGridViewColumn TextColumn(string header, string property)
