@@ -153,7 +153,16 @@ namespace Report
                 {
                     dlg.Document = pd;
                     if (dlg.ShowDialog(this) == DialogResult.OK)
-                        pd.Print();
+                    {
+                        try
+                        {
+                            pd.Print();
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(this, "打印失败：" + ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        }
+                    }
                 }
             }
         }

@@ -43,8 +43,8 @@ namespace ZHTJ.Tests.ReportEngine
             return doc.InnerXml;
         }
 
-        /// <summary>运行 ReportMainForm；预览窗出现时记下页、导出 Excel 后关掉它；消息框记下并关掉</summary>
-        private static string[] Run(string xml, ArrayList list, List<string> messages, out string[] pages)
+        /// <summary>运行 ReportMainForm；预览窗出现时记下页、导出 Excel(print 时再按“打印”)后关掉它；消息框记下并关掉</summary>
+        private static string[] Run(string xml, ArrayList list, List<string> messages, out string[] pages, bool print = false)
         {
             string file = Path.Combine(Path.GetTempPath(), "zhtj-report-" + Guid.NewGuid().ToString("N") + ".xls");
             string[] shown = null;
@@ -67,8 +67,12 @@ namespace ZHTJ.Tests.ReportEngine
                             shown = ReportLayoutTests.Pages(form.CurrentReport);
                             string err;
                             Assert.True(form.CurrentReport.ExportExcel(file, out err), err);
-                            f.Close();
+                            MethodInvoker close = f.Close;
+                            if (print) close = () => { try { f.Controls.OfType<ToolStrip>().Single().Items["tsbtnPrint"].PerformClick(); } finally { f.Close(); } };
+                            f.BeginInvoke(close);
                         }
+                        else if (f.Modal && !(f is global::Report.ReportMainForm || f is global::Report.ReportShowForm))
+                            f.DialogResult = DialogResult.OK;   // 打印对话框：确定
                     }
                 };
                 timer.Start();
@@ -114,8 +118,8 @@ namespace ZHTJ.Tests.ReportEngine
                 messages.Clear();
 
                 string[] pages;
-                string[] rows = Run(xml, list, messages, out pages);
-                Assert.Empty(messages);
+                string[] rows = Run(xml, list, messages, out pages, true);
+                Assert.StartsWith("打印失败：", Assert.Single(messages));   // 本机没有打印机：报出失败，预览照常导出、关闭
                 Assert.Single(pages);
                 Assert.Contains("国土资源部@100,110", pages[0]);
                 Assert.Equal(new[] { "|组织机构名录(ColSpan=3)", "|制表人：张三(ColSpan=3)", "|编号(RowSpan=2)|单位(ColSpan=2)", "|名称|级次",
