@@ -210,10 +210,18 @@ namespace ZHTJ.Tests.Client
                 Assert.True("土地调查年报" == Convert.ToString(Scalar("SELECT Title FROM tbTaskInfo WHERE TaskInfoID = 1")), log);
                 Assert.Contains("操作完成!转到待办箱查看您的最新待办信息吗?", driver.Messages);
                 Exec("UPDATE tbTaskInfo SET Title = '改过的标题'");
-                FormDataUpdate force = new FormDataUpdate(GALBERIX.ZHTJ.Lib.Constant.EDataOperaType.LOCAL_Task_ImportForce);
-                force._LocalFileName = file;
-                log = RunProgress(force, driver);
-                Assert.True("土地调查年报" == Convert.ToString(Scalar("SELECT Title FROM tbTaskInfo WHERE TaskInfoID = 1")), log);
+                // 强制导入，完成后答“是”：进度窗体关闭，待办箱打开，主窗体可用(未被模态窗体禁用)
+                driver.Answer = DialogResult.Yes;
+                using (FormMain main = new FormMain())
+                using (FormDataUpdate force = new FormDataUpdate(GALBERIX.ZHTJ.Lib.Constant.EDataOperaType.LOCAL_Task_ImportForce))
+                {
+                    main.Show();
+                    force._LocalFileName = file;
+                    force.ShowDialog(main);
+                    Assert.True("土地调查年报" == Convert.ToString(Scalar("SELECT Title FROM tbTaskInfo WHERE TaskInfoID = 1")), force.txtLogs.Text);
+                    Assert.Equal("TaskImport", main.ActiveMdiChild.GetType().Name);
+                    Assert.True((bool)typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("IsEnabled", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).Invoke(null, new object[] { main.Handle }));
+                }
             }
         }
 
