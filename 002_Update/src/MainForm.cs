@@ -135,6 +135,12 @@ namespace Update
         private List<Process> ReadMainProcess()
         {
             List<Process> lstMainPro = new List<Process>();
+            if (strProcessID != "") //启动时给出了主程序的进程ID，按它找主程序（Mono 下主程序的进程名是 mono-sgen，按名称找不到）
+            {
+                try { lstMainPro.Add(System.Diagnostics.Process.GetProcessById(int.Parse(strProcessID))); }
+                catch (ArgumentException) { } //主程序已退出
+                return lstMainPro;
+            }
             System.Diagnostics.Process[] pro = System.Diagnostics.Process.GetProcessesByName("国土资源信息化建设情况统计网络直报系统应用端"); //只取主程序的进程：枚举中途退出的其它进程读不到进程名
             foreach (System.Diagnostics.Process proTemp in pro)
             {
@@ -622,7 +628,7 @@ namespace Update
             {
                 webclient.Dispose();
                 IsFileUpdate = false;
-                SetDownLoadLog3("1");
+                if (!this.IsDisposed) SetDownLoadLog3("1"); //安装完成时窗体已关闭
             }
 
         }

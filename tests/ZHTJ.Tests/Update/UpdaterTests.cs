@@ -20,6 +20,7 @@ namespace ZHTJ.Tests.Update
         readonly string root = Path.Combine(Path.GetTempPath(), "zhtj-upd-" + Guid.NewGuid().ToString("N"));
         readonly string app, srv, repo;
         Process server;
+        int exitCode;
 
         public UpdaterTests()
         {
@@ -102,6 +103,7 @@ namespace ZHTJ.Tests.Update
             using (Process p = Process.Start(psi))
             {
                 if (!p.WaitForExit(120000)) { p.Kill(); throw new TimeoutException("updater driver"); }
+                exitCode = p.ExitCode;
             }
             return Result("check");
         }
@@ -140,7 +142,20 @@ namespace ZHTJ.Tests.Update
         {
             CreateClientDatabase();
             StartServer();
-            Run("4242", "install");
+            // 运行中的主程序：升级程序由它的进程ID找到它，问过“确认”后关掉它再复制，装完重新启动主程序，退出码 0
+            ProcessStartInfo psi = new ProcessStartInfo("mono", ClientExe + " running") { WorkingDirectory = app, UseShellExecute = false };
+            Process client = Process.Start(psi);
+            try
+            {
+                Run(client.Id.ToString(), "run");
+                Assert.True(client.WaitForExit(10000));
+            }
+            finally
+            {
+                if (!client.HasExited) client.Kill();
+                client.Dispose();
+            }
+            Assert.Equal(0, exitCode);
             Assert.Equal(File.ReadAllText(Path.Combine(srv, "Help", "ReadMe.txt")), File.ReadAllText(Path.Combine(app, "Help", "ReadMe.txt")));
             Assert.True(File.Exists(Path.Combine(app, "001.sql.txt")));
             Assert.Equal(File.ReadAllText(Path.Combine(srv, "version.xml")), File.ReadAllText(Path.Combine(app, "version.xml")));
@@ -148,7 +163,7 @@ namespace ZHTJ.Tests.Update
             Assert.Equal(2L, Convert.ToInt64(Scalar("select count(*) from tbVersionNote")));
             // 记录的是整个脚本，不只是最后一个 GO 之后的部分
             Assert.Equal(File.ReadAllText(Path.Combine(srv, "001.sql.txt")), Scalar("select SqlText from tbDataBaseManage where SqlFileName='001.sql.txt'"));
-            Assert.Equal("更新完成！", Result("boxes"));
+            Assert.Equal("现在要安装更新后的系统吗？如果要安装，系统将自动关闭？\n====\n更新完成！", Result("boxes"));
             for (int i = 0; i < 100 && Result("client") == null; i++) Thread.Sleep(100);
             Assert.Equal("started", Result("client"));
             // 装过之后再检查：没有要更新的
