@@ -98,7 +98,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module.TaskManage
             Database db = WinConnectionPool.getInstance();
             try
             {
-                EDataBaseType kind = db.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
+                EDataBaseType kind = DB.Kind(db);
                 DataSet forms = db.ExecuteDataset("SELECT F.FORM_ID, F.BizView_ID, F.Form_XML, B.BizView_NAME, O.TaskFormStorePKID"
                     + " FROM ((tbTaskOrganFormInfo O INNER JOIN tbTaskFormInfo T ON O.TaskFormInfoID = T.TaskFormInfoID)"
                     + " INNER JOIN Sys_FormDef F ON T.TaskFormID = F.FORM_ID) INNER JOIN Sys_BizViewDef B ON F.BizView_ID = B.BizView_ID"

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace RALVAZA.Windows.FormDesign.Controller
 {
     /// <summary>
-    /// 表单设计器的全局状态：当前设计的表单、是否已修改、控件改名通知
+    /// 表单设计器的全局状态：当前设计的表单、是否已修改
     /// </summary>
     public class FormClass
     {
@@ -12,11 +12,6 @@ namespace RALVAZA.Windows.FormDesign.Controller
         private static Control m_TopFormCtrl = null;
         private static bool m_IsEditedDesign = false;
         #endregion
-
-        /// <summary>
-        /// 控件改名事件(旧名,新名)
-        /// </summary>
-        public static event Action<string, string> CurrentControlNameChanged;
 
         #region 属性
         /// <summary>
@@ -56,12 +51,10 @@ namespace RALVAZA.Windows.FormDesign.Controller
         }
 
         /// <summary>
-        /// 当前控件改名时通知设计器
+        /// 当前控件改名时通知设计器(本程序中没有设计器要这一通知)
         /// </summary>
         public static void ChangeCurrentControlName(string strOldName, string strNewName)
         {
-            if (CurrentControlNameChanged != null)
-                CurrentControlNameChanged(strOldName, strNewName);
         }
         #endregion
     }

@@ -395,7 +395,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             Database database = WinConnectionPool.getInstance();
             try
             {
-                EDataBaseType kind = database.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
+                EDataBaseType kind = RALVAZA.SystemFrame.DB.Kind(database);
                 foreach (int[] status in new int[][] { new int[] { 2, 4 }, new int[] { 5, 6 } })
                     database.ExecuteNonQuery("UPDATE tbTaskOrganInfo SET AcceptStatusNum = @NewStatus WHERE TaskOrganID = @TaskOrganID AND AcceptOrganID = @AcceptOrganID AND AcceptStatusNum = @OldStatus",
                         RALVAZA.SystemFrame.ReflectionHelper.GetSqlParameterArray(new object[] { status[1], long.Parse(m_TaskOrganID), user.OrganID, status[0] },

@@ -84,7 +84,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
         private void TaskGuidForm_Load(object sender, EventArgs e)
         {
             Database db = WinConnectionPool.getInstance();
-            EDataBaseType kind = db.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
+            EDataBaseType kind = DB.Kind(db);
             try
             {
                 cbxSendType.DisplayMember = "SendTypeName";
@@ -118,7 +118,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             }
             Database db = WinConnectionPool.getInstance();
             int organID = LoginUser.CreateInstance().OrganID;
-            EDataBaseType kind = db.lnIsSqlClient ? EDataBaseType.SQL_SERVER : EDataBaseType.ACCESS;
+            EDataBaseType kind = DB.Kind(db);
             try
             {
                 db.BeginTran();
