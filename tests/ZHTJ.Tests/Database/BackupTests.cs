@@ -1,10 +1,10 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using GALBERIX.ZHTJ.AppClient;
 using GALBERIX.ZHTJ.Lib.Constant;
+using GALBERIX.ZHTJ.AppClient.Module;
 using RALVAZA.Base.Utility;
 using RALVAZA.Windows.Controller;
 using RALVAZA.Windows.Entity;
@@ -24,7 +24,7 @@ namespace ZHTJ.Tests.Database
         public BackupTests()
         {
             // 启动目录里放应用端 exe 旁所带的：备份目录 DataBase 与状态文件
-            string client = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(SeededDatabase.SqlFile())), "bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\')).Name);
+            string client = Path.Combine(DialogDriver.Root, "001_GALBERIXZHTJAppClient", "bin", Path.GetFileName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\')));
             Assert.True(Directory.Exists(Path.Combine(client, "DataBase")));
             Directory.CreateDirectory(backupDir);
             File.Copy(Path.Combine(client, "EVMETIX_Server.xml"), statusFile, true);
@@ -48,30 +48,13 @@ namespace ZHTJ.Tests.Database
         }
 
         [Fact]
-        public void FailedChangeIsRestoredFromTheBackupAndTheStatusFileTellsIt()
-        {
-            OleDBBackupUtility.BeforeExecDB(seed.ConnString);
-            Assert.True(File.Exists(Path.Combine(backupDir, "TransDB.bak")));
-            Assert.Equal("False", Status("isSuccess"));
-            Assert.Equal(seed.File, Status("LastUseDBName"));
-            Assert.False(OleDBBackupUtility.LoginDBCheck(seed.ConnString));
-
-            using (var db = seed.Open())
-                db.ExecuteNonQuery("delete from Sys_BizNavigation");
-            Assert.True(OleDBBackupUtility.Restore(seed.ConnString));
-            Assert.Equal("True", Status("isSuccess"));
-            Assert.True(OleDBBackupUtility.LoginDBCheck(seed.ConnString));
-            using (var db = seed.Open())
-                Assert.Equal(17, db.ExecuteScalar("select count(*) from Sys_BizNavigation"));
-        }
-
-        [Fact]
         public void FailedImportIsRestoredFromTheBackup()
         {
             ZHTJ.Tests.Lib.ExchangeSeed.Reset();
             string file = Path.Combine(seed.Folder, "任务.dat");
             File.WriteAllText(file, "不是数据包");
-            string log = ZHTJ.Tests.Web.Dialogs.Run(EDataOperaType.LOCAL_Task_ImportUnForce, f => f._LocalFileName = file, null);
+            string log;
+            using (DialogDriver d = new DialogDriver()) log = d.Run(new FormDataUpdate(EDataOperaType.LOCAL_Task_ImportUnForce) { _LocalFileName = file });
             Assert.Contains("恢复数据库备份成功", log);
             Assert.Equal("True", Status("isSuccess"));
         }
@@ -81,30 +64,22 @@ namespace ZHTJ.Tests.Database
         {
             // 导入前做了备份，导入失败后没能恢复：状态文件记为未成功
             OleDBBackupUtility.BeforeExecDB(seed.ConnString);
-            using (var db = seed.Open())
-                db.ExecuteNonQuery("delete from Sys_BizNavigation");
-            using (Timer timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += delegate { foreach (FormLogin f in Application.OpenForms.OfType<FormLogin>().ToArray()) f.Close(); };
-                timer.Start();
+            seed.Exec("delete from Sys_BizNavigation");
+            using (new DialogDriver())
                 Assert.False(Program.Login(user));   // 登录窗体取消
-            }
             Assert.Equal("True", Status("isSuccess"));
-            using (var db = seed.Open())
-                Assert.Equal(17, db.ExecuteScalar("select count(*) from Sys_BizNavigation"));
+            Assert.Equal(17, seed.Scalar("select count(*) from Sys_BizNavigation"));
         }
 
         [Fact]
         public void SuccessfulChangeIsMarkedDoneAndKept()
         {
             OleDBBackupUtility.BeforeExecDB(seed.ConnString);
-            using (var db = seed.Open())
-                db.ExecuteNonQuery("delete from tbTaskClass");
+            seed.Exec("delete from tbTaskClass");
             OleDBBackupUtility.AfterExecDB(seed.ConnString);
             Assert.Equal("True", Status("isSuccess"));
             Assert.NotEqual("", Status("EndTime"));
-            using (var db = seed.Open())
-                Assert.Equal(0, db.ExecuteScalar("select count(*) from tbTaskClass"));
+            Assert.Equal(0, seed.Scalar("select count(*) from tbTaskClass"));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using RALVAZA.Base.DataAccess;
 
@@ -20,15 +21,17 @@ namespace ZHTJ.Tests.Database
 
         public RALVAZA.Base.DataAccess.Database Open() { return new RALVAZA.Base.DataAccess.Database(ConnString); }
 
-        public static string SqlFile()
+        public void Exec(params string[] sqls)
         {
-            for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
-            {
-                string f = Path.Combine(d.FullName, "001_GALBERIXZHTJAppClient", "Database", "ZHTJ.sql");
-                if (System.IO.File.Exists(f)) return f;
-            }
-            throw new FileNotFoundException("ZHTJ.sql");
+            using (var db = Open())
+                foreach (string sql in sqls) db.ExecuteNonQuery(sql);
         }
+
+        public object Scalar(string sql) { using (var db = Open()) return db.ExecuteScalar(sql); }
+
+        public DataTable Query(string sql) { using (var db = Open()) return db.ExecuteDataset(sql).Tables[0]; }
+
+        public static string SqlFile() { return Path.Combine(DialogDriver.Root, "001_GALBERIXZHTJAppClient", "Database", "ZHTJ.sql"); }
 
         public void Dispose()
         {

@@ -22,21 +22,10 @@ namespace ZHTJ.Tests.Lib
         {
             Directory.CreateDirectory(Folder);
             string today = DateTime.Today.ToString("yyyy-MM-dd");
-            Exec(Upper, "INSERT INTO tbTaskInfo VALUES (" + TaskID + ", '年度土地统计', 1, 2, 2, 1, '系统管理员', '" + today + "', '" + DateTime.Today.AddDays(30).ToString("yyyy-MM-dd") + "', 0, 2026, 1, NULL)",
+            Upper.Exec("INSERT INTO tbTaskInfo VALUES (" + TaskID + ", '年度土地统计', 1, 2, 2, 1, '系统管理员', '" + today + "', '" + DateTime.Today.AddDays(30).ToString("yyyy-MM-dd") + "', 0, 2026, 1, NULL)",
                 "INSERT INTO tbTaskFormInfo VALUES (" + FormInfoID + ", " + TaskID + ", 1, 0, 0, 1)",
                 "INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, OrganName) VALUES (" + UnitID + ", " + TaskID + ", 2, '示例省国土资源厅')",
                 "INSERT INTO tbVersion VALUES (2, 'TBTASKINFO', " + TaskID + ", 1, NULL)");
-        }
-
-        public static void Exec(SeededDatabase seed, params string[] sqls)
-        {
-            using (var db = seed.Open())
-                foreach (string sql in sqls) db.ExecuteNonQuery(sql);
-        }
-
-        public static object Scalar(SeededDatabase seed, string sql)
-        {
-            using (var db = seed.Open()) return db.ExecuteScalar(sql);
         }
 
         /// <summary>以指定机构的登录用户在 seed 库上建出 Access 客户端的交换模块</summary>

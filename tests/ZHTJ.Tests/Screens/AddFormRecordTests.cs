@@ -21,7 +21,7 @@ namespace ZHTJ.Tests.Screens
         public AddFormRecordTests()
         {
             AddTask(901, "2026年土地调查");
-            Exec("insert into tbFormFieldRelation (RelationNum, RelationName, Message, Expression, RelationTypeNum, TaskFormID, TaskInfoID, IsAutoCalculate) values " +
+            Seed.Exec("insert into tbFormFieldRelation (RelationNum, RelationName, Message, Expression, RelationTypeNum, TaskFormID, TaskInfoID, IsAutoCalculate) values " +
                 "(2, '耕地上限', '耕地面积超过1000', 'CUR.TBLANDSURVEY.AREAA<=1000', 2, 1, 901, 0), " +
                 "(3, '林地偏大', '林地面积偏大', 'CUR.TBLANDSURVEY.AREAB<=100', 1, 1, 901, 0)");
             Answer = DialogResult.No;   // “保存成功，是否继续录入下一条记录？”
@@ -64,31 +64,31 @@ namespace ZHTJ.Tests.Screens
             Application.DoEvents();
         }
 
-        long Records() { return Convert.ToInt64(Scalar("select count(*) from tbLandSurvey where FieldFKID = 9012")); }
+        long Records() { return Convert.ToInt64(Seed.Scalar("select count(*) from tbLandSurvey where FieldFKID = 9012")); }
 
-        long Status() { return Convert.ToInt64(Scalar("select AcceptStatusNum from tbTaskOrganInfo where TaskOrganID = 9012")); }
+        long Status() { return Convert.ToInt64(Seed.Scalar("select AcceptStatusNum from tbTaskOrganInfo where TaskOrganID = 9012")); }
 
         [Fact]
         public void RecordIsCalculatedSavedAndReopenedForEditingAndTheUnitWaitsToReport()
         {
             TaskImport win = Open<TaskImport>("37");
             Fill(win, "10", "5");
-            Assert.True(Records() == 1, string.Join(";", Boxes.Concat(Unexpected)));
-            Assert.Equal(15.0, Convert.ToDouble(Scalar("select AreaTotal from tbLandSurvey where FieldFKID = 9012")));
+            Assert.True(Records() == 1, string.Join(";", Messages.Concat(Unexpected)));
+            Assert.Equal(15.0, Convert.ToDouble(Seed.Scalar("select AreaTotal from tbLandSurvey where FieldFKID = 9012")));
             Assert.Null(m_Checked);
             Assert.Equal(4, Status());   // 已发布 → 待上报
 
             Fill(win, "20", "5");
             Assert.Equal("10", m_Shown);
             Assert.Equal(1, Records());
-            Assert.Equal(25.0, Convert.ToDouble(Scalar("select AreaTotal from tbLandSurvey where FieldFKID = 9012")));
-            Assert.Contains("保存成功!", Boxes);
+            Assert.Equal(25.0, Convert.ToDouble(Seed.Scalar("select AreaTotal from tbLandSurvey where FieldFKID = 9012")));
+            Assert.Contains("保存成功!", Messages);
         }
 
         [Fact]
         public void ErrorRuleRefusesTheRecordAndWarningRuleOnlyWarns()
         {
-            Exec("update tbTaskOrganInfo set AcceptStatusNum = 5 where TaskOrganID = 9012");   // 已退回
+            Seed.Exec("update tbTaskOrganInfo set AcceptStatusNum = 5 where TaskOrganID = 9012");   // 已退回
             TaskImport win = Open<TaskImport>("37");
             Fill(win, "2000", "5");
             Assert.Equal(0, Records());
@@ -96,7 +96,7 @@ namespace ZHTJ.Tests.Screens
             Assert.Equal(5, Status());
 
             Fill(win, "10", "200");
-            Assert.True(Records() == 1, string.Join(";", Boxes.Concat(Unexpected)));
+            Assert.True(Records() == 1, string.Join(";", Messages.Concat(Unexpected)));
             Assert.Contains("林地面积偏大", m_Checked);
             Assert.Equal(6, Status());   // 已退回 → 重新上报
         }

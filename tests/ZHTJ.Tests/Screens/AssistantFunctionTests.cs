@@ -19,7 +19,7 @@ namespace ZHTJ.Tests.Screens
             AssistantFunctionForm win = Open<AssistantFunctionForm>("204");
             Click(win, "ExportEmptyAccessDataBase");
             Shot("AssistantFunctionForm");
-            Assert.Equal(new[] { "空Access库导出成功！" }, Boxes.ToArray());
+            Assert.Equal(new[] { "空Access库导出成功！" }, Messages.ToArray());
             using (var db = new RALVAZA.Base.DataAccess.Database("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + file))
             {
                 Assert.Equal("省级", db.ExecuteScalar("select StatLevelName from tbStatLevelDic where StatLevelNum = 2"));

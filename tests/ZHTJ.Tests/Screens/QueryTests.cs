@@ -17,7 +17,7 @@ namespace ZHTJ.Tests.Screens
         public void QueryIsDesignedSavedAndRun()
         {
             AddTask(951, "2026年土地调查");
-            Exec("insert into tbLandSurvey (FieldPKID, FieldFKID, AreaA, AreaB, AreaTotal, Memo) values (1, 9512, 10, 5, 15, '省'), (2, 9513, 20, 1, 21, '市')");
+            Seed.Exec("insert into tbLandSurvey (FieldPKID, FieldFKID, AreaA, AreaB, AreaTotal, Memo) values (1, 9512, 10, 5, 15, '省'), (2, 9513, 20, 1, 21, '市')");
             frmQueryDir dir = Open<frmQueryDir>("301");
             Assert.Equal("全部查询", Field<TreeView>(dir, "tvClass").SelectedNode.Text);   // 查询分组树
             Click(dir, "DesignQry");
@@ -44,22 +44,22 @@ namespace ZHTJ.Tests.Screens
             designer.queryCtrl.Info.InnerConds.Add(show);
             Shot("frmQueryDesigner");
             Field<Button>(designer, "btnSave").PerformClick();
-            Assert.Equal(new[] { "查询已保存！" }, Boxes.ToArray());
-            int queryID = Convert.ToInt32(Scalar("select Query_ID from Sys_QueryDef where Query_NAME = '土地调查汇总' and QueryClassID = 1"));
+            Assert.Equal(new[] { "查询已保存！" }, Messages.ToArray());
+            int queryID = Convert.ToInt32(Seed.Scalar("select Query_ID from Sys_QueryDef where Query_NAME = '土地调查汇总' and QueryClassID = 1"));
 
             // 导航“查询结果”(302)的下级是每个查询的节点(保存后随查询目录重新加载)，它打开查询结果窗体；302 本身不打开窗体
-            DataClassTree tree = (DataClassTree)Main.Controls.Find("tvNav", true)[0];
+            DataClassTree tree = Tree;
             DataClassTreeNode nav = (DataClassTreeNode)tree.Nodes.Find("302", true)[0];
             Assert.Null(Main.OpenDataWindow(nav));
             DataClassTreeNode node = (DataClassTreeNode)Assert.Single(nav.Nodes);
             Assert.Equal("土地调查汇总", node.Text);
             frmQueryResult result = (frmQueryResult)Main.OpenDataWindow(node);
             Application.DoEvents();
-            Boxes.Clear();
+            Messages.Clear();
             Click(result, "ExcQuery");
             var pivot = Field<DevExpress.XtraPivotGrid.PivotGridControl>(result, "grdResult");
             var area = Enumerable.Range(0, pivot.Fields.Count).Select(i => pivot.Fields[i]).Where(f => f.Area == DevExpress.XtraPivotGrid.PivotArea.DataArea).ToArray();
-            Assert.True(area.Length == 1 && area[0].Caption == "耕地面积", string.Join(";", Boxes.Concat(Unexpected)));
+            Assert.True(area.Length == 1 && area[0].Caption == "耕地面积", string.Join(";", Messages.Concat(Unexpected)));
             Assert.Equal(new[] { "110000 10", "110100 20" }, ((System.Data.DataView)pivot.DataSource).Cast<System.Data.DataRowView>()
                 .Select(r => r["县级行政"] + " " + r["耕地面积"]).OrderBy(x => x).ToArray());   // 按行政区划的耕地面积
             Shot("frmQueryResult");
@@ -69,18 +69,18 @@ namespace ZHTJ.Tests.Screens
             File.Delete(layout);
             result.FunControlsParent.Items.OfType<ToolStripButton>().Single(b => b.Text == "保存当前查询的布局").PerformClick();
             Assert.True(File.Exists(layout));
-            Assert.Contains("保存成功!", Boxes);
+            Assert.Contains("保存成功!", Messages);
 
             string xls = Path.Combine(Seed.Folder, "结果.xls");
             OnDialog = f => ChooseFile(f, xls);
             Click(result, "ExportResult");
-            Assert.True(File.Exists(xls), string.Join(";", Boxes.Concat(Unexpected)));
+            Assert.True(File.Exists(xls), string.Join(";", Messages.Concat(Unexpected)));
 
             // 删除查询：删去查询与它的节点，“查询结果”留在导航中
             Click(result, "DelQuery");
             Assert.Empty(nav.Nodes);
             Assert.Same(nav, tree.Nodes.Find("302", true)[0]);
-            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from Sys_QueryDef")));
+            Assert.Equal(0L, Convert.ToInt64(Seed.Scalar("select count(*) from Sys_QueryDef")));
         }
     }
 }

@@ -38,19 +38,19 @@ namespace ZHTJ.Tests.Screens
             Assert.Equal("审核员", tree.SelectedNode.Text);
             string id = tree.SelectedNode.Name;
             Click(role, "tsbtnAddFile");
-            Assert.Equal(1L, Convert.ToInt64(Scalar("select count(*) from Sys_UserRoleRelation where UserID = 100002 and RoleClassID = " + id)));
+            Assert.Equal(1L, Convert.ToInt64(Seed.Scalar("select count(*) from Sys_UserRoleRelation where UserID = 100002 and RoleClassID = " + id)));
             Assert.Equal(1, users.Rows.Count);
 
             name = "系统管理员";
             Click(role, "tsbtnEditGroup");
-            Assert.Equal(new[] { "该角色名称已经存在！" }, Boxes.ToArray());
+            Assert.Equal(new[] { "该角色名称已经存在！" }, Messages.ToArray());
             name = "复核员";
             Click(role, "tsbtnEditGroup");
-            Assert.Equal("复核员", Scalar("select ClassName from Sys_RoleClass where RoleClassID = " + id));
+            Assert.Equal("复核员", Seed.Scalar("select ClassName from Sys_RoleClass where RoleClassID = " + id));
 
             users.Rows[0].Selected = true;
             Click(role, "tsbtnDeleteFile");
-            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from Sys_UserRoleRelation where RoleClassID = " + id)));
+            Assert.Equal(0L, Convert.ToInt64(Seed.Scalar("select count(*) from Sys_UserRoleRelation where RoleClassID = " + id)));
             Click(role, "tsbtnDeleteGroup");
             Assert.Equal(new[] { "系统管理员" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
             Assert.Empty(tree.Nodes[0].Nodes);

@@ -41,14 +41,14 @@ namespace ZHTJ.Tests.Screens
             Assert.Equal("国土资源部_任务定义_" + DateTime.Now.ToString("yyyyMMdd") + ".dat", Path.GetFileName(suggested));
             Assert.True(File.Exists(file) && new FileInfo(file).Length > 0, Field<RichTextBox>(win, "txtLogs").Text);
             Assert.Contains("导出完毕", Field<RichTextBox>(win, "txtLogs").Text);
-            Assert.Empty(Boxes);
+            Assert.Empty(Messages);
         }
 
         [Fact]
         public void SendingTaskDataOnlineWritesAndUploadsTheSystemMessageOfEachReportedUnit()
         {
             AddTask(502, "2026年土地调查");
-            Exec("update tbTaskOrganInfo set AcceptStatusNum = 4 where TaskOrganID = 5022");   // 示例省的数据已填报，待上报
+            Seed.Exec("update tbTaskOrganInfo set AcceptStatusNum = 4 where TaskOrganID = 5022");   // 示例省的数据已填报，待上报
             string serverDb = Path.Combine(Seed.Folder, "server.mdb");
             using (var server = new Web.WebServer("ServerDb=" + serverDb))
             {
@@ -66,9 +66,9 @@ namespace ZHTJ.Tests.Screens
                 Field<ToolStripButton>(win, "btnConfirm").PerformClick();
                 Lib.ExchangeSeed.Reset();   // 交换引擎是进程里的单例，别的测试从头建
             }
-            Assert.Equal("5022 1 2", Scalar("select TaskOrganID || ' ' || SendManageOrganID || ' ' || ReceiveManageOrganID from tbTaskMsgInfo"));
+            Assert.Equal("5022 1 2", Seed.Scalar("select TaskOrganID || ' ' || SendManageOrganID || ' ' || ReceiveManageOrganID from tbTaskMsgInfo"));
             string text = "向您上报了示例省国土资源厅填报的任务:2026年土地调查 的任务数据";
-            Assert.Contains(text, Scalar("select TaskMsgInfo from tbTaskMsgDetailInfo").ToString());
+            Assert.Contains(text, Seed.Scalar("select TaskMsgInfo from tbTaskMsgDetailInfo").ToString());
             using (var db = new RALVAZA.Base.DataAccess.Database("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + serverDb))
                 Assert.Contains(text, db.ExecuteScalar("select TaskMsgInfo from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where TaskOrganID = 5022").ToString());
         }

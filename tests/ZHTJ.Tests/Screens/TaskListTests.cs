@@ -14,7 +14,7 @@ namespace ZHTJ.Tests.Screens
         {
             AddTask(701, "2026年土地调查");
             AddTask(702, "2026年矿产调查");
-            Exec("update tbTaskOrganInfo set AcceptStatusNum = 7 where TaskOrganID = 7022");   // 示例省已上报
+            Seed.Exec("update tbTaskOrganInfo set AcceptStatusNum = 7 where TaskOrganID = 7022");   // 示例省已上报
         }
 
         int Count(string navID)
@@ -54,10 +54,10 @@ namespace ZHTJ.Tests.Screens
             Shot("TaskList");
             Assert.Equal(3, grid.Rows.Count);
             // 再次点开(窗体激活)时重读：示例省的单位已待上报，不再列出。Xvfb 里主窗体没有输入焦点，Mono 不为程序激活发出 Activated，这里照它发出
-            Exec("update tbTaskOrganInfo set AcceptStatusNum = 4 where TaskOrganID = 7012");
+            Seed.Exec("update tbTaskOrganInfo set AcceptStatusNum = 4 where TaskOrganID = 7012");
             Call(win, "OnActivated", System.EventArgs.Empty);
             Assert.Equal(2, grid.Rows.Count);
-            Assert.Empty(Boxes);
+            Assert.Empty(Messages);
         }
     }
 }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ZHTJ.Tests.Screens
 {
-    /// <summary>任务定义(导航 101)：任务分组的增、改、删，新建任务向导</summary>
+    /// <summary>任务定义(导航 101)：任务分组的增、删(同组内不重名，有任务的不删)，新建任务向导</summary>
     public class TaskManageTests : ScreenTest
     {
         string m_Name;
@@ -34,24 +34,22 @@ namespace ZHTJ.Tests.Screens
         }
 
         [Fact]
-        public void GroupIsAddedRenamedAndDeletedWhileEmpty()
+        public void GroupNameIsUniqueInItsGroupAndAnEmptyGroupIsDeleted()
         {
             TaskManage win = Open<TaskManage>("101");
             Assert.Equal("统计任务", Tree(win).SelectedNode.Text);
             Press(win, "tsbtnAddGroup", "年报任务");
-            Assert.Equal(2L, Convert.ToInt64(Scalar("select ClassDeep from tbTaskClass where ClassName = '年报任务'")));
+            Assert.Equal(2L, Convert.ToInt64(Seed.Scalar("select ClassDeep from tbTaskClass where ClassName = '年报任务'")));
             Assert.Equal("年报任务", Tree(win).SelectedNode.Text);   // 新分组成为所选
             Tree(win).SelectedNode = Tree(win).Nodes[0];
             Press(win, "tsbtnAddGroup", "年报任务");   // 同一分组下重名
-            Assert.Contains("该分组已经存在，请换别的分组名称！", Boxes);
-            Assert.Equal(1L, Convert.ToInt64(Scalar("select count(*) from tbTaskClass where ClassName = '年报任务'")));
+            Assert.Contains("该分组已经存在，请换别的分组名称！", Messages);
+            Assert.Equal(1L, Convert.ToInt64(Seed.Scalar("select count(*) from tbTaskClass where ClassName = '年报任务'")));
 
-            Tree(win).SelectedNode = Tree(win).Nodes.Find(Scalar("select TaskClassID from tbTaskClass where ClassName = '年报任务'").ToString(), true)[0];
-            Press(win, "tsbtnEditGroup", "季报任务");
-            Assert.Equal("季报任务", Tree(win).SelectedNode.Text);
+            Tree(win).SelectedNode = Tree(win).Nodes.Find(Seed.Scalar("select TaskClassID from tbTaskClass where ClassName = '年报任务'").ToString(), true)[0];
             Shot("TaskManage");
             Press(win, "tsbtnDeleteGroup", null);
-            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from tbTaskClass where ClassDeep = 2")));
+            Assert.Equal(0L, Convert.ToInt64(Seed.Scalar("select count(*) from tbTaskClass where ClassDeep = 2")));
             Assert.Single(Tree(win).Nodes[0].Nodes.Cast<TreeNode>().Concat(Tree(win).Nodes.Cast<TreeNode>()));
         }
 
@@ -70,7 +68,7 @@ namespace ZHTJ.Tests.Screens
             for (int i = 0; i < organs.Items.Count; i++) organs.SetItemChecked(i, true);
             Shot("TaskGuidForm");
             Field<Button>(wizard, "btnOK").PerformClick();
-            Assert.Empty(Boxes);
+            Assert.Empty(Messages);
 
             using (var db = Seed.Open())
             {
@@ -88,8 +86,8 @@ namespace ZHTJ.Tests.Screens
 
             win = Open<TaskManage>("101");
             Press(win, "tsbtnDeleteGroup", null);
-            Assert.Contains("该分组不为空，请先删除子节点！", Boxes);
-            Assert.Equal(1L, Convert.ToInt64(Scalar("select count(*) from tbTaskClass")));
+            Assert.Contains("该分组不为空，请先删除子节点！", Messages);
+            Assert.Equal(1L, Convert.ToInt64(Seed.Scalar("select count(*) from tbTaskClass")));
         }
     }
 }

@@ -64,7 +64,7 @@ namespace ZHTJ.Tests.Screens
             };
             Click(win, "UserDefRelation");
             Assert.NotNull(editor);
-            Assert.Equal("802 耕地上限", Scalar("select TaskInfoID || ' ' || RelationName from tbCustomFormFieldRelation"));
+            Assert.Equal("802 耕地上限", Seed.Scalar("select TaskInfoID || ' ' || RelationName from tbCustomFormFieldRelation"));
             // 填报时的勾稽检查(FieldRelationCheck.CheckTaskRelation)按任务与表单读到这条规则
             ArrayList rules = new ArrayList();
             string err;
@@ -81,9 +81,9 @@ namespace ZHTJ.Tests.Screens
             Add(win, "btnAddTablFieldCondition", "耕地", "CUR.TBLANDSURVEY.AREAA>=0");
             Add(win, "btnAddTablFieldCondition", "林地", "CUR.TBLANDSURVEY.AREAB>=0");
             Add(win, "btnAddRecordFieldRelation", "不减", "CUR.TBLANDSURVEY.AREATOTAL>=OLD.TBLANDSURVEY.AREATOTAL");
-            Assert.Equal("1 801 合计", Scalar("select TaskFormID || ' ' || TaskInfoID || ' ' || RelationName from tbCustomFormFieldRelation where RelationNum > 0"));
-            Assert.Equal(2L, Convert.ToInt64(Scalar("select count(*) from tbCustomTableFieldRelation where RelationNum > 0 and TaskInfoID = 801")));
-            Assert.Equal("不减", Scalar("select RelationName from tbCustomRecordFieldRelation where RelationNum > 0"));
+            Assert.Equal("1 801 合计", Seed.Scalar("select TaskFormID || ' ' || TaskInfoID || ' ' || RelationName from tbCustomFormFieldRelation where RelationNum > 0"));
+            Assert.Equal(2L, Convert.ToInt64(Seed.Scalar("select count(*) from tbCustomTableFieldRelation where RelationNum > 0 and TaskInfoID = 801")));
+            Assert.Equal("不减", Seed.Scalar("select RelationName from tbCustomRecordFieldRelation where RelationNum > 0"));
 
             // 双击改名
             Field<TabControl>(win, "tabControl1").SelectedTab = Field<TabPage>(win, "tabPage3");
@@ -91,14 +91,14 @@ namespace ZHTJ.Tests.Screens
             grid.CurrentCell = grid.Rows[0].Cells[1];
             m_Name = "合计等于分项之和"; m_Expression = null;
             Call(win, "dgvFormFieldRelation_CellDoubleClick", grid, new DataGridViewCellEventArgs(1, 0));
-            Assert.Equal("合计等于分项之和", Scalar("select RelationName from tbCustomFormFieldRelation"));
+            Assert.Equal("合计等于分项之和", Seed.Scalar("select RelationName from tbCustomFormFieldRelation"));
             Shot("UserDefRelation");
 
             // 打勾删除
             grid.Rows[0].Cells[0].Value = true;
             Field<Button>(win, "btnDelFieldRelation").PerformClick();
-            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from tbCustomFormFieldRelation")));
-            Assert.Equal(new[] { "确认要删除记录吗？" }, Boxes.ToArray());
+            Assert.Equal(0L, Convert.ToInt64(Seed.Scalar("select count(*) from tbCustomFormFieldRelation")));
+            Assert.Equal(new[] { "确认要删除记录吗？" }, Messages.ToArray());
             win.Dispose();
         }
     }

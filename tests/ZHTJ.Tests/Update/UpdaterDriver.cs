@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -18,31 +17,8 @@ namespace ZHTJ.Tests.Update
         public static void Main(string[] args)
         {
             string dir = Application.StartupPath;
-            List<Form> boxes = new List<Form>();
-            List<string> texts = new List<string>();
-            bool stop = false;
-            // 关掉升级程序弹出的消息框，记下其内容
-            Thread watcher = new Thread(() =>
-            {
-                while (!stop)
-                {
-                    try // 窗体集合由界面线程改动，读到一半出错时下一轮再看
-                    {
-                        foreach (Form f in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)))
-                        {
-                            FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                            if (fi == null || !f.Visible || boxes.Contains(f)) continue;
-                            f.Invoke(new MethodInvoker(() => { f.DialogResult = DialogResult.Yes; }));
-                            boxes.Add(f);
-                            texts.Add((string)fi.GetValue(f));
-                        }
-                    }
-                    catch (Exception) { }
-                    Thread.Sleep(100);
-                }
-            }) { IsBackground = true };
-            watcher.Start();
-
+            // 升级程序弹出的消息框答“是”，记下其内容
+            DialogDriver dialogs = new DialogDriver { Answer = DialogResult.Yes };
             if (args[1] == "run")
             {
                 // 如用户所为：升级程序的入口带主程序进程ID启动，列出更新后按“安装”；进程的退出码即升级程序的
@@ -61,14 +37,13 @@ namespace ZHTJ.Tests.Update
             else
             {
                 Form form = (Form)Activator.CreateInstance(Type.GetType("Update.MainForm, update"), args[0] == "-" ? "" : args[0]);
-                Call(form, "InitDataShow");
+                DialogDriver.Call(form, "InitDataShow");
                 Write(dir, "result-check.txt", Text(form));
-                if (args[1] == "install") Call(form, "DownLoadFileForServer");
+                if (args[1] == "install") DialogDriver.Call(form, "DownLoadFileForServer");
                 Write(dir, "result-log.txt", Text(form));
             }
-            stop = true;
-            watcher.Join();
-            Write(dir, "result-boxes.txt", string.Join("\n====\n", texts.ToArray()));
+            dialogs.Dispose();
+            Write(dir, "result-boxes.txt", string.Join("\n====\n", dialogs.Messages.ToArray()));
             if (args[1] != "run") Environment.Exit(0);
         }
 
@@ -79,15 +54,7 @@ namespace ZHTJ.Tests.Update
             Write(Application.StartupPath, "result-client.txt", "started");
         }
 
-        static void Call(object o, string name)
-        {
-            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);
-        }
-
-        static string Text(Form form)
-        {
-            return ((RichTextBox)form.GetType().GetField("richTextBox1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text;
-        }
+        static string Text(Form form) { return DialogDriver.Field<RichTextBox>(form, "richTextBox1").Text; }
 
         static void Write(string dir, string name, string text)
         {

@@ -18,7 +18,7 @@ namespace ZHTJ.Tests.Update
     {
         const string ClientExe = "国土资源信息化建设情况统计网络直报系统应用端.exe";
         readonly string root = Path.Combine(Path.GetTempPath(), "zhtj-upd-" + Guid.NewGuid().ToString("N"));
-        readonly string app, srv, repo;
+        readonly string app, srv, repo = DialogDriver.Root;
         Process server;
         int exitCode;
 
@@ -27,8 +27,6 @@ namespace ZHTJ.Tests.Update
             app = Path.Combine(root, "app");
             srv = Path.Combine(root, "server");
             string bin = AppDomain.CurrentDomain.BaseDirectory;
-            repo = bin;
-            while (!Directory.Exists(Path.Combine(repo, "002_Update", "UpdateServer"))) repo = Path.GetDirectoryName(repo.TrimEnd('/'));
             Copy(Path.Combine(repo, "002_Update", "UpdateServer"), srv, SearchOption.AllDirectories);
             Copy(bin, app, SearchOption.TopDirectoryOnly);
             File.Copy(Path.Combine(repo, "002_Update", "version.xml"), Path.Combine(app, "version.xml"), true);
@@ -117,7 +115,7 @@ namespace ZHTJ.Tests.Update
         /// <summary>客户端数据库 epdmdb.mdb：由应用端的建库脚本经 Jet 替身建出</summary>
         void CreateClientDatabase()
         {
-            JetStandIn.DatabaseFile.Create(Path.Combine(app, "epdmdb.mdb"), Path.Combine(repo, "001_GALBERIXZHTJAppClient", "Database", "ZHTJ.sql"));
+            JetStandIn.DatabaseFile.Create(Path.Combine(app, "epdmdb.mdb"), ZHTJ.Tests.Database.SeededDatabase.SqlFile());
         }
 
         object Scalar(string sql)

@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
+using GALBERIX.ZHTJ.AppClient.Module;
 using GALBERIX.ZHTJ.Lib.Constant;
 using GALBERIX.ZHTJ.Lib.Manager.Tasks;
 using Xunit;
@@ -11,29 +11,20 @@ namespace ZHTJ.Tests.Web
     [Collection("LoginUser")]
     public class ExchangeTests
     {
-
-        private static int Count(RALVAZA.Base.DataAccess.Database db, string sql)
-        {
-            using (db) return Convert.ToInt32(db.ExecuteScalar(sql));
-        }
-
         [Fact]
         public void DownloadReminders_ArriveInTheClientDatabase_Once()
         {
             using (Online online = Online.LoggedIn())
             {
-                string log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
+                string log = online.Run(new FormDataUpdate(EDataOperaType.OnLineMSGImport));
                 Assert.Contains("导入成功", log);
-                using (var db = online.Client.Open())
-                {
-                    DataRow r = db.ExecuteDataset("select * from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 2").Tables[0].Rows[0];
-                    Assert.Equal("请于截止日期前完成本年度统计任务的填报并上报。", r["TaskMsgInfo"]);
-                    Assert.Equal(100001, Convert.ToInt32(r["UrgentMsgNum"]));
-                }
+                DataRow r = online.Client.Query("select * from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 2").Rows[0];
+                Assert.Equal("请于截止日期前完成本年度统计任务的填报并上报。", r["TaskMsgInfo"]);
+                Assert.Equal(100001, Convert.ToInt32(r["UrgentMsgNum"]));
                 // 本地已有的消息编号随请求送上，服务器不再给
-                log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
+                log = online.Run(new FormDataUpdate(EDataOperaType.OnLineMSGImport));
                 Assert.Contains("没有最新的消息", log);
-                Assert.Equal(1, Count(online.Client.Open(), "select count(*) from tbTaskMsgInfo"));
+                Assert.Equal(1, Convert.ToInt32(online.Client.Scalar("select count(*) from tbTaskMsgInfo")));
             }
         }
 
@@ -48,13 +39,12 @@ namespace ZHTJ.Tests.Web
                     Assert.True(TaskDataManage.SaveTaskMsgDetailInfo(db, "请尽快上报示例市的数据。", ref detail));
                     Assert.True(TaskDataManage.SaveTaskMsgInfo(db, "100002", detail, "2", "3"));
                 }
-                List<string> seen = new List<string>();
-                Dialogs.Run(EDataOperaType.OnLineMSGUpLoad, null, seen);
-                Assert.Contains(seen, s => s.Contains("操作完成"));
+                online.Run(new FormDataUpdate(EDataOperaType.OnLineMSGUpLoad));
+                Assert.Contains("操作完成!", online.Messages);
                 using (var db = online.OpenServer())
                     Assert.Equal("请尽快上报示例市的数据。", db.ExecuteScalar("select TaskMsgInfo from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 3"));
                 // 上传过的消息在本地标记为已上传（LookedUser = -1），不再上传
-                Assert.Equal(-1, Count(online.Client.Open(), "select LookedUser from tbTaskMsgInfo where ReceiveManageOrganID = 3"));
+                Assert.Equal(-1, Convert.ToInt32(online.Client.Scalar("select LookedUser from tbTaskMsgInfo where ReceiveManageOrganID = 3")));
             }
         }
 
@@ -64,13 +54,13 @@ namespace ZHTJ.Tests.Web
             using (Online online = Online.LoggedIn())
             {
                 online.User.KeySerialNum = "YWYYYWYNYYW";
-                string log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
+                string log = online.Run(new FormDataUpdate(EDataOperaType.OnLineMSGImport));
                 Assert.Contains("用户名称或者序列号输入有误。", log);
-                Assert.Equal(0, Count(online.Client.Open(), "select count(*) from tbTaskMsgInfo"));
+                Assert.Equal(0, Convert.ToInt32(online.Client.Scalar("select count(*) from tbTaskMsgInfo")));
                 // 数据包交换（WebClient → DataUpdate2）同样被拒绝，任务不导入
-                log = Dialogs.Run(EDataOperaType.WebDataImportAuto, null, null);
+                log = online.Run(new FormDataUpdate(EDataOperaType.WebDataImportAuto));
                 Assert.Contains("获取网络服务器数据包异常:用户名称或者序列号输入有误。", log);
-                Assert.Equal(0, Count(online.Client.Open(), "select count(*) from tbTaskInfo"));
+                Assert.Equal(0, Convert.ToInt32(online.Client.Scalar("select count(*) from tbTaskInfo")));
             }
         }
 
@@ -81,7 +71,7 @@ namespace ZHTJ.Tests.Web
             {
                 online.Server.Dispose();
                 online.Server = null;
-                string log = Dialogs.Run(EDataOperaType.OnLineMSGImport, null, null);
+                string log = online.Run(new FormDataUpdate(EDataOperaType.OnLineMSGImport));
                 Assert.Contains("服务器出现异常", log);
                 Assert.Contains("没有最新的消息，导入终止", log);
             }

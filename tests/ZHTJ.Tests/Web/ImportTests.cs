@@ -1,12 +1,12 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Windows.Forms;
 using GALBERIX.ZHTJ.AppClient;
 using GALBERIX.ZHTJ.Lib.Constant;
 using GALBERIX.ZHTJ.Lib.Manager.Tasks;
 using GALBERIX.ZHTJ.Lib.Module.Tasks;
+using RALVAZA.Windows.Event;
 using Xunit;
+using FormDataUpdate = GALBERIX.ZHTJ.AppClient.Module.FormDataUpdate;
 
 namespace ZHTJ.Tests.Web
 {
@@ -14,11 +14,9 @@ namespace ZHTJ.Tests.Web
     [Collection("LoginUser")]
     public class ImportTests
     {
-
         private static int Tasks(Online online)
         {
-            using (var db = online.Client.Open())
-                return Convert.ToInt32(db.ExecuteScalar("select count(*) from tbTaskInfo where TaskInfoID = 100001"));
+            return Convert.ToInt32(online.Client.Scalar("select count(*) from tbTaskInfo where TaskInfoID = 100001"));
         }
 
         [Fact]
@@ -26,7 +24,7 @@ namespace ZHTJ.Tests.Web
         {
             using (Online online = Online.LoggedIn())
             {
-                string log = Dialogs.Run(EDataOperaType.WebDataImportAuto, null, null);
+                string log = online.Run(new FormDataUpdate(EDataOperaType.WebDataImportAuto));
                 Assert.Contains("更新完毕", log);
                 Assert.Equal(1, Tasks(online));
                 // 上级(机构 1)发布给示例省的任务进了它的待办箱（需要我填报的任务，导航 37）
@@ -37,19 +35,20 @@ namespace ZHTJ.Tests.Web
         }
 
         [Fact]
-        public void UpdatePrompt_FetchBoth_LoginTimeUpdateBringsTasksThenReminders()
+        public void UpdatePromptOfTheMainWindowBringsTasksAndRemindersAndTheToolbarEventOpensTheToDoBox()
         {
             using (Online online = Online.LoggedIn())
+            using (FormMain main = new FormMain())
             {
-                // 登录后的提示（默认“同时获取”）按下“获取更新”
-                OptionForm prompt = new OptionForm();
-                prompt.Shown += delegate { ((Button)Dialogs.Field(prompt, "button2")).PerformClick(); };
-                Assert.Equal(DialogResult.OK, prompt.ShowDialog());
-                Assert.Equal(EDataOperaType.Login, prompt.m_OPType);
-                Dialogs.Run(prompt.m_OPType, null, null);
+                DialogDriver.RegisterWindows();
+                // 联网登录后主窗体显示时提示获取更新(默认“同时获取”)：按“获取更新”，进度窗体做完后关掉
+                main.Show();
+                DialogDriver.Wait(() => online.Closed.Count > 0);
                 Assert.Equal(1, Tasks(online));
-                using (var db = online.Client.Open())
-                    Assert.Equal(1, Convert.ToInt32(db.ExecuteScalar("select count(*) from tbTaskMsgInfo where ReceiveManageOrganID = 2")));
+                Assert.Equal(1, Convert.ToInt32(online.Client.Scalar("select count(*) from tbTaskMsgInfo where ReceiveManageOrganID = 2")));
+                // 数据更新后转到待办箱
+                CommonEventCenter.SendEventToToolBar(this, new CommonEventArgs(null));
+                Assert.Equal("TaskImport", main.ActiveMdiChild.GetType().Name);
             }
         }
 
@@ -58,9 +57,8 @@ namespace ZHTJ.Tests.Web
         {
             using (Online online = Online.LoggedIn())
             {
-                List<string> seen = new List<string>();
-                Dialogs.Run(EDataOperaType.WebDataImport, null, seen);
-                Assert.Contains(seen, s => s.Contains("已成功获取任务列表"));
+                online.Run(new FormDataUpdate(EDataOperaType.WebDataImport));
+                Assert.Contains("已成功获取任务列表，请选择要导入本地的任务", online.Messages);
                 Assert.Equal(1, Tasks(online));
             }
         }
@@ -70,15 +68,15 @@ namespace ZHTJ.Tests.Web
         {
             using (Online online = Online.LoggedIn())
             {
-                Dialogs.Run(EDataOperaType.WebDataImportAuto, null, null);
+                online.Run(new FormDataUpdate(EDataOperaType.WebDataImportAuto));
                 Assert.Equal(1, Tasks(online));
                 foreach (EDataOperaType op in new[] { EDataOperaType.FileExportTask, EDataOperaType.FileExportTaskData })
                 {
-                    List<string> seen = new List<string>();
-                    string log = Dialogs.Run(op, f => f._ExportData = new ArrayList { new TaskPack { TaskOrgID = "2", TaskInfoID = "100001" } }, seen);
+                    online.Messages.Clear();
+                    string log = online.Run(new FormDataUpdate(op) { _ExportData = new ArrayList { new TaskPack { TaskOrgID = "2", TaskInfoID = "100001" } } });
                     Assert.DoesNotContain("异常", log);
                     Assert.DoesNotContain("失败", log);
-                    Assert.Contains(seen, s => s.Contains("操作完成"));
+                    Assert.Contains("操作完成!", online.Messages);
                 }
             }
         }

@@ -17,9 +17,9 @@ namespace ZHTJ.Tests.Web
 
     /// <summary>
     /// 联网的应用端：一份应用端库（种子数据）、一台用自己服务端库的替身服务器（登录时把应用端库的连接串交给应用端），
-    /// 以及经应用端自己的登录（FormLogin.Login）登录的用户
+    /// 经应用端自己的登录（FormLogin.Login）登录的用户，以及应答对话框的助手
     /// </summary>
-    public sealed class Online : IDisposable
+    public sealed class Online : DialogDriver
     {
         public const string UserName = "2100002";
         public const string Password = "123456";
@@ -64,8 +64,9 @@ namespace ZHTJ.Tests.Web
             return new RALVAZA.Base.DataAccess.Database("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + ServerDb);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
+            base.Dispose();
             if (Server != null) Server.Dispose();
             Client.Dispose();
         }

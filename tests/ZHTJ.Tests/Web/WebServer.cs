@@ -50,11 +50,7 @@ namespace ZHTJ.Tests.Web
         /// <summary>与测试同一配置（bin/Debug 或 bin/Release）构建出的 WebServices.exe</summary>
         private static string Exe()
         {
-            DirectoryInfo bin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
-            for (DirectoryInfo d = bin; d != null; d = d.Parent)
-                if (File.Exists(Path.Combine(d.FullName, "ZHTJ.sln")))
-                    return Path.Combine(d.FullName, "stubs", "WebServices", "bin", bin.Name, "WebServices.exe");
-            throw new FileNotFoundException("ZHTJ.sln");
+            return Path.Combine(DialogDriver.Root, "stubs", "WebServices", "bin", Path.GetFileName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\')), "WebServices.exe");
         }
     }
 }

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace ZHTJ.Tests.Windows
 {
-    public class CommonFormTests : WindowsTest
+    public class CommonFormTests : ScreenTest
     {
         private static TreeNode Find(TreeView tv, string text)
         {
@@ -39,7 +39,7 @@ namespace ZHTJ.Tests.Windows
         [Fact]
         public void SelectTree_MultipleCollectsTickedNodesUnderEveryRoot()
         {
-            using (RALVAZA.Base.DataAccess.Database db = Db.Open())
+            using (RALVAZA.Base.DataAccess.Database db = Seed.Open())
             {
                 db.ExecuteNonQuery("insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,SortNum) values (4,'另一部',1,4,4)");
                 db.ExecuteNonQuery("insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,Class2ID,SortNum) values (5,'另一厅',2,4,5,5)");
@@ -48,7 +48,7 @@ namespace ZHTJ.Tests.Windows
             TreeView tv = Field<TreeView>(form, "treeView1");
             Find(tv, "示例市国土资源局").Checked = true;
             Find(tv, "另一厅").Checked = true;
-            Shot(form, "selecttree");
+            Shot("selecttree");
             object sent = null;
             RALVAZA.Windows.Event.CommonEventHandler listener = (s, e) => sent = e.EventParam;
             RALVAZA.Windows.Event.CommonEventCenter.OnEventToSelectTreeForm += listener;
@@ -104,12 +104,12 @@ namespace ZHTJ.Tests.Windows
             entity.FormName = "机构信息表";
             entity.FormXML = "<root><Form><Width>400</Width><Height>300</Height></Form></root>";
             string err;
-            using (RALVAZA.Base.DataAccess.Database db = Db.Open())
+            using (RALVAZA.Base.DataAccess.Database db = Seed.Open())
                 Assert.True(CustomFormEntityManager.saveCustomFormEntity(db, ref entity, 1, out err), err);
             Assert.NotEqual("-1", entity.FormID);
 
             CustomFormEntity loaded;
-            using (RALVAZA.Base.DataAccess.Database db = Db.Open())
+            using (RALVAZA.Base.DataAccess.Database db = Seed.Open())
                 Assert.True(CustomFormEntityManager.creatCustomFormEntity(db, entity.FormID, out loaded, out err), err);
             Assert.Equal("机构信息表", loaded.FormName);
             Assert.Equal(entity.FormXML, loaded.FormXML);

@@ -6,18 +6,15 @@ using Xunit;
 
 namespace ZHTJ.Tests.Windows
 {
-    public class MetadataTests : WindowsTest
+    public class MetadataTests : ScreenTest
     {
         public MetadataTests()
         {
-            using (RALVAZA.Base.DataAccess.Database db = Db.Open())
-            {
-                db.ExecuteNonQuery("insert into Sys_TableDef(TABLE_ID,TABLE_NAME,TABLE_DESC) values (900,'Sys_OrganClass','机构表')");
-                db.ExecuteNonQuery("insert into Sys_TableFieldDef(FIELD_ID,TABLE_ID,FIELD_NAME,FIELD_TYPE) values (901,900,'ClassName','C')");
-                db.ExecuteNonQuery("insert into Sys_BizViewDef(BizView_ID,BizView_NAME,SelectSQL,BizViewClassID,AliasName) values (90,'OrganView','select * from Sys_OrganClass',1,'O')");
-                db.ExecuteNonQuery("insert into Sys_BizViewTableDef(BizTable_ID,VIEW_ID,TABLE_ID,BizView_AliasName,UPDATEROLE) values (91,90,900,'O',1)");
-                db.ExecuteNonQuery("insert into Sys_BizViewFieldDef(BizField_ID,BizTable_ID,FIELD_ID,AliasName,ShowName,DataType,isBizKey,isLookup,isVisible,isRequired,SortNum) values (92,91,901,'ORGANNAME','机构名称','C',0,0,1,1,1)");
-            }
+            Seed.Exec("insert into Sys_TableDef(TABLE_ID,TABLE_NAME,TABLE_DESC) values (900,'Sys_OrganClass','机构表')",
+                "insert into Sys_TableFieldDef(FIELD_ID,TABLE_ID,FIELD_NAME,FIELD_TYPE) values (901,900,'ClassName','C')",
+                "insert into Sys_BizViewDef(BizView_ID,BizView_NAME,SelectSQL,BizViewClassID,AliasName) values (90,'OrganView','select * from Sys_OrganClass',1,'O')",
+                "insert into Sys_BizViewTableDef(BizTable_ID,VIEW_ID,TABLE_ID,BizView_AliasName,UPDATEROLE) values (91,90,900,'O',1)",
+                "insert into Sys_BizViewFieldDef(BizField_ID,BizTable_ID,FIELD_ID,AliasName,ShowName,DataType,isBizKey,isLookup,isVisible,isRequired,SortNum) values (92,91,901,'ORGANNAME','机构名称','C',0,0,1,1,1)");
         }
 
         [Fact]
@@ -34,6 +31,9 @@ namespace ZHTJ.Tests.Windows
             Assert.Equal("CLASSNAME", field.Name);
             Assert.Equal("SYS_ORGANCLASS", field.TableName);
             Assert.Equal(1, field.IsRequired);
+            // 读不出的视图报业务异常，名称、原因与办法取自异常字典(Sys_ExceptionDic)
+            var ex = Assert.Throws<RALVAZA.Base.Exceptions.ExBusiness>(() => new BizViewManager().getEntityByKey(99, out err));
+            Assert.Equal("业务视图读取失败 业务视图定义不存在或无法读取 检查业务视图定义及数据库连接", ex.Name + " " + ex.Cause + " " + ex.Solution);
         }
 
         [Fact]

@@ -64,11 +64,11 @@ namespace ZHTJ.Tests.Windows
             };
 
             tick();   // 勾上“可用”
-            Assert.Equal("1", Scalar(rows).ToString());
+            Assert.Equal("1", Seed.Scalar(rows).ToString());
             Assert.True(usable());
 
             tick();   // 取消
-            Assert.Null(Scalar(rows));
+            Assert.Null(Seed.Scalar(rows));
             Assert.False(usable());
         }
 
@@ -94,7 +94,7 @@ namespace ZHTJ.Tests.Windows
                 // 选了角色，再点进对象树：树得到焦点时选中第一项(与 Windows 相同)，在消息循环里读已授权限
                 grantees.SelectedNode = grantees.Nodes[0];
                 objects.Focus();
-                for (int i = 0; i < 100 && shown == null; i++) { Application.DoEvents(); Thread.Sleep(50); }
+                Wait(() => shown != null);
             }
             finally { Application.ThreadException -= handler; }
             Assert.Contains("isnull", shown);
@@ -102,7 +102,7 @@ namespace ZHTJ.Tests.Windows
             Assert.Same(objects.Nodes[0], objects.SelectedNode);
             Assert.True(form.Visible && Main.Visible);
             Call(form, "dgvObjPerm_CellClick", Field<DataGridView>(form, "dgvObjPerm"), new DataGridViewCellEventArgs(0, 1));   // 程序继续：“不可用”照样存下
-            Assert.Equal("2", Scalar("select PermTypeID from Sys_ObjPerm where ObjTypeID=1 and ObjectID='1' and UserRoleID=1").ToString());
+            Assert.Equal("2", Seed.Scalar("select PermTypeID from Sys_ObjPerm where ObjTypeID=1 and ObjectID='1' and UserRoleID=1").ToString());
         }
     }
 }
