@@ -37,7 +37,9 @@ namespace ZHTJ.Tests.Base
             Hashtable opened = (Hashtable)clientAgain.DecryptObject(sealedAnswer);
             Assert.Equal("2009年统计", opened["任务"]);
             Assert.Equal(12, opened["行数"]);
-            Assert.ThrowsAny<Exception>(() => server.Decrypt(sealedAnswer));
+            // 别的私钥解不开：Mono 的 PKCS#1 解密不总是报错，但得不到原来的对象
+            try { Assert.Null(server.DecryptObject(sealedAnswer)); }
+            catch (Exception e) when (!(e is Xunit.Sdk.XunitException)) { }
         }
 
         [Fact]
