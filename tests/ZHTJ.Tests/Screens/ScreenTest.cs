@@ -30,6 +30,15 @@ namespace ZHTJ.Tests
         private readonly HashSet<Form> m_Handled = new HashSet<Form>();
         private readonly Timer m_Timer = new Timer { Interval = 100 };
 
+        /// <summary>
+        /// 窗体事件中未处理的异常如程序的 Main 那样处理后继续(写到错误输出)：Mono 没有处理时调用 Application.Exit，
+        /// 以后的窗体都被关掉
+        /// </summary>
+        static DialogDriver()
+        {
+            Application.ThreadException += (s, e) => Console.Error.WriteLine(e.Exception);
+        }
+
         public DialogDriver()
         {
             m_Timer.Tick += delegate
