@@ -14,23 +14,13 @@ namespace ZHTJ.Tests.Windows
 {
     public class CommonFormTests : ScreenTest
     {
-        private static TreeNode Find(TreeView tv, string text)
-        {
-            foreach (TreeNode n in tv.Nodes)
-            {
-                if (n.Text == text) return n;
-                TreeNode found = FindIn(n, text);
-                if (found != null) return found;
-            }
-            return null;
-        }
+        private static TreeNode Find(TreeView tv, string text) { return Find(tv.Nodes, text); }
 
-        private static TreeNode FindIn(TreeNode parent, string text)
+        private static TreeNode Find(TreeNodeCollection nodes, string text)
         {
-            foreach (TreeNode n in parent.Nodes)
+            foreach (TreeNode n in nodes)
             {
-                if (n.Text == text) return n;
-                TreeNode found = FindIn(n, text);
+                TreeNode found = n.Text == text ? n : Find(n.Nodes, text);
                 if (found != null) return found;
             }
             return null;
