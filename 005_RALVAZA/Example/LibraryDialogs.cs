@@ -32,36 +32,29 @@ user.DbConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + file;
 string err;
 if (!GALBERIX.ZHTJ.AppClient.FormLogin.Login(user, "1100001", "123456", out err)) { Console.WriteLine(err); Environment.Exit(1); }
 Database.DefaultConnString = user.DbConnString;
-Func<string, DataSet> query = sql => { using (Database db = new Database()) return db.ExecuteDataset(sql); };
-Action<string> rows = sql => { foreach (DataRow r in query(sql).Tables[0].Rows) Console.WriteLine("    " + string.Join(" | ", r.ItemArray)); };
+Func<string, object, DataSet> query = (sql, value) => { using (Database db = new Database()) return db.ExecuteDataset(sql, value == null ? new IDataParameter[0] : new IDataParameter[] { db.MakeInParam("@UserID", OleDbType.Integer, 4, value) }); };
+Action<string, object> rows = (sql, value) => { foreach (DataRow r in query(sql, value).Tables[0].Rows) Console.WriteLine("    " + string.Join(" | ", r.ItemArray)); };
 Console.WriteLine("示例库 " + file + "，登录用户 " + user.UserID + "(机构 " + user.OrganID + ")");
 
 // FormUserInfo：新增用户(选角色、所属机构)，再修改其名称
 Console.WriteLine("1. new FormUserInfo()：" + new FormUserInfo().ShowDialog());
-string id = query("select max(UserID) from Sys_UserDef").Tables[0].Rows[0][0].ToString();
-rows("select UserID,UserSerialNum,UserName,PassWD,KeySerialNum from Sys_UserDef where UserID=" + id);
-rows("select 'role',RoleClassID from Sys_UserRoleRelation where UserID=" + id + " union all select 'organ',OrganClassID from Sys_UserOrganRelation where UserID=" + id);
-DataRow u = query("select * from Sys_UserDef where UserID=" + id).Tables[0].Rows[0];
+string id = query("select max(UserID) from Sys_UserDef", null).Tables[0].Rows[0][0].ToString();
+rows("select UserID,UserSerialNum,UserName,PassWD,KeySerialNum from Sys_UserDef where UserID=?", id);
+rows("select 'organ',OrganClassID from Sys_UserOrganRelation where UserID=?", id);
+rows("select 'role',RoleClassID from Sys_UserRoleRelation where UserID=?", id);
+DataRow u = query("select * from Sys_UserDef where UserID=?", id).Tables[0].Rows[0];
 Console.WriteLine("2. new FormUserInfo(id, serial, name, pwd)：" + new FormUserInfo(id, u["UserSerialNum"].ToString(), u["UserName"].ToString(), u["PassWD"].ToString()).ShowDialog());
-rows("select UserID,UserName,PassWD from Sys_UserDef where UserID=" + id);
+rows("select UserID,UserName,PassWD from Sys_UserDef where UserID=?", id);
 
-// FormUserOrgRelation：给该用户再加机构(对话框返回机构主键，调用者写关联)
-DataSet organs = query("select OrganClassID,ClassName from Sys_OrganClass where OrganClassID not in (select OrganClassID from Sys_UserOrganRelation where UserID=" + id + ")");
-FormUserOrgRelation rel = new FormUserOrgRelation(organs);
+// FormUserOrgRelation：从该用户尚未归属的机构中选择，对话框返回所选机构的主键
+FormUserOrgRelation rel = new FormUserOrgRelation(query("select OrganClassID,ClassName from Sys_OrganClass where OrganClassID not in (select OrganClassID from Sys_UserOrganRelation where UserID=?)", id));
 rel.PKField = "OrganClassID";
 Console.WriteLine("3. new FormUserOrgRelation(ds)：" + rel.ShowDialog() + " PKValues=" + rel.PKValues);
-if (rel.DialogResult == DialogResult.OK)
-    using (Database db = new Database())
-        foreach (string organ in rel.PKValues.Split(','))
-            db.ExecuteNonQuery("insert into Sys_UserOrganRelation(UserOrganID,UserID,OrganClassID) values (?,?,?)", new IDataParameter[] {
-                db.MakeInParam("@UserOrganID", OleDbType.Integer, 4, RALVAZA.Base.Utility.Utility.getMaxPKVlaue(db, "Sys_UserOrganRelation", "UserOrganID", user.OrganID)),
-                db.MakeInParam("@UserID", OleDbType.Integer, 4, id), db.MakeInParam("@OrganClassID", OleDbType.Integer, 4, organ) });
-rows("select UserOrganID,UserID,OrganClassID from Sys_UserOrganRelation where UserID=" + id);
 
 // SelectTreeForm：多选机构，结果由 CommonEventCenter.OnEventToSelectTreeForm 送出
 CommonEventCenter.OnEventToSelectTreeForm += (s, e) => { foreach (KeyValuePair<string, DataRow> p in (Dictionary<string, DataRow>)e.EventParam) Console.WriteLine("    事件 OnEventToSelectTreeForm：" + p.Key + " " + p.Value["ClassName"]); };
 Console.WriteLine("4. new SelectTreeForm(\"选择机构\", \"Sys_OrganClass\", true, false, \"OrganClassID\", \"CLASS\", false)：");
-DialogResult shown = new SelectTreeForm("选择机构", "Sys_OrganClass", true, false, "OrganClassID", "CLASS", false).ShowDialog();
+new SelectTreeForm("选择机构", "Sys_OrganClass", true, false, "OrganClassID", "CLASS", false).ShowDialog();
 
 // ParamterFieldForm：新建一个报表参数字段，再编辑它
 ArrayList fields = new ArrayList();
@@ -72,10 +65,14 @@ foreach (ParamterField f in fields) Console.WriteLine("    " + f.Name + " | " + 
 CustomFormEntity entity = new CustomFormEntity();
 entity.FormName = "机构信息表";
 entity.FormXML = "<root><Form><Width>400</Width><Height>300</Height></Form></root>";
-using (Database db = new Database()) CustomFormEntityManager.saveCustomFormEntity(db, ref entity, user.OrganID, out err);
-CustomFormEntity loaded;
-using (Database db = new Database()) CustomFormEntityManager.creatCustomFormEntity(db, entity.FormID, out loaded, out err);
-Console.WriteLine("6. saveCustomFormEntity → FORM_ID " + entity.FormID + "；creatCustomFormEntity → " + loaded.FormName + " " + loaded.FormXML + err);
+CustomFormEntity loaded = null;
+bool saved;
+using (Database db = new Database()) saved = CustomFormEntityManager.saveCustomFormEntity(db, ref entity, user.OrganID, out err);
+if (saved)
+    using (Database db = new Database()) saved = CustomFormEntityManager.creatCustomFormEntity(db, entity.FormID, out loaded, out err);
+Console.WriteLine("6. saveCustomFormEntity → FORM_ID " + entity.FormID + "；creatCustomFormEntity → " + (saved ? loaded.FormName + " " + loaded.FormXML : err));
 
-// FormUserUnAttach2Org(未归属机构的用户)经 DBHelper 读写，连接串取自 NORVIRIA_ManageClient.xml，只在 SQL Server 上运行：示例到此为止
-Console.WriteLine("7. new FormUserUnAttach2Org()：只在 SQL Server 上运行(DBHelper)，本地库不打开");
+// FormUserUnAttach2Org：列出没有机构关联的用户并删除选定者；经 DBHelper 读写，其连接串(平时取自 NORVIRIA_ManageClient.xml)指向示例库
+DBHelper.ConnectionString = user.DbConnString;
+Console.WriteLine("7. new FormUserUnAttach2Org()：" + new FormUserUnAttach2Org().ShowDialog());
+rows("select UserID,UserName from Sys_UserDef", null);

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using static RALVAZA.Base.Utility.Utility;
+using RALVAZA.Base.Utility;
 
 namespace RALVAZA.Windows.FormDesign.Entity
 {
@@ -78,14 +78,14 @@ namespace RALVAZA.Windows.FormDesign.Entity
         public CustomFormEntity(DataRow dr)
         {
             m_FormID = dr["FORM_ID"].ToString();
-            m_FormClassID = ToInt(dr["FormClassID"]);
+            m_FormClassID = Utility.ToInt(dr["FormClassID"]);
             m_FormVerNo = dr["FORM_VERNO"].ToString();
             m_FormName = dr["FORM_NAME"].ToString();
             m_FormDesc = dr["FORM_DESC"].ToString();
-            m_FormCreatorID = ToInt(dr["FORM_CREATORID"]);
+            m_FormCreatorID = Utility.ToInt(dr["FORM_CREATORID"]);
             m_FormCreatDate = dr["FORM_CREATEDATE"] == DBNull.Value ? m_FormCreatDate : Convert.ToDateTime(dr["FORM_CREATEDATE"]).ToString("yyyy-MM-dd HH:mm:ss");
-            m_FormType = ToInt(dr["Form_Type"]);
-            m_BizViewID = ToInt(dr["BizView_ID"]);
+            m_FormType = Utility.ToInt(dr["Form_Type"]);
+            m_BizViewID = Utility.ToInt(dr["BizView_ID"]);
             m_FormCode = dr["Form_Code"].ToString();
             m_FormXML = dr["Form_XML"].ToString();
         }

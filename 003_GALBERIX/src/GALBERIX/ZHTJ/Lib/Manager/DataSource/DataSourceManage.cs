@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using GALBERIX.ZHTJ.Lib.Entity.DataSource;
 using RALVAZA.Base.DataAccess;
-using static RALVAZA.Base.Utility.Utility;
+using RALVAZA.Base.Utility;
 
 namespace GALBERIX.ZHTJ.Lib.Manager.DataSource
 {
@@ -47,17 +47,17 @@ namespace GALBERIX.ZHTJ.Lib.Manager.DataSource
             foreach (DataRow dr in ds.Tables[0].Rows)
             {
                 Sys_BizViewFieldDefInfo info = new Sys_BizViewFieldDefInfo();
-                info.BizField_ID = ToInt(dr["BizField_ID"]);
+                info.BizField_ID = Utility.ToInt(dr["BizField_ID"]);
                 info.AliasName = dr["AliasName"].ToString();
                 info.OldAliasName = info.AliasName;
                 info.ShowName = dr["ShowName"].ToString();
                 info.DataType = dr["DataType"].ToString();
-                info.Length = ToInt(dr["FIELD_LEN"]);
-                info.Prec = ToInt(dr["FIELD_PRE"]);
-                info.isBizKey = ToInt(dr["FIELD_PK"]);
-                info.FIELD_ISNULL = ToInt(dr["FIELD_ISNULL"]);
-                info.isLookup = ToInt(dr["isLookup"]);
-                info.LKBizTable_ID = ToInt(dr["LKBizTable_ID"]);
+                info.Length = Utility.ToInt(dr["FIELD_LEN"]);
+                info.Prec = Utility.ToInt(dr["FIELD_PRE"]);
+                info.isBizKey = Utility.ToInt(dr["FIELD_PK"]);
+                info.FIELD_ISNULL = Utility.ToInt(dr["FIELD_ISNULL"]);
+                info.isLookup = Utility.ToInt(dr["isLookup"]);
+                info.LKBizTable_ID = Utility.ToInt(dr["LKBizTable_ID"]);
                 info.LKField_Name = dr["LKField_Name"].ToString();
                 info.LKValueField_Name = dr["LKValueField_Name"].ToString();
                 fieldList.Add(info);
