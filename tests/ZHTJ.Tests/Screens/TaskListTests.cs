@@ -53,6 +53,13 @@ namespace ZHTJ.Tests.Screens
             DataGridView grid = win.Controls.Find("devgrcTaskList", true)[0].Controls.OfType<DataGridView>().First();
             Shot("TaskList");
             Assert.Equal(3, grid.Rows.Count);
+            // 双击的第一下落在当前单元格上：表格不进入单元格编辑，第二下仍到表格(双击打开该行的任务报表)
+            grid.CurrentCell = grid.Rows[0].Cells[2];
+            System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(2, 0, false);
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+            Call(grid, "OnMouseDown", click);
+            Call(grid, "OnMouseUp", click);
+            Assert.False(grid.IsCurrentCellInEditMode);
             // 再次点开(窗体激活)时重读：示例省的单位已待上报，不再列出。Xvfb 里主窗体没有输入焦点，Mono 不为程序激活发出 Activated，这里照它发出
             Seed.Exec("update tbTaskOrganInfo set AcceptStatusNum = 4 where TaskOrganID = 7012");
             Call(win, "OnActivated", System.EventArgs.Empty);

@@ -58,6 +58,8 @@ namespace GALBERIX.ZHTJ.AppClient.Module.TaskManage
                     if (grid != null && ds != null)
                     {
                         grid.DataSource = ds.Tables[0];
+                        // 不可编辑：双击单元格打开任务行，而不是编辑单元格
+                        ((GridView)grid.MainView).OptionsBehavior.Editable = false;
                         break;
                     }
                 }
