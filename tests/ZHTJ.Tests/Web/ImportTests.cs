@@ -24,6 +24,7 @@ namespace ZHTJ.Tests.Web
         {
             using (Online online = Online.LoggedIn())
             {
+                online.Answer = System.Windows.Forms.DialogResult.Yes;   // 操作完成!转到待办箱…：是(进度窗体自行关闭)
                 string log = online.Run(new FormDataUpdate(EDataOperaType.WebDataImportAuto));
                 Assert.Contains("更新完毕", log);
                 Assert.Equal(1, Tasks(online));
@@ -31,6 +32,12 @@ namespace ZHTJ.Tests.Web
                 int todo;
                 using (var db = online.Client.Open()) TaskListManage.GetDataCount(db, online.User, "37", "", "", out todo);
                 Assert.Equal(1, todo);
+
+                // 同一次运行里再次导入
+                online.Client.Exec("delete from tbTaskInfo where TaskInfoID = 100001");
+                log = online.Run(new FormDataUpdate(EDataOperaType.WebDataImportAuto));
+                Assert.Equal(1, Tasks(online));
+                Assert.Contains("更新完毕", log);
             }
         }
 
