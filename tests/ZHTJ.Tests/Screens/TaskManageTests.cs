@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ZHTJ.Tests.Screens
 {
-    /// <summary>任务定义(导航 101)：任务分组的增、删(同组内不重名，有任务的不删)，新建任务向导</summary>
+    /// <summary>任务定义(导航 101)：任务分组的增、改名、删(同组内不重名，有任务的不删)，新建任务向导</summary>
     public class TaskManageTests : ScreenTest
     {
         string m_Name;
@@ -34,7 +34,7 @@ namespace ZHTJ.Tests.Screens
         }
 
         [Fact]
-        public void GroupNameIsUniqueInItsGroupAndAnEmptyGroupIsDeleted()
+        public void GroupNameIsUniqueInItsGroupOnAddAndRenameAndAnEmptyGroupIsDeleted()
         {
             TaskManage win = Open<TaskManage>("101");
             Assert.Equal("统计任务", Tree(win).SelectedNode.Text);
@@ -45,12 +45,19 @@ namespace ZHTJ.Tests.Screens
             Press(win, "tsbtnAddGroup", "年报任务");   // 同一分组下重名
             Assert.Contains("该分组已经存在，请换别的分组名称！", Messages);
             Assert.Equal(1L, Convert.ToInt64(Seed.Scalar("select count(*) from tbTaskClass where ClassName = '年报任务'")));
+            // 同级的另一分组改成“年报任务”被拒，改成新名称可以
+            Press(win, "tsbtnAddGroup", "季报任务");
+            Messages.Clear();
+            Press(win, "tsbtnEditGroup", "年报任务");
+            Assert.Equal(new[] { "该分组已经存在，请换别的分组名称！" }, Messages.ToArray());
+            Press(win, "tsbtnEditGroup", "月报任务");
+            Assert.Equal(new[] { "年报任务", "月报任务" }, Tree(win).Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
 
             Tree(win).SelectedNode = Tree(win).Nodes.Find(Seed.Scalar("select TaskClassID from tbTaskClass where ClassName = '年报任务'").ToString(), true)[0];
             Shot("TaskManage");
             Press(win, "tsbtnDeleteGroup", null);
-            Assert.Equal(0L, Convert.ToInt64(Seed.Scalar("select count(*) from tbTaskClass where ClassDeep = 2")));
-            Assert.Single(Tree(win).Nodes[0].Nodes.Cast<TreeNode>().Concat(Tree(win).Nodes.Cast<TreeNode>()));
+            Assert.Equal("月报任务", Seed.Scalar("select ClassName from tbTaskClass where ClassDeep = 2"));
+            Assert.Equal("月报任务", Assert.Single(Tree(win).Nodes[0].Nodes.Cast<TreeNode>()).Text);
         }
 
         [Fact]

@@ -319,7 +319,12 @@ namespace RALVAZA.Windows.Module.ClassTree
             if (Info == null || SelectedClassID == "")
                 return;
             string strName = InputGroupName("重命名分组", m_TreeNode.Text);
-            if (strName == null || strName == m_TreeNode.Text || !CheckRepeat(Info.TableName, Info.LableNameField, strName))
+            // 子类按所选分组查它下面的分组(新分组建在那里)；重命名的分组要与同级的比较，检查时选它的上级分组(最上层的分组照旧)
+            TreeNode node = m_TreeNode;
+            m_TreeNode = node.Parent ?? node;
+            bool bRefused = strName == null || strName == node.Text || !CheckRepeat(Info.TableName, Info.LableNameField, strName);
+            m_TreeNode = node;
+            if (bRefused)
                 return;
             Hashtable fields = new Hashtable();
             fields[Info.LableNameField] = strName;
