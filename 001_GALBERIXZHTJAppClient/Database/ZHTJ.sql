@@ -169,56 +169,56 @@ INSERT INTO Sys_BizNavigation VALUES
  (101, 1, '101', '任务定义', 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage', 0, 0, 1, 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage',
   '<DataClassTreeNodeInfo><Lable>任务定义</Lable><TableName>tbTaskClass</TableName><PrimaryKey>TaskClassID</PrimaryKey><ForeignKey>TaskClassID</ForeignKey>'
   || '<LableNameField>ClassName</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.Tasks.TaskManage</DataWinName><DataInfo><TableName>tbTaskInfo</TableName><Controls>'
-  || '<ControlInfo><Lable>新建任务</Lable><LableName>AddTask</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>自定义勾稽关系</Lable><LableName>UserDefRelation</LableName><OrderNr>2</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>1</ID><Lable>新建任务</Lable><LableName>AddTask</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>2</ID><Lable>自定义勾稽关系</Lable><LableName>UserDefRelation</LableName><OrderNr>2</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (37, 1, '37', '需要我填报的任务', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport', 0, 0, 2, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport',
   '<DataClassTreeNodeInfo><Lable>需要我填报的任务</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImport</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>上传消息</Lable><LableName>btnUploadMsg</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>3</ID><Lable>上传消息</Lable><LableName>btnUploadMsg</LableName><OrderNr>1</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (102, 1, '102', '催办消息', 'GALBERIX.ZHTJ.AppClient.Module.Tasks.MessageListForm', 0, 0, 3, 'GALBERIX.ZHTJ.AppClient.Module.Tasks.MessageListForm',
   '<DataClassTreeNodeInfo><Lable>催办消息</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.Tasks.MessageListForm</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>未读消息</Lable><LableName>ViewUnreadMsg</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>全部消息</Lable><LableName>ViewAllMsg</LableName><OrderNr>2</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>接收消息</Lable><LableName>GetLatestMsg</LableName><OrderNr>3</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>4</ID><Lable>未读消息</Lable><LableName>ViewUnreadMsg</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>5</ID><Lable>全部消息</Lable><LableName>ViewAllMsg</LableName><OrderNr>2</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>6</ID><Lable>接收消息</Lable><LableName>GetLatestMsg</LableName><OrderNr>3</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (201, 2, '201', '任务导入', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine', 0, 0, 1, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine',
   '<DataClassTreeNodeInfo><Lable>任务导入</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskImOnLine</DataWinName></DataClassTreeNodeInfo>'),
  (202, 2, '202', '任务导出', 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport', 0, 0, 2, 'GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport',
   '<DataClassTreeNodeInfo><Lable>任务导出</Lable><DataWinName>GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>上传消息</Lable><LableName>btnUploadMsg</LableName><Message>上传您发送的任务催办消息至网络服务器</Message><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>7</ID><Lable>上传消息</Lable><LableName>btnUploadMsg</LableName><Message>上传您发送的任务催办消息至网络服务器</Message><OrderNr>1</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (203, 2, '203', '任务导出（数据交换库）', 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport', 0, 0, 3, 'GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport',
   '<DataClassTreeNodeInfo><Lable>任务导出（数据交换库）</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.Tasks.TaskExport</DataWinName></DataClassTreeNodeInfo>'),
  (204, 2, '204', '辅助功能', 'GALBERIX.ZHTJ.Lib.Module.AssistantFunction.AssistantFunctionForm', 0, 0, 4, 'GALBERIX.ZHTJ.Lib.Module.AssistantFunction.AssistantFunctionForm',
   '<DataClassTreeNodeInfo><Lable>辅助功能</Lable><DataWinName>GALBERIX.ZHTJ.Lib.Module.AssistantFunction.AssistantFunctionForm</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>导出空库</Lable><LableName>ExportEmptyAccessDataBase</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>2</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
+  || '<ControlInfo><ID>8</ID><Lable>导出空库</Lable><LableName>ExportEmptyAccessDataBase</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>9</ID><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>2</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (301, 3, '301', '查询目录', 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir', 0, 0, 1, 'GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir',
   '<DataClassTreeNodeInfo><Lable>查询目录</Lable><TableName>Sys_QueryClass</TableName><PrimaryKey>QueryClassID</PrimaryKey><ForeignKey>QueryClassID</ForeignKey>'
   || '<LableNameField>ClassName</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryDir</DataWinName><DataInfo><TableName>Sys_QueryDef</TableName><Controls>'
-  || '<ControlInfo><Lable>设计查询</Lable><LableName>DesignQry</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>10</ID><Lable>设计查询</Lable><LableName>DesignQry</LableName><OrderNr>1</OrderNr></ControlInfo>'
   || '</Controls></DataInfo><SynchronizationNavID><int>302</int></SynchronizationNavID></DataClassTreeNodeInfo>'),
  (302, 3, '302', '查询结果', NULL, 0, 0, 2, NULL,
   '<DataClassTreeNodeInfo><Lable>查询结果</Lable><ChildInfo><DataClassTreeNodeInfo><TypeID>DataRecord</TypeID><TableName>Sys_QueryDef</TableName><PrimaryKey>Query_ID</PrimaryKey>'
   || '<LableNameField>Query_NAME</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskQuery.frmQueryResult</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>执行查询</Lable><LableName>ExcQuery</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>导出结果</Lable><LableName>ExportResult</LableName><OrderNr>2</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>设计查询</Lable><LableName>DesignQry</LableName><OrderNr>3</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>删除查询</Lable><LableName>DelQuery</LableName><OrderNr>4</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>11</ID><Lable>执行查询</Lable><LableName>ExcQuery</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>12</ID><Lable>导出结果</Lable><LableName>ExportResult</LableName><OrderNr>2</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>13</ID><Lable>设计查询</Lable><LableName>DesignQry</LableName><OrderNr>3</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>14</ID><Lable>删除查询</Lable><LableName>DelQuery</LableName><OrderNr>4</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo></ChildInfo></DataClassTreeNodeInfo>'),
  (303, 3, '303', '任务统计', NULL, 0, 0, 3, NULL,
   '<DataClassTreeNodeInfo><Lable>任务统计</Lable><ChildInfo><DataClassTreeNodeInfo><TypeID>DataRecord</TypeID><TableName>Sys_ReportDef</TableName><PrimaryKey>REPORT_ID</PrimaryKey>'
   || '<LableNameField>REPORT_NAME</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalForm</DataWinName><DataInfo><Controls>'
-  || '<ControlInfo><Lable>重新统计</Lable><LableName>BtnReGet</LableName><OrderNr>1</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>上一步</Lable><LableName>BtnBefore</LableName><OrderNr>2</OrderNr></ControlInfo>'
-  || '<ControlInfo><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>3</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
+  || '<ControlInfo><ID>15</ID><Lable>重新统计</Lable><LableName>BtnReGet</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>16</ID><Lable>上一步</Lable><LableName>BtnBefore</LableName><OrderNr>2</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>17</ID><Lable>关闭</Lable><LableName>Close</LableName><OrderNr>3</OrderNr><IsBeginGroup>true</IsBeginGroup></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo></ChildInfo></DataClassTreeNodeInfo>'),
  (304, 3, '304', '统计报表管理', 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm', 0, 0, 4, 'GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm',
   '<DataClassTreeNodeInfo><Lable>统计报表管理</Lable><TableName>Sys_ReportClass</TableName><PrimaryKey>ReportClassID</PrimaryKey><ForeignKey>ReportClassID</ForeignKey>'
   || '<LableNameField>ClassName</LableNameField><DataWinName>GALBERIX.ZHTJ.Lib.Module.TaskStatistical.TaskStatisticalManageForm</DataWinName><DataInfo><TableName>Sys_ReportDef</TableName><Controls>'
-  || '<ControlInfo><Lable>新建报表</Lable><LableName>AddReport</LableName><OrderNr>1</OrderNr></ControlInfo>'
+  || '<ControlInfo><ID>18</ID><Lable>新建报表</Lable><LableName>AddReport</LableName><OrderNr>1</OrderNr></ControlInfo>'
   || '</Controls></DataInfo></DataClassTreeNodeInfo>'),
  (401, 4, '401', '角色管理', 'RALVAZA.Windows.Module.SysManage.FormRoleManage', 0, 0, 1, 'RALVAZA.Windows.Module.SysManage.FormRoleManage',
   '<DataClassTreeNodeInfo><Lable>角色管理</Lable><TableName>Sys_RoleClass</TableName><PrimaryKey>RoleClassID</PrimaryKey><ForeignKey>RoleClassID</ForeignKey>'

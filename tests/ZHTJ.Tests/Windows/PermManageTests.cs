@@ -1,11 +1,8 @@
 using System;
+using System.Drawing;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using GALBERIX.ZHTJ.AppClient;
-using RALVAZA.Base.Constant;
-using RALVAZA.Base.Utility;
 using RALVAZA.Windows.DataTree;
 using RALVAZA.Windows.Module.SysManage;
 using ZHTJ.Tests.Screens;
@@ -13,7 +10,7 @@ using Xunit;
 
 namespace ZHTJ.Tests.Windows
 {
-    /// <summary>权限管理(导航 402)：各对象类型的对象树、授权的保存与收回、本地库上读已授权限时的框架错误对话框</summary>
+    /// <summary>权限管理(导航 402)：各对象类型的对象树；已授权限的显示、授权的保存与收回</summary>
     public class PermManageTests : ScreenTest
     {
         [Fact]
@@ -40,69 +37,70 @@ namespace ZHTJ.Tests.Windows
         }
 
         [Fact]
-        public void NavigationGrantIsSavedTakenBackAndReadAtTheNextLogin()
+        public void StoredGrantsAreShownTickedAndSavingKeepsThemUntilTakenBack()
         {
             FormPermManage form = Open<FormPermManage>("402");
+            ComboBox types = Field<ComboBox>(form, "cmbObjType");
+            TreeView grantees = Field<TreeView>(form, "tvUserType"), objects = Field<TreeView>(form, "tvObjType");
             DataGridView perms = Field<DataGridView>(form, "dgvObjPerm");
-            Field<TreeView>(form, "tvUserType").SelectedNode = Field<TreeView>(form, "tvUserType").Nodes[0];   // 角色“系统管理员”
-            // 读已授权限的语句用 SQL Server 的 isnull(,)，本地库不认；授权与保存不受影响
-            Assert.ThrowsAny<Exception>(() => Field<TreeView>(form, "tvObjType").SelectedNode = Field<TreeView>(form, "tvObjType").Nodes[2].Nodes[0]);   // 查询目录
-            Func<bool> usable = () =>
+            grantees.SelectedNode = grantees.Nodes[0];   // 角色“系统管理员”
+            Func<string> ticked = () => string.Join(",", perms.Rows.Cast<DataGridViewRow>().Where(r => r.Cells[0].Value.ToString() == "1").Select(r => r.Cells[2].Value));
+            Action<int> tick = row =>   // 鼠标在一行的勾选框上按下、抬起
             {
-                string msg;
-                User.UserPermission = new System.Collections.Hashtable();
-                Assert.True(FormLogin.Login(User, "1100001", "123456", out msg), msg);
-                return PermissionUtility.getModulePermission(User, "301", EPermissionType.USEABLE);
-            };
-            const string rows = "select PermTypeID from Sys_ObjPerm where ObjTypeID=1 and ObjectID='301' and UserTypeID=3 and UserRoleID=1";
-            Action tick = () =>   // 鼠标在“可用”的勾选框上按下、抬起
-            {
-                System.Drawing.Rectangle box = perms.GetCellDisplayRectangle(0, 0, false);
+                Rectangle box = perms.GetCellDisplayRectangle(0, row, false);
                 MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, box.X + box.Width / 2, box.Y + box.Height / 2, 0);
                 Call(perms, "OnMouseDown", e);
                 Call(perms, "OnMouseUp", e);
             };
-
-            tick();   // 勾上“可用”
-            Assert.Equal("1", Seed.Scalar(rows).ToString());
-            Assert.True(usable());
-
-            tick();   // 取消
-            Assert.Null(Seed.Scalar(rows));
-            Assert.False(usable());
-        }
-
-        [Fact]
-        public void SelectingAnObjectForAGranteeShowsTheErrorDialogAndTheClientGoesOn()
-        {
-            var handler = (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler),
-                typeof(FormMain).Assembly.GetType("GALBERIX.ZHTJ.AppClient.Program").GetMethod("OnThreadException", BindingFlags.NonPublic | BindingFlags.Static));
-            string shown = null;
-            OnDialog = f =>
+            Func<int, int> ink = row =>   // 画出的勾选框里深色的点
             {
-                if (!(f is ThreadExceptionDialog)) return false;
-                shown = string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text));
-                Shot("permmanage-error");
-                f.DialogResult = DialogResult.Ignore;
-                return true;
+                Rectangle box = perms.GetCellDisplayRectangle(0, row, false);
+                using (Bitmap shot = new Bitmap(perms.Width, perms.Height))
+                {
+                    perms.DrawToBitmap(shot, new Rectangle(Point.Empty, perms.Size));
+                    return Enumerable.Range(0, 81).Count(k => shot.GetPixel(box.X + box.Width / 2 - 4 + k % 9, box.Y + box.Height / 2 - 4 + k / 9).GetBrightness() < 0.5f);
+                }
             };
-            FormPermManage form = Open<FormPermManage>("402");
-            TreeView grantees = Field<TreeView>(form, "tvUserType"), objects = Field<TreeView>(form, "tvObjType");
-            Application.ThreadException += handler;
-            try
-            {
-                // 选了角色，再点进对象树：树得到焦点时选中第一项(与 Windows 相同)，在消息循环里读已授权限
-                grantees.SelectedNode = grantees.Nodes[0];
-                objects.Focus();
-                Wait(() => shown != null);
-            }
-            finally { Application.ThreadException -= handler; }
-            Assert.Contains("isnull", shown);
+            const string granted = "select group_concat(ObjTypeID || ':' || ObjectID || ':' || PermTypeID, ' ') from (select * from Sys_ObjPerm where UserTypeID=3 and UserRoleID=1 and PermTypeID<>1 order by ObjTypeID)";
+            const string usable = "select count(*) from Sys_ObjPerm where ObjTypeID=1 and PermTypeID=1";
+            object seeded = Seed.Scalar(usable);
 
-            Assert.Same(objects.Nodes[0], objects.SelectedNode);
-            Assert.True(form.Visible && Main.Visible);
-            Call(form, "dgvObjPerm_CellClick", Field<DataGridView>(form, "dgvObjPerm"), new DataGridViewCellEventArgs(0, 1));   // 程序继续：“不可用”照样存下
-            Assert.Equal("2", Seed.Scalar("select PermTypeID from Sys_ObjPerm where ObjTypeID=1 and ObjectID='1' and UserRoleID=1").ToString());
+            objects.SelectedNode = objects.Nodes[2].Nodes[0];   // 导航模块：查询目录，种子的“可用”勾着
+            Shot("permmanage-stored");
+            Assert.Equal("可用", ticked());
+            Assert.True(ink(0) > ink(1));
+            tick(1);                                            // 不可用
+            types.SelectedValue = 3;
+            TreeNode messages = objects.Nodes[0].Nodes[2];
+            objects.SelectedNode = messages;                    // 业务树节点：催办消息展开为其按钮
+            objects.SelectedNode = messages.Nodes[1];           // 全部消息
+            tick(1);
+            Assert.Equal("1:301:2 3:1025:2", Seed.Scalar(granted));
+            Assert.Equal(seeded, Seed.Scalar(usable));
+
+            objects.SelectedNode = messages.Nodes[0];           // 未读消息是另一个权限对象
+            Assert.Equal("", ticked());
+            objects.SelectedNode = messages.Nodes[1];
+            Assert.Equal("不可用", ticked());
+            tick(1);                                            // 收回按钮的“不可用”
+            types.SelectedValue = 1;
+            objects.SelectedNode = objects.Nodes[2].Nodes[0];
+            Assert.Equal("可用,不可用", ticked());
+            Assert.Equal("1:301:2", Seed.Scalar(granted));
+
+            types.SelectedValue = 4;                            // 换了对象类型，没选对象
+            tick(0);
+            Assert.Equal(new[] { "请选择一个对象！" }, Messages.ToArray());
+            Assert.Equal("1:301:2", Seed.Scalar(granted));
+
+            Main.Dispose();                                     // 重新登录：查询目录不再显示，别的导航照旧
+            string msg;
+            User.UserPermission = new System.Collections.Hashtable();
+            Assert.True(FormLogin.Login(User, "1100001", "123456", out msg), msg);
+            Main = new FormMain();
+            Main.Show();
+            Assert.Equal(new[] { "查询结果", "任务统计", "统计报表管理" }, Tree.Nodes[2].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+            Assert.Equal(new[] { "任务定义", "需要我填报的任务", "催办消息" }, Tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
         }
     }
 }

@@ -6,6 +6,7 @@ namespace RALVAZA.Windows.Module.SysManage
 	using System;
 	using System.ComponentModel;
 	using System.Data;
+	using System.Data.OleDb;
 	using System.Drawing;
 	using System.Windows.Forms;
 
@@ -187,6 +188,8 @@ namespace RALVAZA.Windows.Module.SysManage
 		{
 			tv.BeginUpdate();
 			tv.Nodes.Clear();
+			// Mono keeps the removed node as SelectedNode; nothing is selected in the new tree.
+			tv.SelectedNode = null;
 			Database inst = WinConnectionPool.getInstance();
 			// The class table must have SortNum and ClassDeep columns and a Class{n}ID column for
 			// each parent depth n, or the Select calls in AddNode fail.
@@ -407,6 +410,18 @@ namespace RALVAZA.Windows.Module.SysManage
 			}
 		}
 
+		private void dgvObjPerm_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+		{
+			// Mono ticks a check box only for a bool value, so a permission stored as 1 gets its
+			// tick drawn here.
+			if ((e.ColumnIndex == 0) && (e.RowIndex != -1) && (e.Value != null) && (e.Value.ToString() == "1"))
+			{
+				e.Paint(e.ClipBounds, e.PaintParts & ~DataGridViewPaintParts.ContentForeground);
+				CheckBoxRenderer.DrawCheckBox(e.Graphics, new Point(e.CellBounds.X + ((e.CellBounds.Width - 13) / 2), e.CellBounds.Y + ((e.CellBounds.Height - 13) / 2)), System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal);
+				e.Handled = true;
+			}
+		}
+
 		private void tvObjType_AfterSelect(object sender, TreeViewEventArgs e)
 		{
 			if (this.cmbObjType.SelectedValue.ToString() == "3")
@@ -520,8 +535,22 @@ namespace RALVAZA.Windows.Module.SysManage
 				string objTypeID = this.cmbObjType.SelectedValue.ToString();
 				string objectID = this.GetObjectID(this.tvObjType.SelectedNode);
 				string userTypeID = this.cmbUserType.SelectedValue.ToString();
-				// objTypeID is passed twice because it fills both {0} and {1}.
-				DataSet ds = inst.ExecuteDataset(string.Format(strSQL, new object[] { objTypeID, objTypeID, objectID, userTypeID, strUserRoleID }));
+				DataSet ds;
+				if (inst.DataBaseType == 1)
+				{
+					// objTypeID is passed twice because it fills both {0} and {1}.
+					ds = inst.ExecuteDataset(string.Format(strSQL, new object[] { objTypeID, objTypeID, objectID, userTypeID, strUserRoleID }));
+				}
+				else
+				{
+					// Access (Jet) has no two-argument isnull: IIf reads a missing row as 0. The values
+					// are parameters, taken by position.
+					string accessSQL = "select IIf(t2.PermValue Is Null,0,t2.PermValue) as PermValue,t1.PermTypeID,t1.PermTypeName from (SELECT b.PermTypeID,b.PermTypeName FROM Sys_TypePermRelation a inner join Sys_PermTypeDef b on a.PermTypeID = b.PermTypeID WHERE a.ObjTypeID = ?) t1 left outer join (SELECT PermTypeID,PermValue FROM Sys_ObjPerm WHERE ObjTypeID = ? and ObjectID = ? and UserTypeID = ? and UserRoleID = ?) t2 on t1.PermTypeID = t2.PermTypeID";
+					ds = inst.ExecuteDataset(accessSQL, new IDataParameter[] {
+						inst.MakeInParam("@ObjTypeID", OleDbType.Integer, 4, int.Parse(objTypeID)), inst.MakeInParam("@PermObjTypeID", OleDbType.Integer, 4, int.Parse(objTypeID)),
+						inst.MakeInParam("@ObjectID", OleDbType.Integer, 4, int.Parse(objectID)), inst.MakeInParam("@UserTypeID", OleDbType.Integer, 4, int.Parse(userTypeID)),
+						inst.MakeInParam("@UserRoleID", OleDbType.Integer, 4, int.Parse(strUserRoleID)) });
+				}
 				this.dgvObjPerm.DataSource = ds.Tables[0];
 			}
 			catch (Exception exception)
@@ -816,6 +845,7 @@ namespace RALVAZA.Windows.Module.SysManage
 			this.dgvObjPerm.Size = new Size(0x1ed, 0xde);
 			this.dgvObjPerm.TabIndex = 4;
 			this.dgvObjPerm.CellClick += new DataGridViewCellEventHandler(this.dgvObjPerm_CellClick);
+			this.dgvObjPerm.CellPainting += new DataGridViewCellPaintingEventHandler(this.dgvObjPerm_CellPainting);
 			this.colSelected.DataPropertyName = "PermValue";
 			this.colSelected.HeaderText = "";
 			this.colSelected.Name = "colSelected";
