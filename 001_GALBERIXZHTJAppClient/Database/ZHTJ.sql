@@ -145,7 +145,7 @@ INSERT INTO Sys_TypePermRelation VALUES (1, 1), (1, 2), (3, 1), (3, 2), (4, 1), 
   (6, 1), (6, 3), (6, 4), (6, 5), (6, 6);
 
 -- 字典
-INSERT INTO tbTaskSendTypeDic VALUES (1, '逐级上报'), (2, '直报');
+INSERT INTO tbTaskSendTypeDic VALUES (1, '直报'), (2, '逐级上报');
 INSERT INTO tbTaskAcceptStatusDic VALUES (1, '未发布'), (2, '已发布'), (3, '填报中'), (4, '待上报'), (5, '已退回'),
   (6, '重新上报'), (7, '已上报'), (8, '已重新上报');
 INSERT INTO tbTaskClass VALUES (1, '统计任务', 1, NULL, NULL, NULL, NULL, NULL, 1, 1);
@@ -259,8 +259,8 @@ INSERT INTO Sys_ReportDef (REPORT_ID, REPORT_NAME, Report_XML, ReportClassID) VA
 
 ------------------------------------------------------------ 示例业务：一张填报表(业务数据表、业务视图、表单)，供任务向导、填报、查询使用；视图的查询连上任务单位报表、任务与表单(查询按它们筛选)
 CREATE TABLE tbLandSurvey (FieldPKID INT PRIMARY KEY, FieldFKID INT, AreaA REAL, AreaB REAL, AreaTotal REAL, Memo TEXT);
-INSERT INTO Sys_TableClass (TableClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (1, '业务数据表', 1, 1, 1);
-INSERT INTO Sys_TableDef (TABLE_ID, TABLE_NAME, TABLE_DESC, TableClassID) VALUES (1, 'tbLandSurvey', '土地调查表', 1);
+INSERT INTO Sys_TableClass (TableClassID, ClassName, ClassDeep, Class1ID, SortNum) VALUES (9, '业务数据表', 1, 9, 1);
+INSERT INTO Sys_TableDef (TABLE_ID, TABLE_NAME, TABLE_DESC, TableClassID) VALUES (1, 'tbLandSurvey', '土地调查表', 9);
 INSERT INTO Sys_TableFieldDef (FIELD_ID, TABLE_ID, FIELD_NAME, FIELD_TYPE, FIELD_LEN, FIELD_PRE, FIELD_PK, FIELD_ISNULL, FIELD_DESC) VALUES
   (1, 1, 'FieldPKID', 'I', 4, 0, 1, 0, '主键'), (2, 1, 'FieldFKID', 'I', 4, 0, 0, 1, '任务单位报表'),
   (3, 1, 'AreaA', 'F', 8, 2, 0, 1, '耕地面积'), (4, 1, 'AreaB', 'F', 8, 2, 0, 1, '林地面积'),
@@ -296,7 +296,8 @@ INSERT INTO Sys_TableFieldDef (FIELD_ID, TABLE_ID, FIELD_NAME, FIELD_TYPE, FIELD
 
 
 ------------------------------------------------------------ 数据交换的表定义（003 数据交换引擎由此取表结构）
--- TableClassID 为表的交换类型：1 系统定义表，2 任务表，3 按版本更新的表（AbstractTable.VerTableType）；
+-- TableClassID 为表的交换类型：1 系统定义表，2 任务表，3 按版本更新的表（AbstractTable.VerTableType），9 业务数据表（tbLandSurvey）：
+-- 服务端收到任务数据包时（AbstracTask.AutoImportTaskData）去掉 8 及以下的表（tbTaskOrganInfo 除外），业务数据表须在 8 以上；
 -- 字段类型 A 文本（长度 0 为备注）、I 整数、D 日期，FIELD_PK 1 为主键
 INSERT INTO Sys_TableDef VALUES (1001, 'tbTaskInfo', NULL, 2),
   (1002, 'tbTaskOrganInfo', NULL, 2),

@@ -78,8 +78,9 @@ namespace JetStandIn
 
         /// <summary>
         /// 改写本项目语句用到的 Jet 写法（字符串内不动）：#日期# 文字，"…" 字符串，[表.列]，
-        /// OLE DB 的 ? 与 @名字 参数（依位置），DateDiff(d, …) 的不带引号的间隔，Left(…)，MSysObjects 系统表。
-        /// Date()、int()、DateDiff() 以函数注册（BindFunctions），IIf 是 SQLite 自带的 iif。
+        /// OLE DB 的 ? 与 @名字 参数（依位置），DateDiff(d, …) 的不带引号的间隔，Left(…)，MSysObjects 系统表；
+        /// 服务端经 SQL Server 的表处理器（003 SqlServerTable）发来的 T-SQL：N'…' 文字，dbo.sysobjects，一批里接连的 INSERT。
+        /// Date()、int()、DateDiff()、object_id()、OBJECTPROPERTY() 以函数注册（BindFunctions），IIf 是 SQLite 自带的 iif。
         /// </summary>
         public static string Rewrite(string sql)
         {
@@ -132,6 +133,16 @@ namespace JetStandIn
                     i = j;
                     if (word.Equals("MSysObjects", StringComparison.OrdinalIgnoreCase))
                         sb.Append("(SELECT name COLLATE NOCASE AS Name, type AS Type FROM sqlite_master)");
+                    else if (word.Equals("N", StringComparison.OrdinalIgnoreCase) && i < n && sql[i] == '\'')
+                    { }   // T-SQL 的 N'…' 文字
+                    else if (word.Equals("sysobjects", StringComparison.OrdinalIgnoreCase))
+                    {
+                        // SQL Server 的 [dbo.]sysobjects：这里只列用户表，对象号即表名（object_id、OBJECTPROPERTY 以函数注册）
+                        if (sb.ToString().EndsWith("dbo.", StringComparison.OrdinalIgnoreCase)) sb.Length -= 4;
+                        sb.Append("(SELECT name COLLATE NOCASE AS id, name COLLATE NOCASE AS name FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%')");
+                    }
+                    else if (word.Equals("INSERT", StringComparison.OrdinalIgnoreCase) && sb.ToString().TrimEnd().EndsWith(")"))
+                        sb.Append(";\n").Append(word);   // T-SQL 一批里接连的 INSERT … VALUES(…)：SQLite 要以分号隔开
                     else if (word.Equals("Left", StringComparison.OrdinalIgnoreCase) && s_Call.IsMatch(sql, i))
                         sb.Append("JetLeft");   // SQLite 的 LEFT 是关键字，Jet 的 Left(文字, n) 以函数注册
                     else if (word.Equals("DateDiff", StringComparison.OrdinalIgnoreCase) && s_DateDiffUnit.IsMatch(sql, i))
@@ -312,13 +323,19 @@ namespace JetStandIn
             return v is DateTime ? (DateTime)v : DateTime.Parse(Convert.ToString(v), CultureInfo.InvariantCulture);
         }
 
-        /// <summary>注册 Jet 的 Date()（本地当日）、Left(文字, n)、Int()（向下取整）与 DateDiff(间隔, 日期1, 日期2)</summary>
+        /// <summary>
+        /// 注册 Jet 的 Date()（本地当日）、Left(文字, n)、Int()（向下取整）与 DateDiff(间隔, 日期1, 日期2)；
+        /// SQL Server 的 object_id(名字)（[dbo.][表名] 的表名）与 OBJECTPROPERTY(对象号, 'IsUserTable')（改写后的 sysobjects 只列用户表）
+        /// </summary>
         internal static void BindFunctions(SQLiteConnection conn)
         {
             Bind(conn, "date", 0, a => DateTime.Today);
             Bind(conn, "JetLeft", 2, a => a[0] == null || a[0] is DBNull ? (object)DBNull.Value
                 : Convert.ToString(a[0], CultureInfo.InvariantCulture).Substring(0, Math.Min(Convert.ToInt32(a[1]), Convert.ToString(a[0], CultureInfo.InvariantCulture).Length)));
             Bind(conn, "int", 1, a => a[0] == null || a[0] is DBNull ? (object)DBNull.Value : Math.Floor(Convert.ToDouble(a[0], CultureInfo.InvariantCulture)));
+            Bind(conn, "object_id", 1, a => a[0] == null || a[0] is DBNull ? (object)DBNull.Value
+                : Convert.ToString(a[0]).Substring(Convert.ToString(a[0]).LastIndexOf('.') + 1).Trim('[', ']'));
+            Bind(conn, "objectproperty", 2, a => string.Equals(Convert.ToString(a[1]), "IsUserTable", StringComparison.OrdinalIgnoreCase) ? (object)1 : DBNull.Value);
             Bind(conn, "datediff", 3, a =>
             {
                 if (a[1] == null || a[1] is DBNull || a[2] == null || a[2] is DBNull) return DBNull.Value;

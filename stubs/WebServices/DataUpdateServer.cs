@@ -128,7 +128,7 @@ namespace ZHTJ.WebServices
         }
 
         /// <summary>
-        /// 交换未加密的数据包：验证用户后交给数据交换模块（DataUpdateModule.CreateWebClient(...).WebImport）
+        /// 交换未加密的数据包：验证发送的用户后，以服务端的账户交给数据交换模块（DataUpdateModule.CreateWebClient(...).WebImport）
         /// </summary>
         [WebMethod]
         public int DataUpdate2(string UserName, string KeySerialNum, byte[] InPackage, out byte[] OutPackage, out string strErrMsg)
@@ -143,7 +143,8 @@ namespace ZHTJ.WebServices
                     User user = ServerDatabase.CheckUser(db, UserName, KeySerialNum, out strErrMsg);
                     if (user == null)
                         return 1;
-                    int result = DataUpdateModule.CreateWebClient(db, user).WebImport(InPackage, out OutPackage);
+                    // 数据交换模块以服务端的账户运行（AbstracTask 按“国土WebService”处理收到的任务数据）
+                    int result = DataUpdateModule.CreateWebClient(db, ServerDatabase.ServerUser(db)).WebImport(InPackage, out OutPackage);
                     if (result != 0)
                         strErrMsg = "服务器处理数据包出错";
                     return result;

@@ -49,7 +49,7 @@ namespace ZHTJ.WebServices
 
         /// <summary>
         /// 服务端初始数据：应用端用户（表结构文件所带的用户中单位级次最低的一个）的序列号由 UserKeyManage 重新生成；
-        /// 上级单位（应用端单位的上一级，最高一级时为其本身）向应用端单位发布一个任务（其下级单位由应用端单位接收，进其待办箱），并发出一条催办消息
+        /// 上级单位（应用端单位的上一级，最高一级时为其本身）向应用端单位发布一个任务（其下级单位由应用端单位接收，进其待办箱；各单位填报示例表单），并发出一条催办消息
         /// </summary>
         private static void Seed(Database db)
         {
@@ -76,6 +76,16 @@ namespace ZHTJ.WebServices
             foreach (DataRow lower in db.ExecuteDataset("SELECT OrganClassID, ClassName FROM Sys_OrganClass WHERE Class" + deep + "ID = ? AND OrganClassID <> ?", new IDataParameter[] { Int(db, clientOrg), Int(db, clientOrg) }).Tables[0].Rows)
                 db.ExecuteNonQuery("INSERT INTO tbTaskOrganInfo (TaskOrganID, TaskInfoID, DeclareOrganID, AcceptOrganID, NextAcceptOrganID, AcceptStatusNum, OrganName, IsPublic, HasErr) VALUES (?, ?, ?, ?, ?, 2, ?, 0, 0)",
                     new IDataParameter[] { Int(db, int.Parse(Utility.GetAccessMaxKey(db, "tbTaskOrganInfo", "TaskOrganID", upperOrg))), Int(db, taskID), Int(db, lower["OrganClassID"]), Int(db, clientOrg), Int(db, lower["OrganClassID"]), Text(db, lower["ClassName"].ToString()) });
+            //任务报表（种子的示例表单 1）与各单位的报表，如任务向导所写：填报的数据行以 TaskFormStorePKID 为 FieldFKID
+            int formInfoID = int.Parse(Utility.GetAccessMaxKey(db, "tbTaskFormInfo", "TaskFormInfoID", upperOrg));
+            db.ExecuteNonQuery("INSERT INTO tbTaskFormInfo (TaskFormInfoID, TaskInfoID, TaskFormID, IsMultied, IsPublic) VALUES (?, ?, 1, 0, 0)",
+                new IDataParameter[] { Int(db, formInfoID), Int(db, taskID) });
+            foreach (DataRow unit in db.ExecuteDataset("SELECT TaskOrganID FROM tbTaskOrganInfo WHERE TaskInfoID = ?", new IDataParameter[] { Int(db, taskID) }).Tables[0].Rows)
+            {
+                int key = int.Parse(Utility.GetAccessMaxKey(db, "tbTaskOrganFormInfo", "TaskOrganFormID", upperOrg));
+                db.ExecuteNonQuery("INSERT INTO tbTaskOrganFormInfo (TaskOrganFormID, TaskOrganID, TaskFormInfoID, TaskFormStorePKID) VALUES (?, ?, ?, ?)",
+                    new IDataParameter[] { Int(db, key), Int(db, unit["TaskOrganID"]), Int(db, formInfoID), Int(db, key) });
+            }
             object ver = db.ExecuteScalar("SELECT MAX(VersionNum) FROM tbVersion");
             db.ExecuteNonQuery("INSERT INTO tbVersion (VersionNum, TableName, PKValue, VerNumber, LastPublishDate) VALUES (?, 'TBTASKINFO', ?, 1, ?)",
                 new IDataParameter[] { Int(db, ver == null || ver == DBNull.Value ? 1 : Convert.ToInt32(ver) + 1), Int(db, taskID), Date(db, now) });
@@ -89,6 +99,17 @@ namespace ZHTJ.WebServices
             db.ExecuteNonQuery("INSERT INTO tbTaskMsgInfo (UrgentMsgNum, TaskOrganID, TaskMsgDetailNum, SendManageOrganID, ReceiveManageOrganID, IsLooked) VALUES (?, ?, ?, ?, ?, 0)",
                 new IDataParameter[] { Int(db, msgNum), Int(db, taskOrganID), Int(db, detailNum), Int(db, upperOrg), Int(db, clientOrg) });
             #endregion
+        }
+
+        /// <summary>
+        /// 服务端的账户：数据交换模块以它运行（003 AbstracTask 认用户名“国土WebService”），单位为最高一级的单位
+        /// </summary>
+        public static User ServerUser(Database db)
+        {
+            User user = new User();
+            user.UserName = "国土WebService";
+            user.OrganID = Convert.ToInt32(db.ExecuteScalar("SELECT MIN(OrganClassID) FROM Sys_OrganClass WHERE ClassDeep = 1"));
+            return user;
         }
 
         /// <summary>

@@ -48,7 +48,8 @@ namespace ZHTJ.Tests.Screens
         public void SendingTaskDataOnlineWritesAndUploadsTheSystemMessageOfEachReportedUnit()
         {
             AddTask(502, "2026年土地调查");
-            Seed.Exec("update tbTaskOrganInfo set AcceptStatusNum = 4 where TaskOrganID = 5022");   // 示例省的数据已填报，待上报
+            // 示例省的数据已填报，待上报(直报：下一接收单位为任务的管理单位)
+            Seed.Exec("insert into tbLandSurvey values (5022, 5022, 20, 50, 70, '')", "update tbTaskOrganInfo set AcceptStatusNum = 4, NextAcceptOrganID = 1 where TaskOrganID = 5022");
             string serverDb = Path.Combine(Seed.Folder, "server.mdb");
             using (var server = new Web.WebServer("ServerDb=" + serverDb))
             {
@@ -66,11 +67,15 @@ namespace ZHTJ.Tests.Screens
                 Field<ToolStripButton>(win, "btnConfirm").PerformClick();
                 Lib.ExchangeSeed.Reset();   // 交换引擎是进程里的单例，别的测试从头建
             }
-            Assert.Equal("5022 1 2", Seed.Scalar("select TaskOrganID || ' ' || SendManageOrganID || ' ' || ReceiveManageOrganID from tbTaskMsgInfo"));
+            Assert.Equal("5022 1 1", Seed.Scalar("select TaskOrganID || ' ' || SendManageOrganID || ' ' || ReceiveManageOrganID from tbTaskMsgInfo"));
             string text = "向您上报了示例省国土资源厅填报的任务:2026年土地调查 的任务数据";
             Assert.Contains(text, Seed.Scalar("select TaskMsgInfo from tbTaskMsgDetailInfo").ToString());
             using (var db = new RALVAZA.Base.DataAccess.Database("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + serverDb))
+            {
                 Assert.Contains(text, db.ExecuteScalar("select TaskMsgInfo from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where TaskOrganID = 5022").ToString());
+                // 只在应用端发布的任务：服务端没有它的单位，交换引擎(AbstracTask.HandleTaskData)丢下单位与其数据
+                Assert.Equal("0 0", db.ExecuteScalar("select (select count(*) from tbTaskOrganInfo where TaskOrganID = 5022) || ' ' || (select count(*) from tbLandSurvey)"));
+            }
         }
     }
 }

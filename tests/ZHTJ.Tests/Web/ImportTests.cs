@@ -1,12 +1,15 @@
 using System;
 using System.Collections;
+using System.Windows.Forms;
 using GALBERIX.ZHTJ.AppClient;
 using GALBERIX.ZHTJ.Lib.Constant;
 using GALBERIX.ZHTJ.Lib.Manager.Tasks;
 using GALBERIX.ZHTJ.Lib.Module.Tasks;
+using RALVAZA.Windows.DataTree;
 using RALVAZA.Windows.Event;
 using Xunit;
 using FormDataUpdate = GALBERIX.ZHTJ.AppClient.Module.FormDataUpdate;
+using TaskExport = GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport;
 
 namespace ZHTJ.Tests.Web
 {
@@ -35,7 +38,7 @@ namespace ZHTJ.Tests.Web
         }
 
         [Fact]
-        public void UpdatePromptOfTheMainWindowBringsTasksAndRemindersAndTheToolbarEventOpensTheToDoBox()
+        public void UpdatePromptBringsTasksAndReminders_TheToDoBoxFillsAUnitAnd202SendsItsDataToTheServer()
         {
             using (Online online = Online.LoggedIn())
             using (FormMain main = new FormMain())
@@ -46,9 +49,40 @@ namespace ZHTJ.Tests.Web
                 DialogDriver.Wait(() => online.Closed.Count > 0);
                 Assert.Equal(1, Tasks(online));
                 Assert.Equal(1, Convert.ToInt32(online.Client.Scalar("select count(*) from tbTaskMsgInfo where ReceiveManageOrganID = 2")));
-                // 数据更新后转到待办箱
+                // 数据更新后转到待办箱；双击示例市(示例省接收)的单位，在其表单里录入两条记录(耕地 20、30，林地 50)
                 CommonEventCenter.SendEventToToolBar(this, new CommonEventArgs(null));
-                Assert.Equal("TaskImport", main.ActiveMdiChild.GetType().Name);
+                Form todo = main.ActiveMdiChild;
+                Assert.Equal("TaskImport", todo.GetType().Name);
+                string[] areaA = { "20", "30" };
+                int saved = 0;
+                online.OnDialog = f =>
+                {
+                    if (!(f is AddFormRecord) || Equals(f.Tag, saved)) return f is AddFormRecord;
+                    f.Tag = saved;
+                    f.BeginInvoke((Action)delegate
+                    {
+                        f.Controls.Find("AreaA", true)[0].Text = areaA[saved];
+                        f.Controls.Find("AreaB", true)[0].Text = "50";
+                        online.Answer = ++saved < areaA.Length ? DialogResult.Yes : DialogResult.No;   // 保存成功，是否继续录入下一条记录？
+                        DialogDriver.Call(f, "btnSave_Click", f, EventArgs.Empty);
+                    });
+                    return true;
+                };
+                Control list = todo.Controls.Find("devgrcTaskList", true)[0];
+                DialogDriver.Call(list, "OnDoubleClick", EventArgs.Empty);
+                // 逐级上报：待上报，下一接收单位为示例省的上级(部)
+                Assert.Equal("4 1", online.Client.Scalar("select AcceptStatusNum || ' ' || NextAcceptOrganID from tbTaskOrganInfo where DeclareOrganID = 3"));
+
+                // 任务导出(202)发送到网络服务器(“是否继续？”答“是”)：服务端(部)接收了该单位，数据行经服务端的单位报表连上，消息给部
+                online.Answer = DialogResult.Yes;
+                TaskExport export = (TaskExport)main.OpenDataWindow((DataClassTreeNode)((TreeView)main.Controls.Find("tvNav", true)[0]).Nodes.Find("202", true)[0]);
+                DialogDriver.Field<ToolStripButton>(export, "btnConfirm").PerformClick();
+                using (var db = online.OpenServer())
+                {
+                    Assert.Equal("2 1 1 2 50.0 150.0", db.ExecuteScalar("select o.AcceptStatusNum || ' ' || o.AcceptOrganID || ' ' || o.NextAcceptOrganID || ' ' || count(*) || ' ' || sum(l.AreaA) || ' ' || sum(l.AreaTotal)"
+                        + " from (tbLandSurvey l inner join tbTaskOrganFormInfo f on l.FieldFKID = f.TaskFormStorePKID) inner join tbTaskOrganInfo o on f.TaskOrganID = o.TaskOrganID where o.DeclareOrganID = 3 group by o.TaskOrganID"));
+                    Assert.Contains("向您上报了示例市国土资源局填报的任务", db.ExecuteScalar("select TaskMsgInfo from tbTaskMsgInfo inner join tbTaskMsgDetailInfo on tbTaskMsgInfo.TaskMsgDetailNum = tbTaskMsgDetailInfo.TaskMsgDetailNum where ReceiveManageOrganID = 1").ToString());
+                }
             }
         }
 

@@ -388,7 +388,8 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
         }
 
         /// <summary>
-        /// 本单位接收的任务保存了数据：申报单位的任务状态由已发布改为待上报，已退回的改为重新上报
+        /// 本单位接收的任务保存了数据：申报单位的任务状态由已发布改为待上报，已退回的改为重新上报；
+        /// 下一接收单位按任务的报送方式（AbstracTask 的接收规则）：直报(1)为任务的管理单位，逐级上报为本单位的上级单位（最高一级时为其本身）
         /// </summary>
         private void SetWaitStatus()
         {
@@ -396,10 +397,15 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             try
             {
                 EDataBaseType kind = RALVAZA.SystemFrame.DB.Kind(database);
+                System.Data.DataRow task = database.ExecuteDataset("SELECT SendTypeID, ManageOrganID FROM tbTaskInfo WHERE TaskInfoID = @TaskInfoID",
+                    RALVAZA.SystemFrame.ReflectionHelper.GetSqlParameterArray(new object[] { long.Parse(m_TaskInfoID) }, new string[] { "TaskInfoID" }, kind)).Tables[0].Rows[0];
+                System.Data.DataRow organ = database.ExecuteDataset("SELECT * FROM Sys_OrganClass WHERE OrganClassID = @OrganID",
+                    RALVAZA.SystemFrame.ReflectionHelper.GetSqlParameterArray(new object[] { user.OrganID }, new string[] { "OrganID" }, kind)).Tables[0].Rows[0];
+                int next = Convert.ToInt32(task["SendTypeID"].ToString() == "1" ? task["ManageOrganID"] : organ["Class" + Math.Max(Convert.ToInt32(organ["ClassDeep"]) - 1, 1) + "ID"]);
                 foreach (int[] status in new int[][] { new int[] { 2, 4 }, new int[] { 5, 6 } })
-                    database.ExecuteNonQuery("UPDATE tbTaskOrganInfo SET AcceptStatusNum = @NewStatus WHERE TaskOrganID = @TaskOrganID AND AcceptOrganID = @AcceptOrganID AND AcceptStatusNum = @OldStatus",
-                        RALVAZA.SystemFrame.ReflectionHelper.GetSqlParameterArray(new object[] { status[1], long.Parse(m_TaskOrganID), user.OrganID, status[0] },
-                            new string[] { "NewStatus", "TaskOrganID", "AcceptOrganID", "OldStatus" }, kind));
+                    database.ExecuteNonQuery("UPDATE tbTaskOrganInfo SET AcceptStatusNum = @NewStatus, NextAcceptOrganID = @NextAcceptOrganID WHERE TaskOrganID = @TaskOrganID AND AcceptOrganID = @AcceptOrganID AND AcceptStatusNum = @OldStatus",
+                        RALVAZA.SystemFrame.ReflectionHelper.GetSqlParameterArray(new object[] { status[1], next, long.Parse(m_TaskOrganID), user.OrganID, status[0] },
+                            new string[] { "NewStatus", "NextAcceptOrganID", "TaskOrganID", "AcceptOrganID", "OldStatus" }, kind));
             }
             finally
             {
