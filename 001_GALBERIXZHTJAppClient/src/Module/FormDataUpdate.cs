@@ -1086,6 +1086,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module
                         {
                             CommonEventArgs args = new CommonEventArgs(null);
                             CommonEventCenter.SendEventToToolBar(this, args);
+                            DisposeDM();
                             this.Close();
                         }
                         return;

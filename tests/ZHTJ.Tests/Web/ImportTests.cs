@@ -6,7 +6,6 @@ using GALBERIX.ZHTJ.Lib.Constant;
 using GALBERIX.ZHTJ.Lib.Manager.Tasks;
 using GALBERIX.ZHTJ.Lib.Module.Tasks;
 using RALVAZA.Windows.DataTree;
-using RALVAZA.Windows.Event;
 using Xunit;
 using FormDataUpdate = GALBERIX.ZHTJ.AppClient.Module.FormDataUpdate;
 using TaskExport = GALBERIX.ZHTJ.AppClient.Module.TaskManage.TaskExport;
@@ -38,7 +37,7 @@ namespace ZHTJ.Tests.Web
         }
 
         [Fact]
-        public void UpdatePromptBringsTasksAndReminders_TheToDoBoxFillsAUnitAnd202SendsItsDataToTheServer()
+        public void UpdatePromptBringsTasksAndReminders_ImportGoesToTheToDoBox_AUnitFilledThereAndSentWith202ReachesTheServer()
         {
             using (Online online = Online.LoggedIn())
             using (FormMain main = new FormMain())
@@ -49,8 +48,9 @@ namespace ZHTJ.Tests.Web
                 DialogDriver.Wait(() => online.Closed.Count > 0);
                 Assert.Equal(1, Tasks(online));
                 Assert.Equal(1, Convert.ToInt32(online.Client.Scalar("select count(*) from tbTaskMsgInfo where ReceiveManageOrganID = 2")));
-                // 数据更新后转到待办箱；双击示例市(示例省接收)的单位，在其表单里录入两条记录(耕地 20、30，林地 50)
-                CommonEventCenter.SendEventToToolBar(this, new CommonEventArgs(null));
+                // 任务导入(201)联网自动获取，做完后“转到待办箱…？”答“是”；在待办箱里双击示例市(示例省接收)的单位，在其表单里录入两条记录(耕地 20、30，林地 50)
+                online.Answer = DialogResult.Yes;
+                online.Run(new FormDataUpdate(EDataOperaType.WebDataImportAuto));
                 Form todo = main.ActiveMdiChild;
                 Assert.Equal("TaskImport", todo.GetType().Name);
                 string[] areaA = { "20", "30" };
