@@ -1059,7 +1059,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module
                     MsgArg ma = (MsgArg)e;
                     // The sentinel ends the job: the bar is filled and the close button is shown.
                     // After an import, the user is offered a jump to the to-do box, which sends an
-                    // event to the toolbar and closes this form.
+                    // event to the toolbar, unhooks the module events and closes this form.
                     if (ma.Msg == "EndTask")
                     {
                         this.ProgressBar1.Value = this.ProgressBar1.Maximum;
