@@ -50,9 +50,11 @@ namespace ZHTJ.Tests
                 string type = f.GetType().Name;
                 if (type == "MessageBoxForm")
                 {
-                    if (m_Handled.Add(f)) Messages.Add(Field<string>(f, "msgbox_text"));
-                    f.DialogResult = Answer;
-                    f.Close();
+                    if (!m_Handled.Add(f)) return;
+                    Messages.Add(Field<string>(f, "msgbox_text"));
+                    // 工作线程弹出的消息框在它自己的线程上回答：跨线程关窗体时 Mono 的 X11 计时器表会被两个线程同时改
+                    MethodInvoker answer = delegate { f.DialogResult = Answer; f.Close(); };
+                    if (f.InvokeRequired) f.BeginInvoke(answer); else answer();
                 }
                 else if (OnDialog(f)) { }
                 else if (type == "OptionForm") Field<Button>(f, "button2").PerformClick();
