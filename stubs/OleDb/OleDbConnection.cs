@@ -11,6 +11,8 @@ namespace JetStandIn
     {
         private string m_ConnString = "";
         internal SQLiteConnection Inner;
+        // 打开着的连接：调用者不关就丢下的连接不交给垃圾回收的终结线程去关（System.Data.SQLite 在那里关闭时偶尔释放出错，进程中止）
+        private static readonly System.Collections.Generic.HashSet<SQLiteConnection> s_Open = new System.Collections.Generic.HashSet<SQLiteConnection>();
 
         public OleDbConnection() { }
         public OleDbConnection(string connectionString) { ConnectionString = connectionString; }
@@ -20,7 +22,7 @@ namespace JetStandIn
             get { return m_ConnString; }
             set
             {
-                if (Inner != null) Inner.Dispose();
+                if (Inner != null) { lock (s_Open) s_Open.Remove(Inner); Inner.Dispose(); }
                 m_ConnString = value ?? "";
                 Inner = new SQLiteConnection(JetSql.ToSQLiteConnectionString(m_ConnString));
             }
@@ -35,9 +37,10 @@ namespace JetStandIn
         {
             if (Inner == null) throw new InvalidOperationException("ConnectionString 属性尚未初始化。");
             Inner.Open();
+            lock (s_Open) s_Open.Add(Inner);
             JetSql.BindFunctions(Inner);
         }
-        public override void Close() { if (Inner != null) Inner.Close(); }
+        public override void Close() { if (Inner != null) { Inner.Close(); lock (s_Open) s_Open.Remove(Inner); } }
         public override void ChangeDatabase(string databaseName) { throw new NotSupportedException(); }
         public new OleDbTransaction BeginTransaction() { return (OleDbTransaction)BeginDbTransaction(IsolationLevel.Unspecified); }
         public new OleDbTransaction BeginTransaction(IsolationLevel isolationLevel) { return (OleDbTransaction)BeginDbTransaction(isolationLevel); }
@@ -50,7 +53,7 @@ namespace JetStandIn
         public object Clone() { return new OleDbConnection(m_ConnString); }
         protected override void Dispose(bool disposing)
         {
-            if (disposing && Inner != null) { Inner.Dispose(); Inner = null; }
+            if (disposing && Inner != null) { lock (s_Open) s_Open.Remove(Inner); Inner.Dispose(); Inner = null; }
             base.Dispose(disposing);
         }
     }
