@@ -80,18 +80,19 @@ namespace ZHTJ.Tests.Windows
 
             objects.SelectedNode = messages.Nodes[0];           // 未读消息是另一个权限对象
             Assert.Equal("", ticked());
+            tick(1);
             objects.SelectedNode = messages.Nodes[1];
             Assert.Equal("不可用", ticked());
             tick(1);                                            // 收回按钮的“不可用”
             types.SelectedValue = 1;
             objects.SelectedNode = objects.Nodes[2].Nodes[0];
             Assert.Equal("可用,不可用", ticked());
-            Assert.Equal("1:301:2", Seed.Scalar(granted));
+            Assert.Equal("1:301:2 3:1024:2", Seed.Scalar(granted));
 
             types.SelectedValue = 4;                            // 换了对象类型，没选对象
             tick(0);
             Assert.Equal(new[] { "请选择一个对象！" }, Messages.ToArray());
-            Assert.Equal("1:301:2", Seed.Scalar(granted));
+            Assert.Equal("1:301:2 3:1024:2", Seed.Scalar(granted));
 
             Main.Dispose();                                     // 重新登录：查询目录不再显示，别的导航照旧
             string msg;
@@ -101,6 +102,9 @@ namespace ZHTJ.Tests.Windows
             Main.Show();
             Assert.Equal(new[] { "查询结果", "任务统计", "统计报表管理" }, Tree.Nodes[2].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
             Assert.Equal(new[] { "任务定义", "需要我填报的任务", "催办消息" }, Tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+            string[] buttons = Open<AbstractDataWindow>("102").FunControlsParent.Items.OfType<ToolStripButton>().Select(b => b.Text).ToArray();
+            Assert.DoesNotContain("未读消息", buttons);        // 按钮的“不可用”在重新登录后生效，收回的不影响
+            Assert.Contains("全部消息", buttons);
         }
     }
 }

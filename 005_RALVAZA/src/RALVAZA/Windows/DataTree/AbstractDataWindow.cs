@@ -1,5 +1,8 @@
 using System;
 using System.Windows.Forms;
+using RALVAZA.Base.Constant;
+using RALVAZA.Base.Utility;
+using RALVAZA.Windows.Controller;
 
 namespace RALVAZA.Windows.DataTree
 {
@@ -62,7 +65,8 @@ namespace RALVAZA.Windows.DataTree
         }
 
         /// <summary>
-        /// 按节点配置的控件信息在工具栏上生成功能按钮(只生成一次)
+        /// 按节点配置的控件信息在工具栏上生成功能按钮(只生成一次)；登录用户不可用的按钮
+        /// (权限编号为节点权限编号后接按钮编号，与权限管理中业务树节点的编号相同)不生成
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
@@ -79,6 +83,8 @@ namespace RALVAZA.Windows.DataTree
             controls.Sort(delegate(ControlInfo a, ControlInfo b) { return a.OrderNr.CompareTo(b.OrderNr); });
             foreach (ControlInfo info in controls)
             {
+                if (!PermissionUtility.getBizTypePermission(LoginUser.CreateInstance(), TreePerm.GetControlID(m_OwnerDataCtrl.info.PermID, info.ID).ToString(), EPermissionType.USEABLE))
+                    continue;
                 if (info.IsBeginGroup && m_FunControlsParent.Items.Count > 0)
                     m_FunControlsParent.Items.Add(new ToolStripSeparator());
                 ToolStripButton btn = new ToolStripButton(info.Lable);
