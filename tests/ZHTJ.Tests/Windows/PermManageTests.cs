@@ -81,18 +81,21 @@ namespace ZHTJ.Tests.Windows
             objects.SelectedNode = messages.Nodes[0];           // 未读消息是另一个权限对象
             Assert.Equal("", ticked());
             tick(1);
+            objects.SelectedNode = objects.Nodes[2].Nodes[2];   // 任务统计：由表填充的子结点“名称”的按钮“关闭”
+            objects.SelectedNode = objects.Nodes[2].Nodes[2].Nodes[0].Nodes[2];
+            tick(1);
             objects.SelectedNode = messages.Nodes[1];
             Assert.Equal("不可用", ticked());
             tick(1);                                            // 收回按钮的“不可用”
             types.SelectedValue = 1;
             objects.SelectedNode = objects.Nodes[2].Nodes[0];
             Assert.Equal("可用,不可用", ticked());
-            Assert.Equal("1:301:2 3:1024:2", Seed.Scalar(granted));
+            Assert.Equal("1:301:2 3:1024:2 3:30310117:2", Seed.Scalar(granted));
 
             types.SelectedValue = 4;                            // 换了对象类型，没选对象
             tick(0);
             Assert.Equal(new[] { "请选择一个对象！" }, Messages.ToArray());
-            Assert.Equal("1:301:2 3:1024:2", Seed.Scalar(granted));
+            Assert.Equal("1:301:2 3:1024:2 3:30310117:2", Seed.Scalar(granted));
 
             Main.Dispose();                                     // 重新登录：查询目录不再显示，别的导航照旧
             string msg;
@@ -105,6 +108,8 @@ namespace ZHTJ.Tests.Windows
             string[] buttons = Open<AbstractDataWindow>("102").FunControlsParent.Items.OfType<ToolStripButton>().Select(b => b.Text).ToArray();
             Assert.DoesNotContain("未读消息", buttons);        // 按钮的“不可用”在重新登录后生效，收回的不影响
             Assert.Contains("全部消息", buttons);
+            AbstractDataWindow report = Main.OpenDataWindow((DataClassTreeNode)Tree.Nodes[2].Nodes[1].Nodes[0]);   // 组织机构名录
+            Assert.Equal(new[] { "重新统计", "上一步" }, report.FunControlsParent.Items.OfType<ToolStripButton>().Select(b => b.Text).ToArray());
         }
     }
 }

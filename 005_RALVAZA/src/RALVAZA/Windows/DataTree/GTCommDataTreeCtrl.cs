@@ -111,6 +111,8 @@ namespace RALVAZA.Windows.DataTree
                     c.ID = Convert.ToInt32(row[child.PrimaryKey]);
                     c.Lable = row[child.LableNameField].ToString();
                     c.BizNavID = info.BizNavID;
+                    // 权限编号同权限管理：导航权限编号后接层号与子结点序号(其按钮的权限编号由它推出)
+                    c.PermID = TreePerm.GetBizID(info.PermID, 1, info.ChildInfo.IndexOf(child));
                     c.ClassInfo.NodeRow = row;
                     if (string.IsNullOrEmpty(c.TagObjectName))
                         c.TagObjectName = typeof(GTCommDataTreeCtrl).FullName;
