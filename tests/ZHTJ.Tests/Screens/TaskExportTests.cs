@@ -48,6 +48,8 @@ namespace ZHTJ.Tests.Screens
         public void SendingTaskDataOnlineWritesAndUploadsTheSystemMessageOfEachReportedUnit()
         {
             AddTask(502, "2026年土地调查");
+            // 截止日期为今天的任务仍在有效期内，照常发送
+            Seed.Exec("update tbTaskInfo set EndDate = CreatDatetime where TaskInfoID = 502");
             // 示例省的数据已填报，待上报(直报：下一接收单位为任务的管理单位)
             Seed.Exec("insert into tbLandSurvey values (5022, 5022, 20, 50, 70, '')", "update tbTaskOrganInfo set AcceptStatusNum = 4, NextAcceptOrganID = 1 where TaskOrganID = 5022");
             string serverDb = Path.Combine(Seed.Folder, "server.mdb");

@@ -297,10 +297,8 @@ namespace GALBERIX.ZHTJ.AppClient.Module.TaskManage
                     if (dr["EndDate"] != null && dr["EndDate"] != DBNull.Value)
                     {
                         DateTime dtEndDate = Convert.ToDateTime(dr["EndDate"].ToString());
-                        // A task counts as expired once EndDate is before the current moment, so
-                        // an EndDate of today at midnight already reads as expired during that
-                        // day.
-                        if(dtEndDate <DateTime.Now )validate="已超出有效期";
+                        // A task counts as expired once EndDate is before today.
+                        if(dtEndDate <DateTime.Today )validate="已超出有效期";
                         else validate ="有效期内";
                         EndDate = dtEndDate.ToString("yyyy-MM-dd");
                     }
@@ -816,7 +814,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module.TaskManage
                         try
                         {
                             DateTime dtOverDate = Convert.ToDateTime(aTask.EndDate);
-                            if (dtOverDate < DateTime.Now)
+                            if (dtOverDate < DateTime.Today)
                             {
                                 warn += "\n\t" + (aTasks[i] as DataRow)["Title"].ToString();
                                 continue;
