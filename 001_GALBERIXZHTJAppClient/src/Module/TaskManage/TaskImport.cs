@@ -64,8 +64,9 @@ namespace GALBERIX.ZHTJ.AppClient.Module.TaskManage
                 }
                 #endregion
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
             finally
             {
