@@ -63,7 +63,8 @@ namespace ZHTJ.Tests.Client
             ContextMenuStrip menu = win.Controls.Find("dataGridView1", true)[0].ContextMenuStrip;
             menu.Items["cmBtnMaskAsReadSelectedToolStripMenuItem"].PerformClick();
             Assert.Equal(0, grid.Rows.Count);
-            Seed.Exec("UPDATE tbTaskMsgInfo SET IsLooked = 0");
+            // 全部标为已读只标本单位收到的消息：发给单位 3 的一条仍未读
+            Seed.Exec("UPDATE tbTaskMsgInfo SET IsLooked = 0", "INSERT INTO tbTaskMsgInfo VALUES (3, 1, 2, 2, 3, 0, NULL)");
             menu.Items["cmBtnMaskAsReadToolStripMenuItem"].PerformClick();
             Assert.Equal(0, grid.Rows.Count);
             Assert.Equal(2L, Convert.ToInt64(Seed.Scalar("SELECT COUNT(*) FROM tbTaskMsgInfo WHERE IsLooked = 1")));

@@ -442,7 +442,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module.Tasks
                 {
                     // With isAll set, IDList is not read, which is why the context-menu handler
                     // can pass null.
-                    db.ExecuteNonQuery(string.Format("UPDATE tbTaskMsgInfo SET IsLooked = 1,tbTaskMsgInfo.LookedUser = {0}", userID));
+                    db.ExecuteNonQuery(string.Format("UPDATE tbTaskMsgInfo SET IsLooked = 1,tbTaskMsgInfo.LookedUser = {0} where tbTaskMsgInfo.ReceiveManageOrganID = {1}", userID, m_User.OrganID));
                 }
 
                 // The view switches back to unread messages, so the rows just marked disappear
