@@ -1304,6 +1304,7 @@ namespace Update
                                         da.SelectCommand.CommandText = "select * from " + strSqls2[0] + " limit 1";
 
                                         if (ds == null) ds = new DataSet();
+                                        ds.Tables.Clear();
 
                                         da.Fill(ds);
                                         if (!ds.Tables[0].Columns.Contains(strSqls2[1]))
