@@ -211,8 +211,8 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                     DataSet ds = DataUpdateModule.database.ExecuteDataset(sql);
                     foreach (DataRow row1 in ds.Tables[0].Rows)
                     {
-                        // ExecuteScalar returns just the first FieldFKID. If a unit has several
-                        // stored form records in one view, only that one is checked and deleted.
+                        // Every distinct FieldFKID stored for the unit in this view is checked,
+                        // and each one the package replaces is deleted.
                         sql = string.Format(@"select distinct c.FieldFKID
                                     from 
                                     {0} c
@@ -220,7 +220,9 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                                     on c.FieldFKID=b.TASKFORMSTOREPKID 
                                     where b.TASKORGANID={1}"
                                         , row1["BizView_NAME"], ToSqlNumber(row.ValueLst["TASKORGANID"]));
-                        object obj = DataUpdateModule.database.ExecuteScalar(sql);
+                        foreach (DataRow fkRow in DataUpdateModule.database.ExecuteDataset(sql).Tables[0].Rows)
+                        {
+                        object obj = fkRow[0];
                         if (obj != null)
                         {
                             //处理变更数据的情况
@@ -240,6 +242,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                                     throw new Exception();
                                 }
                             }
+                        }
                         }
 
                     }
