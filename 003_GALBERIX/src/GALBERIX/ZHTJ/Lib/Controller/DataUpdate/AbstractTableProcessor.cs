@@ -347,16 +347,17 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                     table.Database = Database;
                     rows += table.Save();
                 }
+                Database.Commit();
                 data = null;
                 GC.Collect();
             }
             catch
             {
                 Database.Rollback();
+                throw;
             }
-            // Commit follows even after a rollback in the catch, and errors are not passed to the
-            // caller; rows holds whatever was counted before the failure.
-            Database.Commit();
+            // Commit happens only when every table is saved; on failure the transaction is rolled
+            // back and the error is passed to the caller.
             return rows;
         }
 
