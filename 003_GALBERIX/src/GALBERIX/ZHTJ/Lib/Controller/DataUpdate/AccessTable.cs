@@ -453,6 +453,11 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                             vIdx++;
                         }
                         //确定主键
+                        if (string.IsNullOrEmpty(Info.PrimaryKey))
+                        {
+                            errNr++;
+                            continue;
+                        }
                         switch (Info.Columns[Info.PrimaryKey].DataType)
                         {
                             // Text and date keys are compared as quoted strings. Any other key
