@@ -1120,6 +1120,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                    byte[] UnZipData = RALVAZA.Tools.ZipLib.ZipTool.DecompressBytes(data);
                    MS = new System.IO.MemoryStream(UnZipData);
                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bff = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                   bff.Binder = new DataPackageBinder();
                    result = (DataPackage)bff.Deserialize(MS);
                }
                else
@@ -1134,6 +1135,37 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                if (MS!=null) MS.Close(); 
            }
            return result;
+       }
+
+       /// <summary>
+       /// 数据包反序列化时只允许的类型
+       /// </summary>
+       private sealed class DataPackageBinder : System.Runtime.Serialization.SerializationBinder
+       {
+           public override Type BindToType(string assemblyName, string typeName)
+           {
+               Type type = Type.GetType(typeName + ", " + assemblyName, false);
+               if (type == null || !IsAllowed(type))
+                   throw new System.Runtime.Serialization.SerializationException("不支持的数据类型:" + typeName);
+               return type;
+           }
+
+           private static bool IsAllowed(Type type)
+           {
+               if (type.IsArray) return IsAllowed(type.GetElementType());
+               if (type.IsGenericType)
+               {
+                   foreach (Type arg in type.GetGenericArguments())
+                       if (!IsAllowed(arg)) return false;
+                   type = type.GetGenericTypeDefinition();
+               }
+               if (type.IsPrimitive || type.IsEnum || type == typeof(object) || type == typeof(string) || type == typeof(decimal)
+                   || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid)
+                   || type == typeof(DBNull) || type == typeof(Nullable<>) || type.FullName == "System.UnitySerializationHolder") return true;
+               if (type.Assembly == typeof(DataPackage).Assembly) return true;
+               string ns = type.Namespace;
+               return ns == "System.Collections" || ns == "System.Collections.Generic" || ns == "System.Data";
+           }
        }
 
        #region :系统表信息
