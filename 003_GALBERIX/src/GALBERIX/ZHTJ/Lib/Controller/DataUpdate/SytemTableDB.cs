@@ -304,8 +304,9 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                 if (colInfo.IsPrimaryKey == AbstractTable.IsPrimarkKey)
                     primarykey = colInfo.Code;
             }
-            string sqlWhere = string.Format(" {0}>{1} AND LEFT({0},6)='{2}' ",
-                primarykey, MaxKeyValue,  MaxKeyValue.ToString().Substring(0, 6));
+            string maxKeyText = MaxKeyValue.ToString();
+            string sqlWhere = maxKeyText.Length < 6 ? string.Format(" {0}>{1} ", primarykey, MaxKeyValue) : string.Format(" {0}>{1} AND LEFT({0},6)='{2}' ",
+                primarykey, MaxKeyValue,  maxKeyText.Substring(0, 6));
             return FillData(database, sqlWhere, ref info);
         }
 
