@@ -478,7 +478,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate.UpdateHandle.TaskHandle
                                     + " WHERE (Sys_BizViewDef.BizView_ID IN (" + strSqlWhere + "))";
                             break;
                         case "FORM":
-                            strSql = "SELECT  Sys_FormClass.FormClassID FROM "
+                            strSql = "SELECT  Sys_FormClass.* FROM "
                                      + " Sys_FormDef "
                                      + " INNER JOIN  "
                                      + "   Sys_FormClass ON "
@@ -1137,7 +1137,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate.UpdateHandle.TaskHandle
             strSQL.Append(")");
             try
             {
-                System.Data.IDataReader reader = database.ExecuteReader(strSQL.ToString());
+                using (System.Data.IDataReader reader = database.ExecuteReader(strSQL.ToString()))
                 while (reader.Read())
                 {
                     string id = reader["PKValue"].ToString();
