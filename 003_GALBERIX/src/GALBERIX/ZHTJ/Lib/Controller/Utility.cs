@@ -34,7 +34,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller
                 if (user.ServerIP != null)
                 {
                     url = user.ServerIP;
-                    if (!url.StartsWith("http://"))
+                    if (!url.StartsWith("http://") && !url.StartsWith("https://"))
                     {
                         url = "http://" + url;
                     }
@@ -96,7 +96,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller
                 if (user.ServerIP != null)
                 {
                     url = user.ServerIP;
-                    if (!url.StartsWith("http://"))
+                    if (!url.StartsWith("http://") && !url.StartsWith("https://"))
                     {
                         url = "http://" + url;
                     }
