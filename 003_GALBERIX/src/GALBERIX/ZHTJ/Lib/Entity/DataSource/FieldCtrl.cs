@@ -133,8 +133,8 @@ namespace GALBERIX.ZHTJ.Lib.Entity.DataSource
             string svrRtu = "";
             try
             {
-                // Deletes by the current AliasName, not OldAliasName.
-                svrRtu = DataSourceUtility.DeleteField(db, strTableEName, FieldInfo.AliasName,strTableID,strBizTableID);
+                // Deletes by OldAliasName, the name the column has in the database.
+                svrRtu = DataSourceUtility.DeleteField(db, strTableEName, FieldInfo.OldAliasName,strTableID,strBizTableID);
                 if (svrRtu=="1") return true;
                 else return false;
             }
