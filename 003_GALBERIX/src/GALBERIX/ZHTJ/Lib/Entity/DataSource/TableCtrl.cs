@@ -103,6 +103,11 @@ namespace GALBERIX.ZHTJ.Lib.Entity.DataSource
                     TableInfo.IFModify = true;
                 }
             }
+            else
+            {
+                _FieldCtrlList.Clear();
+                TableInfo.IFModify = true;
+            }
         }
         /// <summary>
         /// 删除表
@@ -301,7 +306,7 @@ namespace GALBERIX.ZHTJ.Lib.Entity.DataSource
                             }
                         }
                     }
-                    if (IfDictionary)
+                    if (IfDictionary && bIsSaved)
                     {
                         // For dictionary tables the internal FIELDID column is removed after the
                         // user fields are added.
