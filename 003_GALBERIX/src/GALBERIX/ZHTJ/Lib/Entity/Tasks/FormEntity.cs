@@ -223,6 +223,10 @@ namespace GALBERIX.ZHTJ.Lib.Entity.Tasks
         {
             foreach (System.Data.DataRow dr in m_dsBase.Tables[0].Rows)
             {
+                if (dr.RowState == DataRowState.Deleted)
+                {
+                    continue;
+                }
                 if (Convert.IsDBNull(dr["FORM_ID"]) || dr["FORM_ID"].ToString() == "-1")
                 {
                     dr["FORM_ID"] = Utility.getMaxPKVlaue(db, "Sys_FormDef", "FORM_ID", 0);
