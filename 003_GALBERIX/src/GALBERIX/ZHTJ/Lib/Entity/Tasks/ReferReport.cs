@@ -97,8 +97,11 @@ namespace GALBERIX.ZHTJ.Lib.Entity.Tasks
                 {
                     dr["TaskFormInfoID"] = Utility.getMaxPKVlaue(db, "tbTaskFormInfo", "TaskFormInfoID ", 0);
                 }
+                else
+                {
+                    dr["TaskFormInfoID"] = strTaskFormInfoID;
+                }
                 dr["TaskInfoID"] = strTaskInfoID;
-                dr["TaskFormInfoID"] = strTaskFormInfoID;
             }
         }
         /// <summary>
