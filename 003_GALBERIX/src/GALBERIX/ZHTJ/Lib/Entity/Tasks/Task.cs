@@ -107,9 +107,9 @@ namespace GALBERIX.ZHTJ.Lib.Entity.Tasks
         public DateTime TaskCreateTime
         {
             get { return m_TaskCreateTime; }
-            // The setter ignores the assigned value and always stores today's date at midnight, so
-            // a creation time read from storage cannot be restored through this property.
-            set { m_TaskCreateTime = System.DateTime.Parse(System.DateTime.Today.ToShortDateString()); }
+            // The setter stores the assigned value, so a creation time read from storage
+            // is kept through this property.
+            set { m_TaskCreateTime = value; }
         }
         /// <summary>
         /// 修改标识
