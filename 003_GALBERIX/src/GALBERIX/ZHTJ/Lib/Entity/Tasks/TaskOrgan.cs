@@ -263,7 +263,7 @@ namespace GALBERIX.ZHTJ.Lib.Entity.Tasks
 
         /// <summary>
         /// ClassDeep selects which ancestor area ids name the state, city and county. Depth 2 fills
-        /// only the state, while depths 3 and 4 take the state from Class2ID. Other depths leave
+        /// only the state, and depths 2, 3 and 4 all take the state from Class2ID. Other depths leave
         /// the names empty.
         /// </summary>
         public bool GetTaskOrganInfo(Database db, string strOrganClassID, out string StatLevelName, out string strStateName, out string strCityName, out string strCountyName, out string strAdminAreaNum)
@@ -293,7 +293,7 @@ namespace GALBERIX.ZHTJ.Lib.Entity.Tasks
                     switch (strClassDeep)
                     {
                         case "2":
-                            strStateName = db.ExecuteScalar("SELECT AdminAreaName FROM tbAdminAreaClass WHERE (AdminAreaClassID = " + objOrgan.Tables[0].Rows[0]["Class1ID"] + ")").ToString();
+                            strStateName = db.ExecuteScalar("SELECT AdminAreaName FROM tbAdminAreaClass WHERE (AdminAreaClassID = " + objOrgan.Tables[0].Rows[0]["Class2ID"] + ")").ToString();
                             strCityName = "";
                             strCountyName = "";
                             break;
