@@ -37,6 +37,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.AssistantFunction
         }
 
         private bool _IfExpot = false;
+        private bool _ExportFailed = false;
         private EventHandler OnBeginProce;
         private EventHandler OnProcess;
         private EventHandler OnEndProce;
@@ -58,8 +59,8 @@ namespace GALBERIX.ZHTJ.Lib.Module.AssistantFunction
                         OnBeginProce(strDbName, null);
                     // Set only after OnBeginProce returns; it is read on the UI thread once the
                     // dialog closes. ExportAccess reports its own errors and still returns
-                    // normally, so the flag is set even then.
-                    _IfExpot = true;
+                    // normally, so the failure it records keeps the flag false.
+                    _IfExpot = !_ExportFailed;
                     if (OnEndProce != null)
                         OnEndProce(null, null);
                 }
@@ -73,6 +74,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.AssistantFunction
         private void ExportAccess(object sender, EventArgs e)
         {
             Database db = null;
+            _ExportFailed = false;
             try
             {
                 #region 引用本地数据库
@@ -90,6 +92,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.AssistantFunction
             catch (Exception ex)
             { 
                 MessageBox.Show(ex.ToString());
+                _ExportFailed = true;
             }
             finally
             {
