@@ -356,6 +356,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             }
             catch (Exception ex)
             {
+                MessageBox.Show("保存失败：" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
