@@ -273,11 +273,12 @@ namespace RALVAZA.Lib.QueryDesigner
             StringBuilder strWhere = new StringBuilder();
             foreach (QryCondInfo c in _queryCtrl.Info.UserConds)
             {
-                // Looked up before the empty-field check, so a condition whose field is not in
-                // Fields throws KeyNotFoundException.
-                FieldInfo fInfo = queryCtrl.Fields[c.Field];
-                if (!String.IsNullOrEmpty(c.Field.Trim()) && !String.IsNullOrEmpty(c.JoinSymbol) && !String.IsNullOrEmpty(c.Condition))
+                // Conditions whose field is empty or not in Fields are skipped.
+                if (!String.IsNullOrEmpty(c.Field.Trim()) && queryCtrl.Fields.ContainsKey(c.Field) && !String.IsNullOrEmpty(c.JoinSymbol) && !String.IsNullOrEmpty(c.Condition))
+                {
+                    FieldInfo fInfo = queryCtrl.Fields[c.Field];
                     strWhere.Append(FieldToUserSql(fInfo.FieldType, c));//加入条件
+                }
             }
             return String.Format("1=1 {0} AND 1=1 ", strWhere.ToString());
         }
@@ -292,13 +293,14 @@ namespace RALVAZA.Lib.QueryDesigner
             string sql = ToSql();
             try
             {
-                // On failure the error is logged and the previous data is kept, so QryResult may
-                // return stale rows.
+                // On failure the error is logged and the previous data is cleared, so QryResult
+                // returns null.
                 _InnerData = database.ExecuteDataset(sql);
             }
             catch (Exception err)
             {
                 ErrProcessor.WriteLog(err, sql, false);
+                _InnerData = null;
             }
             return QryResult();
         }
