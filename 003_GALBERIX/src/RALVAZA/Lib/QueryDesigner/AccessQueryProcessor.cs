@@ -68,8 +68,8 @@ namespace RALVAZA.Lib.QueryDesigner
         {
             string strSql;
             // DateDiff in days compares the field with the date, e.g. field 2024-01-05 against
-            // #2024-01-03# gives -2, so with ">" the test is -2>0, which is false.
-            strSql = string.Format(" DateDiff('d',{0}.{1},{2}){3}0",
+            // #2024-01-03# gives 2, so with ">" the test is 2>0, which is true.
+            strSql = string.Format(" DateDiff('d',{2},{0}.{1}){3}0",
                TableName, cInfo.Field, DateLiteral(cInfo.Condition), cInfo.OPSymbol);
             return strSql;
         }
