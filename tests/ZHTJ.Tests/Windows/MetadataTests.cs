@@ -31,8 +31,9 @@ namespace ZHTJ.Tests.Windows
             Assert.Equal("CLASSNAME", field.Name);
             Assert.Equal("SYS_ORGANCLASS", field.TableName);
             Assert.Equal(1, field.IsRequired);
-            // 读不出的视图报业务异常，名称、原因与办法取自异常字典(Sys_ExceptionDic)
-            var ex = Assert.Throws<RALVAZA.Base.Exceptions.ExBusiness>(() => new BizViewManager().getEntityByKey(99, out err));
+            // 不存在的视图返回 null；读不出的视图报业务异常，名称、原因与办法取自异常字典(Sys_ExceptionDic)
+            Assert.Null(new BizViewManager().getEntityByKey(99, out err));
+            var ex = Assert.Throws<RALVAZA.Base.Exceptions.ExBusiness>(() => new BizViewManager().getEntityByKey("x", out err));
             Assert.Equal("业务视图读取失败 业务视图定义不存在或无法读取 检查业务视图定义及数据库连接", ex.Name + " " + ex.Cause + " " + ex.Solution);
         }
 

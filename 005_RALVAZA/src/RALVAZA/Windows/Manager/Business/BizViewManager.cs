@@ -84,6 +84,10 @@ namespace RALVAZA.Windows.Manager.Business
                 }
                 //Close datareader
                 dr.Close();
+                if (bizView == null)
+                {
+                    return null;
+                }
                 #endregion "Set BizView Property"
 
                 #region "Set BizView Record Property"
