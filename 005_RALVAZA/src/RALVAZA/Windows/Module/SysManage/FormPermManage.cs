@@ -205,7 +205,15 @@ namespace RALVAZA.Windows.Module.SysManage
 			{
 				deep = 2;
 			}
-			DataSet set = inst.ExecuteDataset(string.Format(format, TableName, filter));
+			DataSet set = null;
+			try
+			{
+				set = inst.ExecuteDataset(string.Format(format, TableName, filter));
+			}
+			finally
+			{
+				inst.Dispose();
+			}
 			// Roots are the rows at the starting depth, normally 1; only Sys_BizViewClass starts
 			// at depth 2. Each root pulls its descendants from the same in-memory table, so the
 			// database is queried once per tree.
@@ -347,7 +355,8 @@ namespace RALVAZA.Windows.Module.SysManage
 						{
 							// The grantee's rows for this object are deleted and the ticked ones
 							// re-inserted in one transaction, so the stored set always mirrors the
-							// whole grid. Any failure rolls everything back and is not reported.
+							// whole grid. Any failure rolls everything back, is reported, and the
+							// grid is read back from the stored rows.
 							connection.BeginTran();
 							string tmpSql = "delete from Sys_ObjPerm where ObjTypeID={0} and ObjectID={1} and UserTypeID={2} and UserRoleID={3}";
 							connection.ExecuteNonQuery(string.Format(tmpSql, new object[] { objTypeID, objectID, userTypeID, userRoleID }));
@@ -371,9 +380,11 @@ namespace RALVAZA.Windows.Module.SysManage
 							}
 							connection.Commit();
 						}
-						catch (Exception)
+						catch (Exception exception)
 						{
 							connection.Rollback();
+							MessageBox.Show(exception.Message, "提示", MessageBoxButtons.OK);
+							this.ShowObjPermValue(userRoleID);
 						}
 						finally
 						{
