@@ -436,6 +436,7 @@ namespace RALVAZA.Windows.Module.SysManage
             }
 
             RALVAZA.Base.DataAccess.Database db = null;
+            bool inTran = false;
             try
             {
                 db = RALVAZA.Windows.DataAccess.WinConnectionPool.getInstance();
@@ -472,6 +473,7 @@ namespace RALVAZA.Windows.Module.SysManage
                         UserName = txtUserName.Text.Trim();
                     }
                     db.BeginTran();
+                    inTran = true;
                     db.ExecuteNonQuery(string.Format(Sql, UserID, loginState+UserID.PadLeft(6,'0'), (UserName ?? "").Replace("'", "''"), passWd, passWd, sortNum, KeySerialNum));
                     SaveRoleOrgan(db, UserID);
                     db.Commit();
@@ -489,6 +491,7 @@ namespace RALVAZA.Windows.Module.SysManage
                     UserName = txtUserName.Text.Trim();
                     Sql = "update Sys_UserDef set UserName='{0}',PassWD='{1}' where UserID={2}";
                     db.BeginTran();
+                    inTran = true;
                     db.ExecuteNonQuery(string.Format(Sql, UserName.Replace("'", "''"), passWd, m_UserID));
                     if (cbxShowRoleAndOrg.Checked)
                     {
@@ -501,7 +504,7 @@ namespace RALVAZA.Windows.Module.SysManage
             }
             catch (Exception ex)
             {
-                db.Rollback();
+                if (db != null && inTran) db.Rollback();
                 MessageBox.Show("保存失败！原因："+ex.Message, "提示", MessageBoxButtons.OK);
                 return;
             }
