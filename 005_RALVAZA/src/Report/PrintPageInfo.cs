@@ -183,7 +183,7 @@ namespace Report
         /// </summary>
         public PrintPageInfo()
         {
-            m_tempGraphics = new Control().CreateGraphics();
+            m_tempGraphics = Graphics.FromHwnd(IntPtr.Zero);
         }
         #endregion
 
