@@ -190,6 +190,11 @@ namespace Report
                         m_Report.RestoreForFile();
                     }
                 }
+                catch (Exception ex)
+                {
+                    m_strErrMsg = ex.Message;
+                    m_IsErrMsg = true;
+                }
                 finally
                 {
                     m_IsFinished = true;
@@ -379,7 +384,7 @@ namespace Report
                             }
 
                             drs = m_ds.Tables[originalTable.Attributes.GetNamedItem("ReportValue").InnerText].Select(strTableFilterSql);
-                            if (drs != null && drs.Length > 0)
+                            if (drs != null)
                             {
                                 foreach (DataRow dr in drs)
                                 {
