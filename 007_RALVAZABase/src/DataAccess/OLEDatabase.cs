@@ -188,10 +188,11 @@ namespace RALVAZA.Base.DataAccess
                 objCB.QuotePrefix = "[";
                 objCB.QuoteSuffix = "]";
                                
-                // Only the select command exists yet; the commands the builder generates later may
-                // not carry the transaction.
+                // Only the select command exists yet; the commands the builder generates later
+                // are given the transaction as each row is updated.
                 if (m_blnInTran)
                 {
+                    objDataAdapter.RowUpdating += OnAdapterRowUpdating;
                     if (objDataAdapter.SelectCommand != null) objDataAdapter.SelectCommand.Transaction = m_objTran;
                     if (objDataAdapter.InsertCommand != null) objDataAdapter.InsertCommand.Transaction = m_objTran;
                     if (objDataAdapter.UpdateCommand != null) objDataAdapter.UpdateCommand.Transaction = m_objTran;
@@ -204,6 +205,17 @@ namespace RALVAZA.Base.DataAccess
                 throw ex;
             }
 			return objDataAdapter;
+		}
+
+		/// <summary>
+		/// Puts the generated update command into the open transaction.
+		/// </summary>
+		private void OnAdapterRowUpdating(object sender, System.Data.Common.RowUpdatingEventArgs e)
+		{
+			if (m_blnInTran && e.Command != null)
+			{
+				e.Command.Transaction = m_objTran;
+			}
 		}
 		#endregion
 		#region ExecuteReader	
