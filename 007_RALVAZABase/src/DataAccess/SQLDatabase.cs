@@ -641,7 +641,12 @@ namespace RALVAZA.Base.DataAccess
                 command.CommandTimeout = m_objConn.ConnectionTimeout;
             try
             {
-                // No transaction is attached here, even while one is open on this connection.
+                // The open transaction on this connection, if any, is attached to the command.
+                if (m_blnInTran)
+                {
+                    command.Transaction = m_objTran;
+                }
+
                 return command.ExecuteXmlReader();
             }
             catch (Exception ex)
