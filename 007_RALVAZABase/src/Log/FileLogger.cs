@@ -74,6 +74,7 @@ namespace RALVAZA.Base.Log
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public override void Log(string user, string message, int logLevel)
         {
             // Init runs on the first call even when logging is switched off.
