@@ -31,6 +31,8 @@ namespace RALVAZA.Base.Tools
                 w.Close();
             }
             catch   { }
+            if (bThrow)
+                throw ex;
         }
 
         public static void WriteLog(string ProcessName, string Msg)

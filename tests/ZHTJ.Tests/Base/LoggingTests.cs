@@ -50,7 +50,7 @@ namespace ZHTJ.Tests.Base
             if (File.Exists(ErrProcessor.LogFile)) File.Delete(ErrProcessor.LogFile);
             try { throw new InvalidOperationException("本地数据压缩错误！"); }
             catch (Exception ex) { ErrProcessor.WriteLog(ex, "导入任务", false); }
-            ErrProcessor.WriteLog(new Exception("第二个错误"), "", true);
+            Assert.Throws<Exception>(() => ErrProcessor.WriteLog(new Exception("第二个错误"), "", true));
             string text = File.ReadAllText(ErrProcessor.LogFile);
             Assert.Contains("用户异常注释 ---\r\n\t导入任务", text);
             Assert.Contains("本地数据压缩错误！", text);

@@ -35,7 +35,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
         #region 创建表
         /// <summary>
         /// The table is only created when Info.IsNew is set; otherwise nothing is executed and 0 is
-        /// returned. The result counts failed statements, so it is either 0 or 1.
+        /// returned. A failed statement is logged and thrown again by WriteLog.
         /// </summary>
         protected override int CreateTable()
         {
