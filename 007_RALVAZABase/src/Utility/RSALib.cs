@@ -21,7 +21,7 @@ namespace RALVAZA.Base.Utility
         /// </summary>
         public RSAserver()
         {
-            this._rsa = new RSACryptoServiceProvider();
+            this._rsa = new RSACryptoServiceProvider(2048);
             this._keys = this._rsa.ExportParameters(true);
         }
         /// <summary>
@@ -391,7 +391,7 @@ namespace RALVAZA.Base.Utility
             }
             catch (Exception)
             {
-
+                throw;
             }
             finally
             {
