@@ -89,6 +89,24 @@ namespace RALVAZA.Tools.Ftp.Security.Cryptography
 			out long timeStamp
 			);
 
+		[DllImport(
+			"secur32.dll",
+			EntryPoint="FreeCredentialsHandle",
+			SetLastError=true
+			)]
+		internal static extern int FreeCredentialsHandle(
+			ref SSPIHandle handle
+			);
+
+		[DllImport(
+			"secur32.dll",
+			EntryPoint="DeleteSecurityContext",
+			SetLastError=true
+			)]
+		internal static extern int DeleteSecurityContext(
+			ref SSPIHandle context
+			);
+
 		private SSPIHandle _handle; // SSPIHandle for credentials.
 		private SSPIHandle _context; // SSPIHandle for the security context.
 		private string _serverName; // The service name used to create _handle.
@@ -266,6 +284,15 @@ namespace RALVAZA.Tools.Ftp.Security.Cryptography
 			byte[] negotiateMessageBytes = new byte[outputSize];
 			outSecurityBuffer.CopyTo(16, outputSize, negotiateMessageBytes, 0);
 			return negotiateMessageBytes;
+		}
+
+		/// <summary>
+		/// Releases the security context and credentials handles.
+		/// </summary>
+		~NTAuthentication()
+		{
+			NTAuthentication.DeleteSecurityContext(ref this._context);
+			NTAuthentication.FreeCredentialsHandle(ref this._handle);
 		}
 
 		private static void ThrowExceptionForHR(int hr)
