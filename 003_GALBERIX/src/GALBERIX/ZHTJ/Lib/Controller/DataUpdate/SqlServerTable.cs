@@ -380,6 +380,11 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                 {
                     if (Info.DataRows[key].IsModify)
                     {
+                        if (string.IsNullOrEmpty(Info.PrimaryKey))
+                        {
+                            nErrCount++;
+                            continue;
+                        }
                         upd_sb.AppendLine(sqlupdate);
                         int i = 0;
                         foreach (var item in Info.Columns.Values)
