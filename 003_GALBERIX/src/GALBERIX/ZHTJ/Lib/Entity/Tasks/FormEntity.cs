@@ -231,7 +231,10 @@ namespace GALBERIX.ZHTJ.Lib.Entity.Tasks
                 {
                     dr["FORM_ID"] = Utility.getMaxPKVlaue(db, "Sys_FormDef", "FORM_ID", 0);
                 }
-                dr["FORM_ID"] = strFieldID;
+                else
+                {
+                    dr["FORM_ID"] = strFieldID;
+                }
                 dr["FormClassID"] = strClassID;
             }
         }
