@@ -422,9 +422,9 @@ namespace RALVAZA.Lib.QueryDesigner
         }
         protected virtual string DataFieldToSql(QryCondInfo cInfo, string TableName)
         {
-            // DateDiff in days from the field to the condition date compared with 0, so ">"
-            // selects field dates earlier than the condition.
-            string strFieldSQL = String.Format(" DateDiff(d,{0}.{1},'{2}'){3}0", TableName, cInfo.Field, EscapeQuote(cInfo.Condition),cInfo.OPSymbol);
+            // DateDiff in days from the condition date to the field compared with 0, so ">"
+            // selects field dates later than the condition.
+            string strFieldSQL = String.Format(" DateDiff(d,'{2}',{0}.{1}){3}0", TableName, cInfo.Field, EscapeQuote(cInfo.Condition),cInfo.OPSymbol);
             return strFieldSQL;
         }
         protected virtual string DataFieldToUserSql(QryCondInfo cInfo)
