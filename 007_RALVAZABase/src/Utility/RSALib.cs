@@ -389,10 +389,6 @@ namespace RALVAZA.Base.Utility
                     plain.Write(buffer, 0, count);
                 data = plain.ToArray();
             }
-            catch (Exception)
-            {
-                throw;
-            }
             finally
             {
                 if (decrStream != null) decrStream.Close();
