@@ -69,17 +69,17 @@ namespace RALVAZA.Windows.Manager.Business
                     // int.Parse throws if the ID columns hold a non-numeric value. That exception
                     // reaches the outer catch and is raised as business error 00002, not returned
                     // as a message.
-                    bizView.BizViewID = int.Parse(((IDataRecord)dr)["BizView_ID"].ToString());
-                    bizView.BizViewClassID = int.Parse(((IDataRecord)dr)["BizViewClassID"].ToString());
-                    bizView.BizViewName = ((IDataRecord)dr)["BizView_NAME"].ToString();
+                    bizView.BizViewID = int.Parse(dr["BizView_ID"].ToString());
+                    bizView.BizViewClassID = int.Parse(dr["BizViewClassID"].ToString());
+                    bizView.BizViewName = dr["BizView_NAME"].ToString();
                     // An empty SelectSQL is treated like NULL, so the property keeps its default
                     // instead of becoming "".
-                    if (((IDataRecord)dr)["SelectSQL"] != DBNull.Value 
-                        && ((IDataRecord)dr)["SelectSQL"].ToString() != "")
-                        bizView.SelectSQL = ((IDataRecord)dr)["SelectSQL"].ToString();
+                    if (dr["SelectSQL"] != DBNull.Value 
+                        && dr["SelectSQL"].ToString() != "")
+                        bizView.SelectSQL = dr["SelectSQL"].ToString();
                     // The column is read as ALIASNAME although the query selects AliasName. This
                     // relies on the reader looking up column names without regard to case.
-                    bizView.AliasName = ((IDataRecord)dr)["ALIASNAME"].ToString();
+                    bizView.AliasName = dr["ALIASNAME"].ToString();
                     break;
                 }
                 //Close datareader
@@ -201,39 +201,39 @@ namespace RALVAZA.Windows.Manager.Business
                     bizRecord = new Base.Entity.Business.BizViewTable();
                     bizRecord.BizViewID = iBizViewID;
                     //set BizViewTable's property value
-                    bizRecord.BizTableID = int.Parse(((IDataRecord)dr)["BizTable_ID"].ToString());
-                    if (((IDataRecord)dr)["INSERTSQL"] != DBNull.Value
-                            && ((IDataRecord)dr)["INSERTSQL"].ToString() != "")
-                        bizRecord.InsertSQL = ((IDataRecord)dr)["INSERTSQL"].ToString();
+                    bizRecord.BizTableID = int.Parse(dr["BizTable_ID"].ToString());
+                    if (dr["INSERTSQL"] != DBNull.Value
+                            && dr["INSERTSQL"].ToString() != "")
+                        bizRecord.InsertSQL = dr["INSERTSQL"].ToString();
 
-                    if (((IDataRecord)dr)["DELETESQL"] != DBNull.Value
-                        && ((IDataRecord)dr)["DELETESQL"].ToString() != "")
-                        bizRecord.DeleteSQL = ((IDataRecord)dr)["DELETESQL"].ToString();
+                    if (dr["DELETESQL"] != DBNull.Value
+                        && dr["DELETESQL"].ToString() != "")
+                        bizRecord.DeleteSQL = dr["DELETESQL"].ToString();
 
-                    if (((IDataRecord)dr)["UPDATESQL"] != DBNull.Value
-                        && ((IDataRecord)dr)["UPDATESQL"].ToString() != "")
-                        bizRecord.UpdateSQL = ((IDataRecord)dr)["UPDATESQL"].ToString();
+                    if (dr["UPDATESQL"] != DBNull.Value
+                        && dr["UPDATESQL"].ToString() != "")
+                        bizRecord.UpdateSQL = dr["UPDATESQL"].ToString();
 
-                    if (((IDataRecord)dr)["SELECTSQL"] != DBNull.Value
-                        && ((IDataRecord)dr)["SELECTSQL"].ToString() != "")
-                        bizRecord.SelectSQL = ((IDataRecord)dr)["SELECTSQL"].ToString();
+                    if (dr["SELECTSQL"] != DBNull.Value
+                        && dr["SELECTSQL"].ToString() != "")
+                        bizRecord.SelectSQL = dr["SELECTSQL"].ToString();
 
-                    if (((IDataRecord)dr)["BizView_ShowName"] != DBNull.Value
-                        && ((IDataRecord)dr)["BizView_ShowName"].ToString() != "")
-                        bizRecord.ShowName = ((IDataRecord)dr)["BizView_ShowName"].ToString();
+                    if (dr["BizView_ShowName"] != DBNull.Value
+                        && dr["BizView_ShowName"].ToString() != "")
+                        bizRecord.ShowName = dr["BizView_ShowName"].ToString();
 
-                    if (((IDataRecord)dr)["BizView_AliasName"] != DBNull.Value
-                        && ((IDataRecord)dr)["BizView_AliasName"].ToString() != "")
-                        bizRecord.AliasName = ((IDataRecord)dr)["BizView_AliasName"].ToString();
-                    if (((IDataRecord)dr)["TABLE_ID"] != DBNull.Value
-                        && ((IDataRecord)dr)["TABLE_ID"].ToString() != "")
-                        bizRecord.TableID = int.Parse(((IDataRecord)dr)["TABLE_ID"].ToString());
-                    if (((IDataRecord)dr)["TABLE_NAME"] != DBNull.Value
-                        && ((IDataRecord)dr)["TABLE_NAME"].ToString() != "")
-                        bizRecord.TableName = ((IDataRecord)dr)["TABLE_NAME"].ToString();
-                    if (((IDataRecord)dr)["UPDATEROLE"] != DBNull.Value
-                        && ((IDataRecord)dr)["UPDATEROLE"].ToString() != "")
-                        bizRecord.UpdateRole = int.Parse(((IDataRecord)dr)["UPDATEROLE"].ToString());
+                    if (dr["BizView_AliasName"] != DBNull.Value
+                        && dr["BizView_AliasName"].ToString() != "")
+                        bizRecord.AliasName = dr["BizView_AliasName"].ToString();
+                    if (dr["TABLE_ID"] != DBNull.Value
+                        && dr["TABLE_ID"].ToString() != "")
+                        bizRecord.TableID = int.Parse(dr["TABLE_ID"].ToString());
+                    if (dr["TABLE_NAME"] != DBNull.Value
+                        && dr["TABLE_NAME"].ToString() != "")
+                        bizRecord.TableName = dr["TABLE_NAME"].ToString();
+                    if (dr["UPDATEROLE"] != DBNull.Value
+                        && dr["UPDATEROLE"].ToString() != "")
+                        bizRecord.UpdateRole = int.Parse(dr["UPDATEROLE"].ToString());
 
                     // Hashtable.Add throws on a duplicate BizTable_ID. The catch below turns that
                     // into strErrMsg, and the whole view fails to load.
@@ -313,82 +313,82 @@ namespace RALVAZA.Windows.Manager.Business
                         altFieldNames = new ArrayList();
                     }
                     bizFieldAtr = new Base.Entity.Business.BizViewField();
-                    bizFieldAtr.BizFieldID = int.Parse(((IDataRecord)dr)["BizField_ID"].ToString());
-                    if (((IDataRecord)dr)["BizTable_ID"] != DBNull.Value
-                        && ((IDataRecord)dr)["BizTable_ID"].ToString() != "")
-                        bizFieldAtr.BizTableID = int.Parse(((IDataRecord)dr)["BizTable_ID"].ToString());
-                    if (((IDataRecord)dr)["FIELD_ID"] != DBNull.Value
-                        && ((IDataRecord)dr)["FIELD_ID"].ToString() != "")
-                        bizFieldAtr.FieldID = int.Parse(((IDataRecord)dr)["FIELD_ID"].ToString());
-                    if (((IDataRecord)dr)["ShowName"] != DBNull.Value
-                        && ((IDataRecord)dr)["ShowName"].ToString() != "")
-                        bizFieldAtr.ShowName = ((IDataRecord)dr)["ShowName"].ToString();
-                    if (((IDataRecord)dr)["AliasName"] != DBNull.Value
-                        && ((IDataRecord)dr)["AliasName"].ToString() != "")
+                    bizFieldAtr.BizFieldID = int.Parse(dr["BizField_ID"].ToString());
+                    if (dr["BizTable_ID"] != DBNull.Value
+                        && dr["BizTable_ID"].ToString() != "")
+                        bizFieldAtr.BizTableID = int.Parse(dr["BizTable_ID"].ToString());
+                    if (dr["FIELD_ID"] != DBNull.Value
+                        && dr["FIELD_ID"].ToString() != "")
+                        bizFieldAtr.FieldID = int.Parse(dr["FIELD_ID"].ToString());
+                    if (dr["ShowName"] != DBNull.Value
+                        && dr["ShowName"].ToString() != "")
+                        bizFieldAtr.ShowName = dr["ShowName"].ToString();
+                    if (dr["AliasName"] != DBNull.Value
+                        && dr["AliasName"].ToString() != "")
                     {
-                        bizFieldAtr.AliasName = ((IDataRecord)dr)["AliasName"].ToString();
+                        bizFieldAtr.AliasName = dr["AliasName"].ToString();
                         // Aliases, table names and field names are stored upper-cased. Lookups by
                         // these keys must use upper case, for example "CustName" is stored as
                         // "CUSTNAME".
                         bizFieldAtr.AliasName = bizFieldAtr.AliasName.ToUpper();
                     }
-                    if (((IDataRecord)dr)["TABLE_NAME"] != DBNull.Value
-                        && ((IDataRecord)dr)["TABLE_NAME"].ToString() != "")
+                    if (dr["TABLE_NAME"] != DBNull.Value
+                        && dr["TABLE_NAME"].ToString() != "")
                     {
-                        bizFieldAtr.TableName = ((IDataRecord)dr)["TABLE_NAME"].ToString();
+                        bizFieldAtr.TableName = dr["TABLE_NAME"].ToString();
                         bizFieldAtr.TableName = bizFieldAtr.TableName.ToUpper();
                     }
-                    if (((IDataRecord)dr)["FIELD_NAME"] != DBNull.Value
-                        && ((IDataRecord)dr)["FIELD_NAME"].ToString() != "")
+                    if (dr["FIELD_NAME"] != DBNull.Value
+                        && dr["FIELD_NAME"].ToString() != "")
                     {
-                        bizFieldAtr.Name = ((IDataRecord)dr)["FIELD_NAME"].ToString();
+                        bizFieldAtr.Name = dr["FIELD_NAME"].ToString();
                         bizFieldAtr.Name = bizFieldAtr.Name.ToUpper();
                     }
-                    if (((IDataRecord)dr)["LKField_Name"] != DBNull.Value
-                        && ((IDataRecord)dr)["LKField_Name"].ToString() != "")
-                        bizFieldAtr.LKFieldName = ((IDataRecord)dr)["LKField_Name"].ToString();
-                    if (((IDataRecord)dr)["LKValueField_Name"] != DBNull.Value
-                        && ((IDataRecord)dr)["LKValueField_Name"].ToString() != "")
-                        bizFieldAtr.LKValueFieldName = ((IDataRecord)dr)["LKValueField_Name"].ToString();
-                    if (((IDataRecord)dr)["LKBizTable_ID"] != DBNull.Value
-                        && ((IDataRecord)dr)["LKBizTable_ID"].ToString() != "")
-                        bizFieldAtr.LKBizTableID = int.Parse(((IDataRecord)dr)["LKBizTable_ID"].ToString());
-                    if (((IDataRecord)dr)["isLookup"] != DBNull.Value
-                        && ((IDataRecord)dr)["isLookup"].ToString() != "")
-                        bizFieldAtr.IsLookup = int.Parse(((IDataRecord)dr)["isLookup"].ToString());
-                    if (((IDataRecord)dr)["isVisible"] != DBNull.Value
-                        && ((IDataRecord)dr)["isVisible"].ToString() != "")
-                        bizFieldAtr.IsVisible = int.Parse(((IDataRecord)dr)["isVisible"].ToString());
-                    if (((IDataRecord)dr)["isBizKey"] != DBNull.Value
-                        && ((IDataRecord)dr)["isBizKey"].ToString() != "")
-                        bizFieldAtr.IsBizKey = int.Parse(((IDataRecord)dr)["isBizKey"].ToString());
-                    if (((IDataRecord)dr)["isUpdate"] != DBNull.Value
-                        && ((IDataRecord)dr)["isUpdate"].ToString() != "")
-                        bizFieldAtr.IsUpdate = int.Parse(((IDataRecord)dr)["isUpdate"].ToString());
-                    if (((IDataRecord)dr)["isPublic"] != DBNull.Value
-                        && ((IDataRecord)dr)["isPublic"].ToString() != "")
-                        bizFieldAtr.IsPublic = int.Parse(((IDataRecord)dr)["isPublic"].ToString());
-                    if (((IDataRecord)dr)["isRequired"] != DBNull.Value
-                        && ((IDataRecord)dr)["isRequired"].ToString() != "")
-                        bizFieldAtr.IsRequired = int.Parse(((IDataRecord)dr)["isRequired"].ToString());
-                    if (((IDataRecord)dr)["DefaultValue"] != DBNull.Value
-                        && ((IDataRecord)dr)["DefaultValue"].ToString() != "")
-                        bizFieldAtr.DefaultValue = ((IDataRecord)dr)["DefaultValue"].ToString();
-                    if (((IDataRecord)dr)["Length"] != DBNull.Value
-                        && ((IDataRecord)dr)["Length"].ToString() != "")
-                        bizFieldAtr.Length = int.Parse(((IDataRecord)dr)["Length"].ToString());
-                    if (((IDataRecord)dr)["DataType"] != DBNull.Value
-                        && ((IDataRecord)dr)["DataType"].ToString() != "")
-                        bizFieldAtr.DataType = ((IDataRecord)dr)["DataType"].ToString();
-                    if (((IDataRecord)dr)["Prec"] != DBNull.Value
-                        && ((IDataRecord)dr)["Prec"].ToString() != "")
-                        bizFieldAtr.Prec = int.Parse(((IDataRecord)dr)["Prec"].ToString());
-                    if (((IDataRecord)dr)["SortNum"] != DBNull.Value
-                        && ((IDataRecord)dr)["SortNum"].ToString() != "")
-                        bizFieldAtr.SortNum = int.Parse(((IDataRecord)dr)["SortNum"].ToString());
-                    if (((IDataRecord)dr)["InputLength"] != DBNull.Value
-                        && ((IDataRecord)dr)["InputLength"].ToString() != "")
-                        bizFieldAtr.InputLength = int.Parse(((IDataRecord)dr)["InputLength"].ToString());
+                    if (dr["LKField_Name"] != DBNull.Value
+                        && dr["LKField_Name"].ToString() != "")
+                        bizFieldAtr.LKFieldName = dr["LKField_Name"].ToString();
+                    if (dr["LKValueField_Name"] != DBNull.Value
+                        && dr["LKValueField_Name"].ToString() != "")
+                        bizFieldAtr.LKValueFieldName = dr["LKValueField_Name"].ToString();
+                    if (dr["LKBizTable_ID"] != DBNull.Value
+                        && dr["LKBizTable_ID"].ToString() != "")
+                        bizFieldAtr.LKBizTableID = int.Parse(dr["LKBizTable_ID"].ToString());
+                    if (dr["isLookup"] != DBNull.Value
+                        && dr["isLookup"].ToString() != "")
+                        bizFieldAtr.IsLookup = int.Parse(dr["isLookup"].ToString());
+                    if (dr["isVisible"] != DBNull.Value
+                        && dr["isVisible"].ToString() != "")
+                        bizFieldAtr.IsVisible = int.Parse(dr["isVisible"].ToString());
+                    if (dr["isBizKey"] != DBNull.Value
+                        && dr["isBizKey"].ToString() != "")
+                        bizFieldAtr.IsBizKey = int.Parse(dr["isBizKey"].ToString());
+                    if (dr["isUpdate"] != DBNull.Value
+                        && dr["isUpdate"].ToString() != "")
+                        bizFieldAtr.IsUpdate = int.Parse(dr["isUpdate"].ToString());
+                    if (dr["isPublic"] != DBNull.Value
+                        && dr["isPublic"].ToString() != "")
+                        bizFieldAtr.IsPublic = int.Parse(dr["isPublic"].ToString());
+                    if (dr["isRequired"] != DBNull.Value
+                        && dr["isRequired"].ToString() != "")
+                        bizFieldAtr.IsRequired = int.Parse(dr["isRequired"].ToString());
+                    if (dr["DefaultValue"] != DBNull.Value
+                        && dr["DefaultValue"].ToString() != "")
+                        bizFieldAtr.DefaultValue = dr["DefaultValue"].ToString();
+                    if (dr["Length"] != DBNull.Value
+                        && dr["Length"].ToString() != "")
+                        bizFieldAtr.Length = int.Parse(dr["Length"].ToString());
+                    if (dr["DataType"] != DBNull.Value
+                        && dr["DataType"].ToString() != "")
+                        bizFieldAtr.DataType = dr["DataType"].ToString();
+                    if (dr["Prec"] != DBNull.Value
+                        && dr["Prec"].ToString() != "")
+                        bizFieldAtr.Prec = int.Parse(dr["Prec"].ToString());
+                    if (dr["SortNum"] != DBNull.Value
+                        && dr["SortNum"].ToString() != "")
+                        bizFieldAtr.SortNum = int.Parse(dr["SortNum"].ToString());
+                    if (dr["InputLength"] != DBNull.Value
+                        && dr["InputLength"].ToString() != "")
+                        bizFieldAtr.InputLength = int.Parse(dr["InputLength"].ToString());
 
                     //IF ISLookup is 1, create LookupKey
                     if (bizFieldAtr.IsLookup == 1)
@@ -484,43 +484,43 @@ namespace RALVAZA.Windows.Manager.Business
                     bizJoinDef.BizViewID = iBizViewID;
                     // JOIN_ID is parsed without a NULL check. A NULL value throws here, and the
                     // catch reports it through strErrMsg.
-                    bizJoinDef.ViewJoinID = int.Parse(((IDataRecord)dr)["JOIN_ID"].ToString());
+                    bizJoinDef.ViewJoinID = int.Parse(dr["JOIN_ID"].ToString());
 
-                    if (((IDataRecord)dr)["OrdNum"] != DBNull.Value
-                        && ((IDataRecord)dr)["OrdNum"].ToString() != "")
-                        bizJoinDef.OrderNum = int.Parse(((IDataRecord)dr)["OrdNum"].ToString());
+                    if (dr["OrdNum"] != DBNull.Value
+                        && dr["OrdNum"].ToString() != "")
+                        bizJoinDef.OrderNum = int.Parse(dr["OrdNum"].ToString());
 
-                    if (((IDataRecord)dr)["LBizField_ID"] != DBNull.Value
-                        && ((IDataRecord)dr)["LBizField_ID"].ToString() != "")
-                        bizJoinDef.LBizFieldID = int.Parse(((IDataRecord)dr)["LBizField_ID"].ToString());
+                    if (dr["LBizField_ID"] != DBNull.Value
+                        && dr["LBizField_ID"].ToString() != "")
+                        bizJoinDef.LBizFieldID = int.Parse(dr["LBizField_ID"].ToString());
 
-                    if (((IDataRecord)dr)["LBizTable_ID"] != DBNull.Value
-                        && ((IDataRecord)dr)["LBizTable_ID"].ToString() != "")
-                        bizJoinDef.LBizTableID = int.Parse(((IDataRecord)dr)["LBizTable_ID"].ToString());
+                    if (dr["LBizTable_ID"] != DBNull.Value
+                        && dr["LBizTable_ID"].ToString() != "")
+                        bizJoinDef.LBizTableID = int.Parse(dr["LBizTable_ID"].ToString());
 
-                    if (((IDataRecord)dr)["RBizField_ID"] != DBNull.Value
-                        && ((IDataRecord)dr)["RBizField_ID"].ToString() != "")
-                        bizJoinDef.RBizFieldID = int.Parse(((IDataRecord)dr)["RBizField_ID"].ToString());
+                    if (dr["RBizField_ID"] != DBNull.Value
+                        && dr["RBizField_ID"].ToString() != "")
+                        bizJoinDef.RBizFieldID = int.Parse(dr["RBizField_ID"].ToString());
 
-                    if (((IDataRecord)dr)["RBizTable_ID"] != DBNull.Value
-                        && ((IDataRecord)dr)["RBizTable_ID"].ToString() != "")
-                        bizJoinDef.RBizTable_ID = int.Parse(((IDataRecord)dr)["RBizTable_ID"].ToString());
+                    if (dr["RBizTable_ID"] != DBNull.Value
+                        && dr["RBizTable_ID"].ToString() != "")
+                        bizJoinDef.RBizTable_ID = int.Parse(dr["RBizTable_ID"].ToString());
 
-                    if (((IDataRecord)dr)["Operator"] != DBNull.Value
-                        && ((IDataRecord)dr)["Operator"].ToString() != "")
-                        bizJoinDef.Operator = ((IDataRecord)dr)["Operator"].ToString();
+                    if (dr["Operator"] != DBNull.Value
+                        && dr["Operator"].ToString() != "")
+                        bizJoinDef.Operator = dr["Operator"].ToString();
 
-                    if (((IDataRecord)dr)["JoinType"] != DBNull.Value
-                        && ((IDataRecord)dr)["JoinType"].ToString() != "")
-                        bizJoinDef.JoinType = int.Parse(((IDataRecord)dr)["JoinType"].ToString());
+                    if (dr["JoinType"] != DBNull.Value
+                        && dr["JoinType"].ToString() != "")
+                        bizJoinDef.JoinType = int.Parse(dr["JoinType"].ToString());
 
-                    if (((IDataRecord)dr)["LAliasName"] != DBNull.Value
-                        && ((IDataRecord)dr)["LAliasName"].ToString() != "")
-                        bizJoinDef.LAliasName = ((IDataRecord)dr)["LAliasName"].ToString().ToUpper();
+                    if (dr["LAliasName"] != DBNull.Value
+                        && dr["LAliasName"].ToString() != "")
+                        bizJoinDef.LAliasName = dr["LAliasName"].ToString().ToUpper();
 
-                    if (((IDataRecord)dr)["RAliasName"] != DBNull.Value
-                        && ((IDataRecord)dr)["RAliasName"].ToString() != "")
-                        bizJoinDef.RAliasName = ((IDataRecord)dr)["RAliasName"].ToString().ToUpper();
+                    if (dr["RAliasName"] != DBNull.Value
+                        && dr["RAliasName"].ToString() != "")
+                        bizJoinDef.RAliasName = dr["RAliasName"].ToString().ToUpper();
 
                     //here we use ArrayList to save the right sequence of view's join definition
                     altBizJoinDef.Add(bizJoinDef);
