@@ -42,6 +42,14 @@ namespace ZHTJ.Tests.Screens
             show.IsDisplayField = true;
             show.DisPlayName = "耕地面积";
             designer.queryCtrl.Info.InnerConds.Add(show);
+            // 有效期晚于今天的任务(AddTask 定为今天后 30 天)留在结果中
+            QryCondInfo date = new QryCondInfo();
+            date.Field = "EndDate";
+            date.JoinSymbol = "AND";
+            date.OPSymbol = ">";
+            date.Condition = DateTime.Today.ToString("yyyy-MM-dd");
+            date.IsDisplayField = false;
+            designer.queryCtrl.Info.InnerConds.Add(date);
             Shot("frmQueryDesigner");
             Field<Button>(designer, "btnSave").PerformClick();
             Assert.Equal(new[] { "查询已保存！" }, Messages.ToArray());
