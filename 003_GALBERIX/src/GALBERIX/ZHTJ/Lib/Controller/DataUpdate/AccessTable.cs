@@ -416,6 +416,11 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                 {
                     if (Info.DataRows[pValue].IsModify)
                     {
+                        if (string.IsNullOrEmpty(Info.PrimaryKey))
+                        {
+                            errNr++;
+                            continue;
+                        }
                         StringBuilder sb = new StringBuilder(SqlBase);
                         int vIdx = 0;
                         foreach (ColumnInfo cInfo in Info.Columns.Values)
@@ -453,11 +458,6 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                             vIdx++;
                         }
                         //确定主键
-                        if (string.IsNullOrEmpty(Info.PrimaryKey))
-                        {
-                            errNr++;
-                            continue;
-                        }
                         switch (Info.Columns[Info.PrimaryKey].DataType)
                         {
                             // Text and date keys are compared as quoted strings. Any other key
