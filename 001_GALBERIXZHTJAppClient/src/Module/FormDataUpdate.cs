@@ -743,7 +743,8 @@ namespace GALBERIX.ZHTJ.AppClient.Module
                 ChangeMessageStatus(true, SendMsgList);
                 DataSet dsMsgInfo = _ExportData[0] as DataSet;
                 DataSet dsMsgDetialInfo = _ExportData[1] as DataSet;
-                cdum.DataUpdate_MsgUpLoad(dsMsgInfo, dsMsgDetialInfo, out msg);
+                if (!cdum.DataUpdate_MsgUpLoad(dsMsgInfo, dsMsgDetialInfo, out msg))
+                    ChangeMessageStatus(false, SendMsgList);
             }
             catch (Exception ex)
             {

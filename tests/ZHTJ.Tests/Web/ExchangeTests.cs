@@ -74,6 +74,15 @@ namespace ZHTJ.Tests.Web
                 string log = online.Run(new FormDataUpdate(EDataOperaType.OnLineMSGImport));
                 Assert.Contains("服务器出现异常", log);
                 Assert.Contains("没有最新的消息，导入终止", log);
+                // 上传不成功的消息仍为未上传，下次再传
+                using (var db = online.Client.Open())
+                {
+                    string detail = "";
+                    Assert.True(TaskDataManage.SaveTaskMsgDetailInfo(db, "请尽快上报示例市的数据。", ref detail));
+                    Assert.True(TaskDataManage.SaveTaskMsgInfo(db, "100002", detail, "2", "3"));
+                }
+                Assert.Contains("上传消息出现异常", online.Run(new FormDataUpdate(EDataOperaType.OnLineMSGUpLoad)));
+                Assert.Equal(DBNull.Value, online.Client.Scalar("select LookedUser from tbTaskMsgInfo where ReceiveManageOrganID = 3"));
             }
         }
     }
