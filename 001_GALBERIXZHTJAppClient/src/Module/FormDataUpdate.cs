@@ -784,7 +784,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module
                     // Under UpLoadAll the empty case is silent, because the data upload in the
                     // same run already produced output.
                     if(_OpType != EDataOperaType.UpLoadAll)
-                        this.txtLogs.Text += "\n\t没有可上传的催办消息!";
+                        AfterUpdate(null, new MsgArg("没有可上传的催办消息!"));
                     return false;
                 }
                 SendMsgList = "";
@@ -825,7 +825,7 @@ namespace GALBERIX.ZHTJ.AppClient.Module
             }
             catch (Exception ex)
             {
-                this.txtLogs.Text += "\n\t" + ex.Message;
+                AfterUpdate(null, new MsgArg(ex.Message));
                 ErrMsg = ex.Message;
                 return false;
             }
