@@ -100,9 +100,17 @@ namespace ZHTJ.Tests.Client
         {
             Seed.Exec("INSERT INTO Sys_BizNavigation (BizNavID, PBizNavID, BizNav_GUID, NavName, Implement, SortNum, DataWinName, NavXML) VALUES (999, 4, '999', '未加入的窗体', 0, 99, 'No.Such.Window', NULL)",
                 "INSERT INTO Sys_ObjPerm VALUES (999, '999', 1, 1, 1, 3, 1)");
+            // 装载时填充所有结点：由表填充的下级又有由表填充的下级
+            string organs = "<TypeID>DataRecord</TypeID><TableName>Sys_OrganClass</TableName><PrimaryKey>OrganClassID</PrimaryKey><LableNameField>ClassName</LableNameField>";
+            Seed.Exec("INSERT INTO Sys_BizNavigation (BizNavID, PBizNavID, BizNav_GUID, NavName, Implement, SortNum, DataWinName, NavXML) VALUES (998, 4, '998', '机构', 0, 98, NULL, "
+                + "'<DataClassTreeNodeInfo><Lable>机构</Lable><TreeFillType>OnLoadFillAllNode</TreeFillType><ChildInfo><DataClassTreeNodeInfo>" + organs
+                + "<ChildInfo><DataClassTreeNodeInfo>" + organs + "</DataClassTreeNodeInfo></ChildInfo></DataClassTreeNodeInfo></ChildInfo></DataClassTreeNodeInfo>')",
+                "INSERT INTO Sys_ObjPerm VALUES (998, '998', 1, 1, 1, 3, 1)");
             string msg;
             Assert.True(FormLogin.Login(User, "1100001", "123456", out msg), msg);
             AbstractDataWindow win = Open<AbstractDataWindow>("402");
+            TreeNode organNav = Tree.Nodes.Find("998", true)[0];
+            Assert.Equal(new[] { 3, 3, 3 }, organNav.Nodes.Cast<TreeNode>().Select(n => n.Nodes.Count).ToArray());
             Assert.Equal(new[] { "任务管理", "数据交换", "查询统计", "系统管理" }, Tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
             DataClassTreeNode perm = (DataClassTreeNode)Tree.Nodes.Find("402", true)[0];
             Assert.Equal("402", ((TreeNodeInfo)perm.Tag).BizNavClassID);

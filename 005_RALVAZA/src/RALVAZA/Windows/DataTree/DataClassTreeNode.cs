@@ -143,9 +143,10 @@ namespace RALVAZA.Windows.DataTree
                     // shown collapsed.
                     if (tempNode.TagObj.DataWin == null || tempNode.TagObj.DataWin.IsExpand)
                     {
-                        // The child's subtree is built before the child is added to this node.
-                        tempNode.OnLoadFillAllNode(tempNode);
+                        // The child is added to this node before its subtree is built, so the
+                        // child's fill reaches the tree view through the child.
                         node.Nodes.Add(tempNode);
+                        tempNode.OnLoadFillAllNode(tempNode);
                     }
                 }
             }
