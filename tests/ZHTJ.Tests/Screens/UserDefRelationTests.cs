@@ -99,6 +99,17 @@ namespace ZHTJ.Tests.Screens
             Field<Button>(win, "btnDelFieldRelation").PerformClick();
             Assert.Equal(0L, Convert.ToInt64(Seed.Scalar("select count(*) from tbCustomFormFieldRelation")));
             Assert.Equal(new[] { "确认要删除记录吗？" }, Messages.ToArray());
+            // 空表里双击列头：不打开表达式生成器
+            Call(win, "dgvFormFieldRelation_CellDoubleClick", grid, new DataGridViewCellEventArgs(1, -1));
+
+            // 库拒绝删除时报告失败，两条规则都还在
+            Seed.Exec("CREATE TRIGGER keep BEFORE DELETE ON tbCustomTableFieldRelation BEGIN SELECT RAISE(ABORT, '库已锁定'); END");
+            Field<TabControl>(win, "tabControl1").SelectedTab = Field<TabPage>(win, "tabPage4");
+            grid = Field<DataGridView>(win, "dgvTablerelation");
+            grid.Rows[0].Cells[0].Value = true;
+            Field<Button>(win, "btnDelTablFieldCondition").PerformClick();
+            Assert.StartsWith("保存失败：", Messages.Last());
+            Assert.Equal(2L, Convert.ToInt64(Seed.Scalar("select count(*) from tbCustomTableFieldRelation where TaskInfoID = 801")));
             win.Dispose();
         }
     }

@@ -209,8 +209,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
             try
             {
                 // All changes of one kind are written in a single transaction. Any exception rolls
-                // everything back and is then swallowed, so the user gets no report of a failed
-                // save. The sErr output is not checked either.
+                // everything back and is shown to the user. The sErr output is not checked.
                 db.BeginTran();
 
                 // Type must be exactly "Table", "Field" or "Record". Any other value commits an
@@ -232,7 +231,11 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 
                 db.Commit();
             }
-            catch { db.Rollback(); }
+            catch (Exception ex)
+            {
+                db.Rollback();
+                MessageBox.Show("保存失败：" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             finally
             {
                 db.Dispose();
@@ -243,8 +246,9 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 
         private void dgvFormFieldRelation_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            // This uses CurrentRow, not e.RowIndex. A double-click on the column header still
-            // opens the editor for the current row, and throws if the grid has no rows.
+            // A double-click on the column header (row -1) opens nothing; on a row, that row is
+            // the current row.
+            if (e.RowIndex < 0) return;
             DataRowView drv = (DataRowView)this.dgvFormFieldRelation.CurrentRow.DataBoundItem;
             string ss = drv["RelationNum"].ToString();
             CheckConditionForm frm = new CheckConditionForm("表达式生成器-指标间关系", m_TaskClassID, m_TableHash, "Field", m_CustomFieldRelation, m_TaskInfoID, ss, true);
@@ -255,6 +259,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 
         private void dgvTablerelation_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
+            if (e.RowIndex < 0) return;
             DataRowView drv = (DataRowView)this.dgvTablerelation.CurrentRow.DataBoundItem;
             string ss = drv["RelationNum"].ToString();
             CheckConditionForm frm = new CheckConditionForm("表达式生成器-表单间指标关系", m_TaskClassID, m_TableHash, "Table", m_CustomTableFieldRelation, m_TaskInfoID, ss, true);
@@ -265,6 +270,7 @@ namespace GALBERIX.ZHTJ.Lib.Module.Tasks
 
         private void dgvRecordRelation_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
+            if (e.RowIndex < 0) return;
             DataRowView drv = (DataRowView)this.dgvRecordRelation.CurrentRow.DataBoundItem;
             string ss = drv["RelationNum"].ToString();
             CheckConditionForm frm = new CheckConditionForm("表达式生成器-记录间指标关系", m_TaskClassID, m_TableHash, "Record", m_CustomRecordFieldRelation, m_TaskInfoID, ss, true);
