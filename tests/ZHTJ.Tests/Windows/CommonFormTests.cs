@@ -51,12 +51,19 @@ namespace ZHTJ.Tests.Windows
         [Fact]
         public void SelectTree_SingleKeepsOnlyTheLastTick()
         {
+            Seed.Exec("insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,SortNum) values (4,'另一部',1,4,4)",
+                "insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,Class2ID,SortNum) values (5,'另一厅',2,4,5,5)");
             SelectTreeForm form = Open(new SelectTreeForm("选择机构", "Sys_OrganClass", true, true, "OrganClassID", "CLASS", false));
             TreeView tv = Field<TreeView>(form, "treeView1");
             Find(tv, "示例省国土资源厅").Checked = true;
             Find(tv, "示例市国土资源局").Checked = true;
             Call(form, "toolStripButton1_Click", form, EventArgs.Empty);
             Assert.Equal(new[] { "3" }, new System.Collections.Generic.List<string>(form.DicData.Keys).ToArray());
+            // 勾在另一个根下时，再勾第一个根下的结点也去掉它
+            Find(tv, "另一厅").Checked = true;
+            Find(tv, "示例省国土资源厅").Checked = true;
+            Call(form, "toolStripButton1_Click", form, EventArgs.Empty);
+            Assert.Equal(new[] { "2" }, new System.Collections.Generic.List<string>(form.DicData.Keys).ToArray());
         }
 
         [Fact]

@@ -758,7 +758,8 @@ namespace RALVAZA.Windows.Module.CommonForm
             if (!m_Check)
             {
                 m_Check = true;
-                CheckTreeNode(treeView1.Nodes[0], e.Node);
+                foreach (TreeNode root in treeView1.Nodes)
+                    CheckTreeNode(root, e.Node);
                 m_Check = false;
             }
         }
