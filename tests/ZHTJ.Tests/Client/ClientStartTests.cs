@@ -68,6 +68,7 @@ namespace ZHTJ.Tests.Client
                         if (!ok.Enabled) { f.Close(); return; }
                         f.Controls.Find("txtPWD", true)[0].Text = f.Controls.Find("txtPWD2", true)[0].Text = "654321";
                         ok.PerformClick();
+                        if (f.Visible) f.Close();   // 注册失败时窗体仍开着
                     });
                 }
                 return true;
@@ -93,6 +94,18 @@ namespace ZHTJ.Tests.Client
             Assert.False(Program.Login(User));
             Assert.Equal(new[] { "不合法的用户名或序列号！" }, Messages);
             Assert.Null(Seed.Scalar("select UserID from Sys_UserDef"));
+        }
+
+        [Fact]
+        public void ARegistrationTheDatabaseRefusesLeavesTheUserTablesAsTheyWere()
+        {
+            Register(false);
+            Seed.Exec("CREATE TRIGGER refuse BEFORE INSERT ON Sys_UserOrganRelation BEGIN SELECT RAISE(ABORT, '库已锁定'); END");
+            object roles = Seed.Scalar("select count(*) from Sys_UserRoleRelation");
+            Assert.False(Program.Login(User));
+            Assert.Equal(new[] { "注册失败！" }, Messages);
+            Assert.Null(Seed.Scalar("select UserID from Sys_UserDef"));
+            Assert.Equal(roles, Seed.Scalar("select count(*) from Sys_UserRoleRelation"));
         }
 
         [Fact]

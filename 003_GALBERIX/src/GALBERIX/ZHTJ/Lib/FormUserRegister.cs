@@ -130,6 +130,8 @@ namespace GALBERIX.ZHTJ.Lib
             try
             {
                 string sql = "";
+                //删除与建立用户记录在一个事务中，建立不成时原有记录保留
+                db.BeginTran();
                 //删除用户记录
                 sql = "delete from Sys_UserDef";
                 db.ExecuteNonQuery(sql);
@@ -147,6 +149,7 @@ namespace GALBERIX.ZHTJ.Lib
                 sql = "insert into Sys_UserOrganRelation(UserOrganID,UserID,OrganClassID)  values ({0},{1},{2})";
                 sql = string.Format(sql, 1, userid, organid);
                 db.ExecuteNonQuery(sql);
+                db.Commit();
                 MessageBox.Show("注册成功！", "提示", MessageBoxButtons.OK);
                 _IsRegister = true;
                 _UserName = UserSerialNum;
@@ -155,6 +158,7 @@ namespace GALBERIX.ZHTJ.Lib
             }
             catch (Exception)
             {
+                db.Rollback();
                 MessageBox.Show("注册失败！", "提示", MessageBoxButtons.OK);
             }
         }
