@@ -77,7 +77,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                     }
                     else
                     {
-                        sb.Append("varchar");
+                        sb.Append("varchar(max)");
                         if (!string.IsNullOrEmpty(cInfo.DefaultValue.Trim()))
                             sb.Append(string.Format(" DEFAULT '{0}'", cInfo.DefaultValue));
                     }
@@ -112,7 +112,7 @@ namespace GALBERIX.ZHTJ.Lib.Controller.DataUpdate
                         sb.Append(string.Format(" DEFAULT {0} ", cInfo.DefaultValue));
                     break;
                 default:
-                    sb.Append("varchar");
+                    sb.Append("varchar(max)");
                     if (!string.IsNullOrEmpty(cInfo.DefaultValue.Trim()))
                         sb.Append(string.Format(" DEFAULT '{0}' ", cInfo.DefaultValue));
                     break;
