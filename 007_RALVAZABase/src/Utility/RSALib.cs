@@ -272,7 +272,7 @@ namespace RALVAZA.Base.Utility
         /// <returns></returns>
         public static byte[] GetHashData(byte[] data)
         {
-            HashAlgorithm ha = HashAlgorithm.Create("SHA1");
+            HashAlgorithm ha = HashAlgorithm.Create("SHA256");
             return ha.ComputeHash(data);
         }
         /// <summary>
@@ -282,7 +282,7 @@ namespace RALVAZA.Base.Utility
         /// <returns></returns>
         public static byte[] GetHashData(Stream data)
         {
-            HashAlgorithm ha = HashAlgorithm.Create("SHA1");
+            HashAlgorithm ha = HashAlgorithm.Create("SHA256");
             return ha.ComputeHash(data);
         }
 
@@ -304,7 +304,7 @@ namespace RALVAZA.Base.Utility
             RSACryptoServiceProvider rsaProvider = new RSACryptoServiceProvider(cspParameters);
             rsaProvider.ImportParameters(publicKey);
             RSAPKCS1SignatureDeformatter deformatter = new RSAPKCS1SignatureDeformatter(rsaProvider);
-            deformatter.SetHashAlgorithm("SHA1");
+            deformatter.SetHashAlgorithm("SHA256");
             return deformatter;
         }
 
@@ -320,7 +320,7 @@ namespace RALVAZA.Base.Utility
             RSACryptoServiceProvider rsaProvider = new RSACryptoServiceProvider(cspParameters);
             rsaProvider.ImportParameters(privateKey);
             RSAPKCS1SignatureFormatter formatter = new RSAPKCS1SignatureFormatter(rsaProvider);
-            formatter.SetHashAlgorithm("SHA1");
+            formatter.SetHashAlgorithm("SHA256");
             return formatter;
         }
     }

@@ -57,6 +57,7 @@ namespace ZHTJ.Tests.Base
         {
             RSACryptoServiceProvider keys = new RSACryptoServiceProvider();
             byte[] hash = EncryptUtility.GetHashData(Encoding.UTF8.GetBytes("上报数据"));
+            Assert.Equal(32, hash.Length);   // SHA-256
             byte[] signature = SignatureUtility.CreateRSAFormatter(keys.ExportParameters(true)).CreateSignature(hash);
             RSAPKCS1SignatureDeformatter check = SignatureUtility.CreateRSADeformatter(keys.ExportParameters(false));
             Assert.True(check.VerifySignature(hash, signature));
