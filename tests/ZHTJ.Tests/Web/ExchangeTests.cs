@@ -28,17 +28,23 @@ namespace ZHTJ.Tests.Web
             }
         }
 
+        /// <summary>本单位(2)发给示例市(3)的一条未上传的催办消息</summary>
+        static void SaveReminderToUnit3(Online online)
+        {
+            using (var db = online.Client.Open())
+            {
+                string detail = "";
+                Assert.True(TaskDataManage.SaveTaskMsgDetailInfo(db, "请尽快上报示例市的数据。", ref detail));
+                Assert.True(TaskDataManage.SaveTaskMsgInfo(db, "100002", detail, "2", "3"));
+            }
+        }
+
         [Fact]
         public void UploadReminders_ArriveInTheServerDatabase()
         {
             using (Online online = Online.LoggedIn())
             {
-                using (var db = online.Client.Open())
-                {
-                    string detail = "";
-                    Assert.True(TaskDataManage.SaveTaskMsgDetailInfo(db, "请尽快上报示例市的数据。", ref detail));
-                    Assert.True(TaskDataManage.SaveTaskMsgInfo(db, "100002", detail, "2", "3"));
-                }
+                SaveReminderToUnit3(online);
                 online.Run(new FormDataUpdate(EDataOperaType.OnLineMSGUpLoad));
                 Assert.Contains("操作完成!", online.Messages);
                 using (var db = online.OpenServer())
@@ -75,12 +81,7 @@ namespace ZHTJ.Tests.Web
                 Assert.Contains("服务器出现异常", log);
                 Assert.Contains("没有最新的消息，导入终止", log);
                 // 上传不成功的消息仍为未上传，下次再传
-                using (var db = online.Client.Open())
-                {
-                    string detail = "";
-                    Assert.True(TaskDataManage.SaveTaskMsgDetailInfo(db, "请尽快上报示例市的数据。", ref detail));
-                    Assert.True(TaskDataManage.SaveTaskMsgInfo(db, "100002", detail, "2", "3"));
-                }
+                SaveReminderToUnit3(online);
                 Assert.Contains("上传消息出现异常", online.Run(new FormDataUpdate(EDataOperaType.OnLineMSGUpLoad)));
                 Assert.Equal(DBNull.Value, online.Client.Scalar("select LookedUser from tbTaskMsgInfo where ReceiveManageOrganID = 3"));
             }

@@ -26,14 +26,17 @@ namespace ZHTJ.Tests.Windows
             return null;
         }
 
+        /// <summary>机构树的第二个根“另一部”及其下级“另一厅”(5)</summary>
+        void AddSecondRoot()
+        {
+            Seed.Exec("insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,SortNum) values (4,'另一部',1,4,4)",
+                "insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,Class2ID,SortNum) values (5,'另一厅',2,4,5,5)");
+        }
+
         [Fact]
         public void SelectTree_MultipleCollectsTickedNodesUnderEveryRoot()
         {
-            using (RALVAZA.Base.DataAccess.Database db = Seed.Open())
-            {
-                db.ExecuteNonQuery("insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,SortNum) values (4,'另一部',1,4,4)");
-                db.ExecuteNonQuery("insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,Class2ID,SortNum) values (5,'另一厅',2,4,5,5)");
-            }
+            AddSecondRoot();
             SelectTreeForm form = Open(new SelectTreeForm("选择机构", "Sys_OrganClass", true, false, "OrganClassID", "CLASS", false));
             TreeView tv = Field<TreeView>(form, "treeView1");
             Find(tv, "示例市国土资源局").Checked = true;
@@ -51,8 +54,7 @@ namespace ZHTJ.Tests.Windows
         [Fact]
         public void SelectTree_SingleKeepsOnlyTheLastTick()
         {
-            Seed.Exec("insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,SortNum) values (4,'另一部',1,4,4)",
-                "insert into Sys_OrganClass(OrganClassID,ClassName,ClassDeep,Class1ID,Class2ID,SortNum) values (5,'另一厅',2,4,5,5)");
+            AddSecondRoot();
             SelectTreeForm form = Open(new SelectTreeForm("选择机构", "Sys_OrganClass", true, true, "OrganClassID", "CLASS", false));
             TreeView tv = Field<TreeView>(form, "treeView1");
             Find(tv, "示例省国土资源厅").Checked = true;
