@@ -675,8 +675,8 @@ namespace GALBERIX.ZHTJ.AppClient.Module
                 else if (this._OpType == EDataOperaType.FileExportTaskData || this._OpType == EDataOperaType.UpLoadAll)
                 {
                     package.DataType = 4;
-                    // The return value of SendTaskData is stored but never checked, so a failed
-                    // send here is not reported.
+                    // The return value of SendTaskData is stored but never checked: the module is the
+                    // single instance InitDM hooked, so a failed send is already logged as 上传数据失败！.
                     int iBackValue = dum.SendTaskData(package);
                 }
                 #endregion 
@@ -897,10 +897,11 @@ namespace GALBERIX.ZHTJ.AppClient.Module
 
                 OnUpdate(null, new MsgArg("更新任务信息"));
                 impResult += dum.AutoUpdate();
-                // When the task update fails, the method returns before both the message import
-                // and the backup handling below. The finally block still sends EndTask.
+                // When the task update fails, the backup is restored and the method returns before
+                // the message import. The finally block still sends EndTask.
                 if (impResult != 0)
                 {
+                    OleDBBackupUtility.Restore(sqlConStr);
                     MessageBox.Show("服务器正忙，请稍后重试");
                     return;
                 }

@@ -60,6 +60,20 @@ namespace ZHTJ.Tests.Database
         }
 
         [Fact]
+        public void LoginUpdateFailingPartwayIsRestoredFromTheBackup()
+        {
+            using (ZHTJ.Tests.Web.Online online = ZHTJ.Tests.Web.Online.LoggedIn())
+            {
+                // 任务写入本地库后，系统表的保存出错
+                online.Client.Exec("create trigger Full before insert on tbVersion begin select raise(abort, '磁盘已满'); end");
+                online.Run(new FormDataUpdate(EDataOperaType.Login));
+                Assert.Contains("服务器正忙，请稍后重试", online.Messages);
+                Assert.Equal("True", Status("isSuccess"));
+                Assert.Equal(0, Convert.ToInt32(online.Client.Scalar("select count(*) from tbTaskInfo")));
+            }
+        }
+
+        [Fact]
         public void PendingRestoreIsDoneAtTheNextStart()
         {
             // 导入前做了备份，导入失败后没能恢复：状态文件记为未成功
